@@ -1,0 +1,207 @@
+using System.Collections.Generic;
+using DG.Tweening;
+using UnityEngine;
+
+/// <summary>
+/// Lets the player pick canCreateIndex distinct enemy pieces, then gives each a buff lasting
+/// BuffLife.
+/// </summary>
+public class JiNeng_15 : JiNeng
+{
+	private int canCreateIndex;
+
+	private int BuffLife;
+
+	private int selectType;
+
+	private bool isRoboting;
+
+	private int RobitIndex;
+
+	private GameObject effect;
+
+	private bool isFirst;
+
+	private Chess MoveHow;
+
+	private List<Map_Button> SelectList = new List<Map_Button>();
+
+	public override void UseJiNeng()
+	{
+		Singleton<War_Data>.Instance.WP.JiNengBG.SetActive(value: true);
+		Singleton<War_Data>.Instance.WP.JiNengBG_AllSelect.SetActive(value: true);
+		Singleton<War_Data>.Instance.WP.JiNengBG_Text.text = myJNC.Guide;
+		Singleton<War_Data>.Instance.WP.JiNengBG.transform.SetAsLastSibling();
+		List<Chess> list = Singleton<War_Data>.Instance.ChessList.FindAll((Chess a) => a.isOpponent());
+		for (int i = 0; i < list.Count; i++)
+		{
+			list[i].transform.SetAsLastSibling();
+		}
+		string[] array = myJNC.Value.Split('|');
+		// Value is "life|count".
+		canCreateIndex = int.Parse(array[1]);
+		BuffLife = int.Parse(array[0]);
+	}
+
+	private void Update()
+	{
+		if (jiNengState == JiNengState.Launch)
+		{
+			Singleton<War_Data>.Instance.WP.LiHuiBG.effectFactor -= 1f * Time.deltaTime;
+		}
+	}
+
+	public override void RobotUseJiNeng()
+	{
+		isRoboting = true;
+		List<Chess> list = Singleton<War_Data>.Instance.ChessList.FindAll((Chess a) => a.isOpponent());
+		List<int> list2 = new List<int>();
+		int item = Random.Range(0, list.Count);
+		list2.Add(item);
+		// Loops forever if canCreateIndex exceeds the number of opponents, since no new distinct
+		// index can be drawn.
+		while (list2.Count < canCreateIndex)
+		{
+			int num = Random.Range(0, list.Count);
+			while (list2.Contains(num))
+			{
+				num = Random.Range(0, list.Count);
+			}
+			list2.Add(num);
+		}
+		for (int i = 0; i < list2.Count; i++)
+		{
+			onJiNengTouch(list[list2[i]].MB);
+		}
+	}
+
+	public override bool RobotCanUse()
+	{
+		string[] array = myJNC.Value.Split('|');
+		canCreateIndex = int.Parse(array[1]);
+		BuffLife = int.Parse(array[0]);
+		// This check counts empty tiles with no buff, not enemy pieces, so it does not bound the
+		// selection loop above.
+		if (Singleton<War_Data>.Instance.Map_ButtonList.FindAll((Map_Button a) => a.chess == null && a.BuffList.Count <= 0).Count >= canCreateIndex)
+		{
+			return true;
+		}
+		Object.Destroy(Singleton<War_Data>.Instance.WP.NowJineng.gameObject);
+		Singleton<War_Data>.Instance.WP.NowJineng = null;
+		return false;
+	}
+
+	private void Awake()
+	{
+		EventCenter.AddListener<Map_Button>(eEventType.JINNENG_TOUCH, onJiNengTouch);
+		EventCenter.AddListener(eEventType.JINNENG_GIVEUP, onGiveUp);
+	}
+
+	private void OnDestroy()
+	{
+		EventCenter.RemoveListener<Map_Button>(eEventType.JINNENG_TOUCH, onJiNengTouch);
+		EventCenter.RemoveListener(eEventType.JINNENG_GIVEUP, onGiveUp);
+	}
+
+	private void onGiveUp()
+	{
+		// Giving up is ignored once the skill has launched.
+		if (jiNengState != default(JiNengState))
+		{
+			return;
+		}
+		Object.Destroy(Singleton<War_Data>.Instance.WP.NowJineng.gameObject);
+		Singleton<War_Data>.Instance.WP.NowJineng = null;
+		Singleton<War_Data>.Instance.WP.JiNengBG.SetActive(value: false);
+		if (isFirst)
+		{
+			Singleton<War_Data>.Instance.WP.StartCoroutine(Singleton<War_Data>.Instance.WP.ShowAni());
+		}
+	}
+
+	private void onJiNengTouch(Map_Button MB)
+	{
+		Debug.Log("发动！！！！");
+		// Once launched, further touches are ignored, so the selection cannot grow during the
+		// animation.
+		if (jiNengState != default(JiNengState))
+		{
+			return;
+		}
+		if (MB.HaveChess() && MB.chess.isOpponent() && !SelectList.Contains(MB))
+		{
+			// Each distinct enemy uses one pick; reselecting the same tile falls to the tip branch
+			// without using a pick.
+			canCreateIndex--;
+			SelectList.Add(MB);
+			// Selected pieces are sent to the back until the buff is applied, where they return to
+			// the front.
+			MB.chess.transform.SetAsFirstSibling();
+			if (canCreateIndex <= 0)
+			{
+				// Cost and cooldown are paid only when the last pick is made; giving up earlier
+				// costs nothing.
+				Singleton<War_Data>.Instance.Now_Player.ReduceAnger(myJNC.Power);
+				MyWuJiang.AddCd(int.Parse(myJNC.CD));
+				jiNengState = JiNengState.Launch;
+				Singleton<War_Data>.Instance.WP.JiNengBG.SetActive(value: true);
+				Singleton<War_Data>.Instance.WP.JiNengBG.transform.SetAsLastSibling();
+				Singleton<War_Data>.Instance.WP.JiNengBG_AllSelect.SetActive(value: false);
+				Singleton<War_Data>.Instance.WP.LiHui.SetAsLastSibling();
+				Singleton<War_Data>.Instance.WP.LiHuiImage.sprite = ResourcesMgr.GetInstance().getLiHuiBigSpriteByAb(MyWuJiang.Icon);
+				Debug.Log(MyWuJiang.Icon);
+				Singleton<War_Data>.Instance.WP.LiHuiName.text = myJNC.Name;
+				Singleton<War_Data>.Instance.WP.LiHui.gameObject.SetActive(value: true);
+				Singleton<War_Data>.Instance.WP.LiHuiBG.effectFactor = 1f;
+				Singleton<War_Data>.Instance.WP.LiHuiImage.transform.localPosition = Singleton<War_Data>.Instance.IconPos[Random.Range(0, Singleton<War_Data>.Instance.IconPos.Length)];
+				Singleton<War_Data>.Instance.WP.LiHuiImage.transform.DOMove(Vector3.zero, 0.4f).SetEase(Ease.OutBack);
+				Singleton<War_Data>.Instance.WP.LiHuiNameBG.DOFillAmount(1f, 0.3f).SetDelay(0.3f).OnComplete(delegate
+				{
+					Singleton<War_Data>.Instance.WP.LiHuiName.gameObject.SetActive(value: true);
+					Singleton<War_Data>.Instance.WP.LiHuiName.transform.localScale = new Vector3(2f, 2f, 2f);
+					Singleton<War_Data>.Instance.WP.LiHuiName.transform.DOScale(1f, 0.3f).SetEase(Ease.OutCubic).OnComplete(delegate
+					{
+						GameObject obj = Object.Instantiate(ResourcesMgr.Get_Prefab("EffectOther/JiNengName"));
+						obj.transform.position = new Vector3(Singleton<War_Data>.Instance.WP.LiHuiName.transform.position.x, Singleton<War_Data>.Instance.WP.LiHuiName.transform.position.y - 2f, 0f);
+						Object.Destroy(obj, 1f);
+						Singleton<War_Data>.Instance.WP.LiHui.transform.DOScale(0f, 0.2f).SetDelay(0.7f).OnComplete(delegate
+						{
+							Singleton<War_Data>.Instance.WP.LiHuiNameBG.fillAmount = 0f;
+							Singleton<War_Data>.Instance.WP.LiHuiName.gameObject.SetActive(value: false);
+							Singleton<War_Data>.Instance.WP.LiHui.transform.localScale = Vector3.one;
+							Singleton<War_Data>.Instance.WP.LiHui.gameObject.SetActive(value: false);
+							MusicManager.instance.playEffect("daqiao");
+							for (int j = 0; j < SelectList.Count; j++)
+							{
+								string value = BuffLife.ToString();
+								// A null buff is skipped, but the piece is still reordered.
+								Buff buff = MapBuffFactory.PKCreateChess(SelectList[j].chess, 3, myJNC.Info, value);
+								if (buff != null)
+								{
+									SelectList[j].chess.BuffList.Add(buff);
+								}
+								SelectList[j].chess.transform.SetAsLastSibling();
+							}
+							Object.Destroy(effect);
+							Object.Destroy(Singleton<War_Data>.Instance.WP.NowJineng.gameObject);
+							Singleton<War_Data>.Instance.WP.NowJineng = null;
+							Singleton<War_Data>.Instance.WP.JiNengBG.SetActive(value: false);
+							Singleton<War_Data>.Instance.WP.StartCoroutine(Singleton<War_Data>.Instance.WP.ShowAni());
+						});
+					});
+				});
+			}
+		}
+		else
+		{
+			UIFrameWork.UIManager.instance.ShowTips("請選敵方棋子釋放技能");
+		}
+	}
+
+	private Vector3 GetBetweenPoint(Vector3 start, Vector3 end, float percent = 0.5f)
+	{
+		Vector3 normalized = (end - start).normalized;
+		float num = Vector3.Distance(start, end);
+		return normalized * (num * percent) + start;
+	}
+}
