@@ -1,0 +1,144 @@
+// Config table rows. Each class reads StreamingAssets/<class name>.csv; field names are the CSV
+// headers and Id is the key.
+
+public class ChessConfig : ConfigData
+{
+    public int Id;
+    public string Name;      // "short name|full name"
+    public string Icon;
+    public string Color;     // "#rrggbb"
+    public string Value;     // value buffs, "N:params|N:params"
+    public string Describe2; // "title|info"
+}
+
+public class HeroConfig : ConfigData
+{
+    public int Id;
+    public string name;
+    public string icon;
+    public int camp;
+    public int Head;         // player level that unlocks this head portrait
+}
+
+/// <summary>
+/// Shards needed to upgrade a hero from the level in Id, by quality (carNum1..carNum5).
+/// </summary>
+public class HeroXiaoHaoConfig : ConfigData
+{
+    public int Id;
+    public int carNum1;
+    public int carNum2;
+    public int carNum3;
+    public int carNum4;
+    public int carNum5;
+}
+
+public class JiNengConfig : ConfigData
+{
+    public int Id;
+    public int Type;         // 1..25 picks JiNeng_N, 1001..1004 soldier passives
+    public string Name;
+    public string Info;
+    public string Value;     // '|' list
+    public string CD;
+    public int Power;
+    public string Guide;
+}
+
+public class LanguageConfig : ConfigData
+{
+    public int Id;
+    public string Chinese;
+    public string English;
+    public string Japanese;
+}
+
+public class LieZhuanConfig : ConfigData
+{
+    public int Id;
+    public string Name;
+    public string Icon;
+    public int ChapterId;
+    public int Level;
+    public int Difficulty;
+    public string Spend;
+}
+
+public class LieZhuanIconConfig : ConfigData
+{
+    public int Id;
+    public string Icon;
+    public float Width;
+    public float Height;
+    public float Pos2;
+}
+
+public class LieZhuanSoldierConfig : ConfigData
+{
+    public int Id;
+    public string Name;
+    public float baseAttack;
+    public float baseHp;
+    public float criticalStrikeRate;
+    public float antiStrikeRate;
+    public float continuityHurt;
+    public float criticalHurtRate;
+    public string skillIds;
+}
+
+namespace buff
+{
+    public class MapConfig : ConfigData
+    {
+        public int Id;
+        public string Info;
+    }
+}
+
+public class NewbieConfig : ConfigData
+{
+    public int Id;
+    public string node;      // guide the step belongs to, e.g. "LieZhuan"
+    public int Type;
+    public string Place;     // Map_Button Id for a placing step
+    public string Name;
+    public string Info;
+    public string Music;
+}
+
+public class OutputConfig : ConfigData
+{
+    public int Id;
+    public string Name;
+}
+
+/// <summary>
+/// One story level. Map, Chess, Step, ThreeStar and Talk describe the board and are read by the
+/// battle screen.
+/// </summary>
+public class SectionConfig : ConfigData
+{
+    public int Id;
+    public int ChapterId;
+    public int Level;
+    public int Difficulty;
+    public string Name;
+    public string ConditionFinish;
+    public string StoryCondition;
+    public string Map;
+    public string Chess;
+    public int Step;
+    public string ThreeStar;
+    public string Talk;
+}
+
+/// <summary>
+/// One line of a story talk: who speaks (Name, Icon) and what is said (Info).
+/// </summary>
+public class TalkConfig : ConfigData
+{
+    public int Id;
+    public string Name;
+    public string Icon;
+    public string Info;
+}

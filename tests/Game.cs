@@ -1,0 +1,70 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Test helper: a fresh engine, statics and UI root per test, as the host builds it.
+/// </summary>
+public static class Game
+{
+    public static GameObject Root;
+    public static List<string> Logs = new List<string>();
+
+    public static GameObject Start(bool loading = false)
+    {
+        Engine.Reset();
+        ClearStatics();
+        Logs.Clear();
+        Engine.LogHandler = Logs.Add;
+        Engine.PersistentDataPath = Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
+        Root = loading ? Boot.Start() : Boot.CreateRoot();
+        return Root;
+    }
+
+    /// <summary>Empties the game's static state (event listeners, singletons) between tests.</summary>
+    static void ClearStatics()
+    {
+        ((IDictionary)typeof(EventCenter).GetField("m_EventTable", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+        foreach (Type type in typeof(EventCenter).Assembly.GetTypes())
+        {
+            Type b = type.BaseType;
+            if (b != null && b.IsGenericType && b.GetGenericTypeDefinition() == typeof(Singleton<>))
+                b.GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
+        typeof(ResourcesMgr).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+    }
+
+    public static void Run(float seconds) => Engine.Run(seconds);
+
+    public static GameObject Find(string path)
+    {
+        Transform t = Root.transform.Find(path);
+        Assert.True(t != null, "no object " + path);
+        return t.gameObject;
+    }
+
+    public static bool Active(string path)
+    {
+        Transform t = Root.transform.Find(path);
+        return t != null && t.gameObject.activeInHierarchy;
+    }
+
+    public static void Click(string path, float then = 0.2f)
+    {
+        GameObject go = Find(path);
+        Assert.True(go.activeInHierarchy, path + " is not active");
+        Engine.Click(go);
+        Run(then);
+    }
+
+    public static string Text(string path) => Find(path).GetComponent<Text>().text;
+
+    public static void NoErrors() => Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
+}
