@@ -21,7 +21,8 @@ public class FrameworkTests
         Assert.NotNull(ResourcesMgr.GetInstance().MusicAb);
         Assert.NotNull(ResourcesMgr.GetInstance().LiHuiBig);
         Assert.NotEmpty(Global_Data.Instance.SectionList);
-        Assert.Contains(Game.Logs, l => l.Contains("LoginUI"));
+        Assert.True(Game.Active("LoginUI"));
+        Assert.False(Game.Active("LoadingUI"));
         Game.NoErrors();
     }
 
@@ -41,7 +42,7 @@ public class FrameworkTests
             Game.Run(3f);
             Assert.NotEqual("100%", Game.Text("LoadingUI/loading/Num"));
             Assert.Contains(Game.Logs, l => l.Contains("没有资源"));
-            Assert.DoesNotContain(Game.Logs, l => l.Contains("LoginUI"));
+            Assert.False(Game.Active("LoginUI"));
         }
         finally
         {

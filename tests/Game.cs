@@ -5,6 +5,7 @@ using System.IO;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
+using GameServer;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -16,9 +17,19 @@ public static class Game
 {
     public static GameObject Root;
     public static List<string> Logs = new List<string>();
+    /// <summary>The server stand-in of the current test, in-process on a free port.</summary>
+    public static GameServerHost Server;
 
-    public static GameObject Start(bool loading = false)
+    public static GameObject Start(bool loading = false, bool server = true)
     {
+        Server?.Stop();
+        Server = null;
+        if (server)
+        {
+            Server = new GameServerHost(GameServerHost.FreePort());
+            Server.Start();
+        }
+        Jump.Const.Constant.base_url = server ? Server.Url : "http://127.0.0.1:" + GameServerHost.FreePort() + "/";
         Engine.Reset();
         ClearStatics();
         Logs.Clear();
