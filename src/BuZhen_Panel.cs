@@ -5,11 +5,10 @@ using UnityEngine;
 using UnityEngine.UI;
 using UIFrameWork;
 using DG.Tweening;
-using Jump;
 using Jump.Tool;
 using Jump.Service;
 
-public class BuZhen_Panel_old : BaseUI
+public class BuZhen_Panel : BaseUI
 {
     Button Back;
     Button JiaCheng;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Coffee.UIEffects;
 using DG.Tweening;
-using Jump.Enum;
 using Jump.Service;
 using Jump.Tool;
 using LitJson;
@@ -10,7 +9,7 @@ using UIFrameWork;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class LieZhuan_Panel_old : BaseUI
+public class LieZhuan_Panel : BaseUI
 {
 	private Transform PageView;
 

@@ -1,0 +1,170 @@
+using Coffee.UIEffects;
+using GameServer;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class LineUpTests
+{
+    const string Books = "LieZhuan_Panel/BookPageView/Viewport/Content/";
+    const string Cards = "LieZhuan_Panel/NewPageView/Viewport/Content/";
+    const string Slots = "BuZhen_Panel/ShangZhenList/";
+
+    static void SignIn(System.Action<PlayerState> before = null)
+    {
+        Game.Start(loading: true);
+        before?.Invoke(Game.Server.State);
+        Game.Run(2);
+        Game.Click("LoginUI/Login", 0.5f);
+    }
+
+    /// <summary>Drags the carousel so that the card stands in the middle, where it is largest.</summary>
+    static void Centre(int card)
+    {
+        RectTransform content = Game.Find(Cards.TrimEnd('/')).GetComponent<RectTransform>();
+        content.anchoredPosition = new Vector2(-((RectTransform)content.GetChild(card)).anchoredPosition.x, 0);
+        Game.Run(0.1f);
+    }
+
+    static EffectMode Effect(int card) => Game.Find(Cards + card + "/Icon").GetComponent<UIEffect>().effectMode;
+
+    static void Tip(string message) => Assert.Equal(message, Game.Text("Tips/Text"));
+
+    [Fact]
+    public void TheBiographyScreenEntersTheCentredStageOfTheChosenBookAndDifficulty()
+    {
+        // Level 3 opens the first book; stage 1 of difficulty 2 is won with two stars.
+        SignIn(s => { s.Level = 3; s.LieZhuanScores[PlayerState.LevelId(1, 1, 2)] = 2; });
+        Game.Click("Main_Panel/LieZhuan", 0.5f);
+        Assert.Equal("呂布傳", Game.Text(Books + "Book1/Name"));
+        Assert.False(Game.Active(Books + "Book1/Lock"));
+        Assert.True(Game.Active(Books + "Book2/Lock"));
+        Game.Click(Books + "Book1", 0.5f);
+        Assert.True(Game.Active("LieZhuan_Panel/NewPageView"));
+        // Back returns to the books first.
+        Game.Click("LieZhuan_Panel/Back", 0.5f);
+        Assert.True(Game.Active("LieZhuan_Panel/BookPageView"));
+        Assert.False(Game.Active("LieZhuan_Panel/NewPageView"));
+        Game.Click(Books + "Book1", 0.5f);
+        Game.Click("LieZhuan_Panel/NewPageView/D2", 0.5f);
+        Assert.Equal(1001, Game.Find(Cards + "0").GetComponent<LieZhuan_Button>().nowLieZhuanConfig.Id);
+        Assert.Equal("九原從軍", Game.Text(Cards + "0/NameBg/Name"));
+        Assert.True(Game.Active(Cards + "0/Stars/Star2"));
+        Assert.False(Game.Active(Cards + "0/Stars/Star3"));
+        Assert.Equal(EffectMode.None, Effect(1));
+        Assert.Equal(EffectMode.Grayscale, Effect(2));
+
+        Centre(1);
+        int server = Game.Server.State.Physical, local = Global_Data.Instance.physical;
+        Game.NoErrors();
+        Game.Click("LieZhuan_Panel/NewPageView/TiaoZhan", 0.5f);
+        War_Data war = Singleton<War_Data>.Instance;
+        Assert.Equal(server - 6, Game.Server.State.Physical);
+        Assert.Equal(local - 6, Global_Data.Instance.physical);
+        Assert.Equal(1002, war.liezhuanId);
+        Assert.Equal(2, war.liezhuanLevel);
+        Assert.Equal(1002, Game.Server.State.Logs[war.liezhuanLogId].LevelId);
+        Assert.True(Game.Active("War_Panel") || Game.Logs.Contains("UIManager: no view named War_Panel"));
+    }
+
+    [Fact]
+    public void AGeneralGoesOnTheLineUpAndOffAgainThroughItsDetailScreen()
+    {
+        SignIn();
+        Game.Click("Main_Panel/BuZhen", 0.5f);
+        War_Data war = Singleton<War_Data>.Instance;
+        // Two open slots (general 1 in the first), four locked; three generals owned, three not.
+        Assert.Equal("劉備", Game.Text(Slots + "0/IconAll/Icon/NameBg/Name"));
+        Assert.True(Game.Active(Slots + "1/NoShangzhen"));
+        Assert.True(Game.Active(Slots + "2/Logic"));
+        Assert.Equal(new[] { 1, 0, -1, -1, -1, -1 }, war.ShangZhenIndex);
+        Transform owned = Game.Find("BuZhen_Panel/WuJiangList/Viewport/Content/yihuode").transform;
+        Assert.Equal(3, owned.childCount);
+        Assert.Equal(3, Game.Find("BuZhen_Panel/WuJiangList/Viewport/Content/weihuode").transform.childCount);
+
+        Engine.Click(owned.GetChild(1).gameObject);
+        Game.Run(0.2f);
+        Assert.Equal("司馬懿", Game.Text("WuJiangData_Panel/Name"));
+        Assert.Equal("Lv.1", Game.Text("WuJiangData_Panel/Level"));
+        Assert.Equal("UI_NEW/BuZhen/Camp_1", Game.Find("WuJiangData_Panel/Camp").GetComponent<Image>().sprite.name);
+        Assert.Equal("上陣", Game.Text("WuJiangData_Panel/ShangXia/Text"));
+        Game.Click("WuJiangData_Panel/ShangXia", 0.5f);
+        Assert.False(Game.Active("WuJiangData_Panel"));
+        Assert.Equal(2, Game.Server.State.Generals[2].Position);
+        Assert.Equal(new[] { 1, 2, -1, -1, -1, -1 }, war.ShangZhenIndex);
+        Assert.Equal("司馬懿", Game.Text(Slots + "1/IconAll/Icon/NameBg/Name"));
+        Assert.Equal("0/5", Game.Text(Slots + "1/Suipain"));
+        Assert.True(owned.GetChild(1).Find("IconAll/Shangzhen").gameObject.activeSelf);
+
+        Game.Click(Slots + "1");
+        Assert.Equal("下陣", Game.Text("WuJiangData_Panel/ShangXia/Text"));
+        Game.Click("WuJiangData_Panel/ShangXia", 0.5f);
+        Assert.Equal(0, Game.Server.State.Generals[2].Position);
+        Assert.Equal(new[] { 1, 0, -1, -1, -1, -1 }, war.ShangZhenIndex);
+        Assert.DoesNotContain(war.ShangZhenList, h => h.Id == 2);
+        Assert.True(Game.Active(Slots + "1/NoShangzhen"));
+        Assert.False(owned.GetChild(1).Find("IconAll/Shangzhen").gameObject.activeSelf);
+        // A general the player does not own has nothing to put on.
+        Engine.Click(Game.Find("BuZhen_Panel/WuJiangList/Viewport/Content/weihuode").transform.GetChild(0).gameObject);
+        Game.Run(0.2f);
+        Assert.False(Game.Active("WuJiangData_Panel/ShangXia"));
+        Game.Click("WuJiangData_Panel/Back");
+        Assert.False(Game.Active("WuJiangData_Panel"));
+        Assert.True(Game.Active("BuZhen_Panel"));
+        Game.NoErrors();
+    }
+
+    [Fact]
+    public void WithEveryOpenSlotTakenANewGeneralReplacesTheOneInTheSlotTapped()
+    {
+        SignIn(s => s.Generals[2].Position = 2);
+        Game.Click("Main_Panel/BuZhen", 0.5f);
+        Engine.Click(Game.Find("BuZhen_Panel/WuJiangList/Viewport/Content/yihuode").transform.GetChild(2).gameObject);
+        Game.Run(0.2f);
+        Game.Click("WuJiangData_Panel/ShangXia", 0.5f);
+        Assert.True(Game.Active("BuZhen_Panel/TiHuan"));
+        Assert.Equal("孫權", Game.Text("BuZhen_Panel/TiHuan/Card/IconAll/Icon/NameBg/Name"));
+        Game.Click(Slots + "0", 0.5f);
+        Assert.False(Game.Active("BuZhen_Panel/TiHuan"));
+        Assert.False(Game.Active("WuJiangData_Panel"));
+        Assert.Equal(new[] { 3, 2, -1, -1, -1, -1 }, Singleton<War_Data>.Instance.ShangZhenIndex);
+        Assert.Equal("孫權", Game.Text(Slots + "0/IconAll/Icon/NameBg/Name"));
+        Assert.Equal(1, Game.Server.State.Generals[3].Position);
+        Assert.Equal(0, Game.Server.State.Generals[1].Position);
+        Game.NoErrors();
+    }
+
+    [Fact]
+    public void LockedBooksStagesAndSlotsAndAnEmptyLineUpAreRefused()
+    {
+        SignIn(s => s.Generals[1].Position = 0);
+        int physical = Game.Server.State.Physical;
+        // Level 1: no book is open.
+        Game.Click("Main_Panel/LieZhuan", 0.5f);
+        Game.Click(Books + "Book1", 0.5f);
+        Tip("該列傳尚未解鎖");
+        Assert.False(Game.Active("LieZhuan_Panel/NewPageView"));
+
+        Game.Server.State.Level = 3;
+        Game.Click("LieZhuan_Panel/Back", 0.5f);
+        Game.Click("Main_Panel/LieZhuan", 0.5f);
+        Game.Click(Books + "Book1", 0.5f);
+        Centre(1);
+        Game.Click("LieZhuan_Panel/NewPageView/TiaoZhan", 0.5f);
+        Tip("該列傳未解鎖");
+        Centre(0);
+        Game.Click("LieZhuan_Panel/NewPageView/TiaoZhan", 0.5f);
+        Tip("當前上陣武將數為0");
+        Assert.Equal(physical, Game.Server.State.Physical);
+        Assert.Null(Singleton<War_Data>.Instance.liezhuanLogId);
+
+        // The line-up from the biography screen: a locked slot and an empty one.
+        Game.Click("LieZhuan_Panel/BuZhen", 0.5f);
+        Game.Click(Slots + "2");
+        Tip("該上陣位置未解鎖");
+        Game.Click(Slots + "0");
+        Tip("請在上陣欄選擇上陣的武將");
+        Assert.False(Game.Active("WuJiangData_Panel"));
+        Game.NoErrors();
+    }
+}
