@@ -9,7 +9,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Runs the player loop in real time and takes typed commands on standard input, one a line:
-/// click PATH, type PATH TEXT, wait SECONDS, show, quit. PATH is an object path under the UI root.
+/// click PATH, type PATH TEXT (an input field's text, or a dropdown's option number), wait SECONDS,
+/// show, quit. PATH is an object path under the UI root.
 /// </summary>
 public static class Program
 {
@@ -81,10 +82,13 @@ public static class Program
                 else if (Find(parts[1]) is GameObject field)
                 {
                     var input = field.GetComponent<InputField>();
-                    if (input == null)
-                        Console.WriteLine("not an input field: " + parts[1]);
-                    else
+                    var dropdown = field.GetComponent<Dropdown>();
+                    if (input != null)
                         input.text = parts.Length > 2 ? parts[2] : "";
+                    else if (dropdown != null && parts.Length > 2 && int.TryParse(parts[2], out int option))
+                        dropdown.value = option;
+                    else
+                        Console.WriteLine("not an input field or dropdown (option number): " + parts[1]);
                 }
                 break;
             default:
@@ -128,6 +132,9 @@ public static class Program
         var input = t.GetComponent<InputField>();
         if (input != null)
             sb.Append(" <").Append(input.text).Append('>');
+        var dropdown = t.GetComponent<Dropdown>();
+        if (dropdown != null)
+            sb.Append(" <").Append(dropdown.value).Append('>');
         sb.AppendLine();
         for (int i = 0; i < t.childCount; i++)
             Describe(t.GetChild(i), depth + 1, sb);

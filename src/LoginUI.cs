@@ -39,6 +39,7 @@ public class LoginUI : BaseUI
             JsonData attr = data["data"]["attrInfo"];
             Jump.Tool.CommonUtil.UserCode = baseInfo["code"].ToString();
             Global_Data.Instance.Name = baseInfo["name"].ToString();
+            Global_Data.Instance.isModifyName = Jump.Tool.CommonUtil.hasKey(baseInfo, "isModifyName") && baseInfo["isModifyName"].ToString() == "1";
             Global_Data.Instance.Icon = Jump.Tool.CommonUtil.hasKey(baseInfo, "icon") ? baseInfo["icon"].ToString() : "0";
             Global_Data.Instance.myMoney = int.Parse(attr["money"].ToString());
             for (int i = 0; i < 5; i++)

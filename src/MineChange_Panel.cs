@@ -1,7 +1,5 @@
 using DG.Tweening;
-using Jump.ConfigData;
 using Jump.Service;
-using Jump.Timer;
 using Jump.Tool;
 using LitJson;
 using System.Collections.Generic;
