@@ -8,7 +8,6 @@ using UnityEngine.UI;
 
 using LitJson;
 using DG.Tweening;
-using UIEffect;
 using Jump.Tool;
 using Jump.Service;
 

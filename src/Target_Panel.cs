@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using DG.Tweening;
-using Jump.Config.Refrence;
 using Jump.Service;
 using Jump.Tool;
 using LitJson;

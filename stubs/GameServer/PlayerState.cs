@@ -137,6 +137,7 @@ namespace GameServer
         public HashSet<string> TakenRewards = new HashSet<string>();
 
         public DateTime Day, WeekStart;
+        public TimeSpan ClockShift;                 // moves the calendar (tests pick a weekday)
         public int[] TaskCount = new int[7];
         public bool[] TaskClaimed = new bool[7];
         public string[] SigninDays = new string[7];
@@ -170,7 +171,7 @@ namespace GameServer
                 Physical = (int)Math.Min(PhysicalMax, Physical + n);
                 PhysicalTime += n * StaminaSeconds;
             }
-            DateTime today = DateTime.Now.Date;
+            DateTime today = Clock().Date;
             if (Day != today)
             {
                 Day = today;
@@ -188,7 +189,9 @@ namespace GameServer
         }
 
         /// <summary>Today as a sign-in day: Monday 1 .. Sunday 7.</summary>
-        public static int TodayIndex() { return ((int)DateTime.Now.DayOfWeek + 6) % 7 + 1; }
+        public int TodayIndex() { return ((int)Clock().DayOfWeek + 6) % 7 + 1; }
+
+        public DateTime Clock() { return DateTime.Now + ClockShift; }
 
         public string DayLogId() { return Day.ToString("yyyyMMdd"); }
         public string WeekLogId() { return WeekStart.ToString("yyyyMMdd"); }
@@ -262,8 +265,10 @@ namespace GameServer
                     funcs.Add(Json.D("funcId", 4));
                     funcs.Add(Json.D("funcId", 5));
                 }
-                if (l >= 3 && l <= 6) funcs.Add(Json.D("funcId", 1, "funcVar1", l.ToString()));
+                // The biography first: the level-3 guide points at the first feature button.
                 if (l >= 3 && l <= 10) funcs.Add(Json.D("funcId", 7, "funcVar1", (l - 2).ToString()));
+                if (l >= 3 && l <= 6) funcs.Add(Json.D("funcId", 1, "funcVar1", l.ToString()));
+                if (l == 4) funcs.Add(Json.D("funcId", 8));
             }
             Give(drops);
             int add = 10 * (Level - src);

@@ -150,8 +150,8 @@ namespace GameServer
             int id = Json.Int(p, "id");
             if (id < 1 || id > 7) throw new GameFail("unknown day");
             if (s.SigninDays[id - 1] != "") throw new GameFail("already signed in");
-            if (id > PlayerState.TodayIndex()) throw new GameFail("day not reached");
-            s.SigninDays[id - 1] = DateTime.Now.ToString("yyyy-MM-dd");
+            if (id > s.TodayIndex()) throw new GameFail("day not reached");
+            s.SigninDays[id - 1] = s.Clock().ToString("yyyy-MM-dd");
             s.Progress(7);
             return Json.D("dropList", s.Give(PlayerState.ParseDrops(PlayerState.SigninDrops[id - 1])));
         }

@@ -34,9 +34,14 @@ namespace Jump.Tool
             return data != null && data.IsObject && data.ContainsKey(key) && data[key] != null;
         }
 
+        /// <summary>
+        /// Added to the clock (tests pick a weekday).
+        /// </summary>
+        public static TimeSpan ClockShift = TimeSpan.Zero;
+
         public static DateTime GetDTime()
         {
-            return DateTime.Now;
+            return DateTime.Now + ClockShift;
         }
 
         /// <summary>
