@@ -19,4 +19,5 @@ public enum AnimationType
     Buff_MapEffect_3,
     Buff_MapEffect_5,
     Buff_Value_13,
+    DestryChess,
 }

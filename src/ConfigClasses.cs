@@ -9,6 +9,9 @@ public class ChessConfig : ConfigData
     public string Color;     // "#rrggbb"
     public string Value;     // value buffs, "N:params|N:params"
     public string Describe2; // "title|info"
+    public string Type;      // type buff: "0", "2".."5" (TypeBuffFactory), "1" none
+    public float Attack;
+    public float Hp;
 }
 
 public class HeroConfig : ConfigData
@@ -113,8 +116,8 @@ public class OutputConfig : ConfigData
 }
 
 /// <summary>
-/// One story level. Map, Chess, Step, ThreeStar and Talk describe the board and are read by the
-/// battle screen.
+/// One story level. Map_Type, Map, Chess, MapBuff, Step, ThreeStar, Talk and FinishTalk describe
+/// the board and are read by the battle screen (War_Panel.3.cs gives their formats).
 /// </summary>
 public class SectionConfig : ConfigData
 {
@@ -125,11 +128,14 @@ public class SectionConfig : ConfigData
     public string Name;
     public string ConditionFinish;
     public string StoryCondition;
+    public int Map_Type;
     public string Map;
     public string Chess;
+    public string MapBuff;
     public int Step;
     public string ThreeStar;
     public string Talk;
+    public string FinishTalk;
 }
 
 /// <summary>

@@ -25,10 +25,12 @@ public enum GameType
     STORY_PLAY,
     PK_PLAY,
     LIEZHUAN_PLAY,
+    STORY = STORY_PLAY, Story = STORY_PLAY,
 }
 public enum JiNengState
 {
     Select,
     Launch,
-    SelectOver
+    SelectOver,
+    Wait = Select, None = Select, Noraml = Select, Choose = Select, NoLaunch = Select, WaitUseJiNeng = Select
 }

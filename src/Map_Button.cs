@@ -927,7 +927,7 @@ public class Map_Button : MonoBehaviour, IPointerClickHandler, IEventSystemHandl
 
 	/// <summary>
 	/// Refreshes piece, global and cell buffs and the challenge text after a jump attempt.
-	/// isCanJump goes only to the piece buffs; global buffs always get true.
+	/// isCanJump goes to the piece buffs; global buffs always get true; cell buffs run only on a jump made.
 	/// </summary>
 	private void UpDateLastBuff(bool isCanJump = true)
 	{
@@ -952,7 +952,7 @@ public class Map_Button : MonoBehaviour, IPointerClickHandler, IEventSystemHandl
 			k++;
 		}
 		int l = 0;
-		while (l < this.BuffList.Count)
+		while (isCanJump && l < this.BuffList.Count)
 		{
 			this.BuffList[l].InChess();
 			l++;

@@ -12,7 +12,7 @@ public partial class War_Panel : UIFrameWork.BaseUI                    //  关�
     /// turn. The map stays locked from the start until the queue has been played and cleared, so
     /// input cannot add entries while it is being walked.
     /// </summary>
-    IEnumerator ShowAni()
+    public IEnumerator ShowAni()
     {
         ///战斗动作开始
         Singleton<War_Data>.Instance.MapLock = true;
