@@ -21,6 +21,13 @@ public class HeroConfig : ConfigData
     public string icon;
     public int camp;
     public int Head;         // player level that unlocks this head portrait
+    public float baseAttack; // biography battle stats
+    public float baseHp;
+    public float criticalStrikeRate;
+    public float antiStrikeRate;
+    public float continuityHurt;
+    public float criticalHurtRate;
+    public string skillIds;  // JiNengConfig Id of the general's skill
 }
 
 /// <summary>
@@ -65,6 +72,8 @@ public class LieZhuanConfig : ConfigData
     public int Level;
     public int Difficulty;
     public string Spend;
+    public string Hero;      // tiles of the line-up generals in order, "tile|tile|..."
+    public string Enemy;     // the robot's pieces, "tile:LieZhuanSoldierConfig Id|..."
 }
 
 public class LieZhuanIconConfig : ConfigData
@@ -87,6 +96,8 @@ public class LieZhuanSoldierConfig : ConfigData
     public float continuityHurt;
     public float criticalHurtRate;
     public string skillIds;
+    public int isSoldier;    // 1 soldier, 0 general (a general needs a skill 1..25)
+    public int camp;         // 1..4
 }
 
 namespace buff

@@ -125,11 +125,13 @@ public partial class War_Panel
         Newbie.GetComponent<Button>().onClick.AddListener(() => onNewBie(true));
 
         EventCenter.AddListener<SectionConfig, bool>(eEventType.GAME_INFO, OnGameInfo);
+        AwakePK();
     }
 
     void OnDestroy()
     {
         EventCenter.RemoveListener<SectionConfig, bool>(eEventType.GAME_INFO, OnGameInfo);
+        EventCenter.RemoveListener<LieZhuanConfig, int>(eEventType.LIEZHUANGAME_INFO, OnLieZhuanInfo);
     }
 
     T Get<T>(string name) where T : Component
@@ -142,6 +144,7 @@ public partial class War_Panel
         War_Data wd = Singleton<War_Data>.Instance;
         wd.LevelGameTime += Time.deltaTime;
         BuNum.text = Mathf.Max(0, wd.NowStep).ToString();
+        PowerText.text = "行動力 " + Mathf.Max(0, wd.Now_Player == null ? 0 : wd.Now_Player.Power);
     }
 
     /// <summary>
@@ -151,27 +154,8 @@ public partial class War_Panel
     void OnGameInfo(SectionConfig sc, bool isNext)
     {
         War_Data wd = Singleton<War_Data>.Instance;
-        wd.WP = this;
-        StopAllCoroutines();
-        for (int i = 1; i < MayUI.childCount; i++)
-            Destroy(MayUI.GetChild(i).gameObject);
-        for (int i = 0; i < AllChess.transform.childCount; i++)
-            Destroy(AllChess.transform.GetChild(i).gameObject);
-        wd.Map_ButtonList.Clear();
-        wd.ChessList.Clear();
-        wd.AnimationDataList.Clear();
-        wd.ConditionList.Clear();
-        wd.StoryConditionList.Clear();
-        wd.GlobalBuff.Clear();
-        wd.KillerDictionary.Clear();
-        wd.MoveDictionary.Clear();
-        wd.QiXiMapButton = null;
-        wd.MapLock = false;
-        wd.MaxDoubleJump = 0;
-        wd.MaxDoubleJumpAttack = 0;
-        wd.LevelGameTime = 0;
-        wd.endStatus = "";
-        wd.solveProcess = "";
+        ResetBattle();
+        SetPKMode(false);
 
         wd.gameType = GameType.STORY_PLAY;
         wd.Now_Section_Data = sc;
@@ -184,40 +168,7 @@ public partial class War_Panel
         wd.NowStepMax = sc.Step;
         string[] stars = sc.ThreeStar.Split('|');
         wd.ThreeStar = new int[] { int.Parse(stars[0]), int.Parse(stars[1]) };
-        UseSilkBagIndex = -1;
-        isSilking = false;
-
-        // The board: one tile per cell, linked to its neighbours; a cell of kind 3 is no tile.
-        wd.Map_Type = sc.Map_Type;
-        int width = sc.Map_Type == 2 ? 9 : 7;
-        string map = (sc.Map ?? "").Replace(".", "");
-        int[] cells = new int[width * width];
-        for (int i = 0; i < cells.Length && i < map.Length; i++)
-            cells[i] = map[i] - '0';
-        wd.Map_Data_ByType[sc.Map_Type] = cells;
-        for (int i = 0; i < cells.Length; i++)
-        {
-            Transform t = Instantiate(Tile, MayUI);
-            t.name = (i + 1).ToString();
-            t.localPosition = new Vector3(i % width - (width - 1) / 2f, (width - 1) / 2f - i / width, 0);
-            t.gameObject.SetActive(cells[i] != 3);
-            Map_Button mb = t.GetComponent<Map_Button>();
-            mb.Id = cells[i] == 3 ? 0 : i + 1;
-            wd.Map_ButtonList.Add(mb);
-        }
-        for (int i = 0; i < cells.Length; i++)
-        {
-            Map_Button mb = wd.Map_ButtonList[i];
-            int x = i % width, y = i / width;
-            mb.UP = Cell(x, y - 1, width);
-            mb.Down = Cell(x, y + 1, width);
-            mb.Left = Cell(x - 1, y, width);
-            mb.Right = Cell(x + 1, y, width);
-            mb.LeftUP = Cell(x - 1, y - 1, width);
-            mb.RightUP = Cell(x + 1, y - 1, width);
-            mb.LeftDown = Cell(x - 1, y + 1, width);
-            mb.RightDown = Cell(x + 1, y + 1, width);
-        }
+        BuildBoard(sc.Map_Type, sc.Map);
 
         foreach (string entry in Entries(sc.Chess))
         {
@@ -292,6 +243,71 @@ public partial class War_Panel
         else
         {
             isNewHand();
+        }
+    }
+
+    /// <summary>Clears the board, the pieces and the battle state of the last level.</summary>
+    void ResetBattle()
+    {
+        War_Data wd = Singleton<War_Data>.Instance;
+        wd.WP = this;
+        StopAllCoroutines();
+        for (int i = 1; i < MayUI.childCount; i++)
+            Destroy(MayUI.GetChild(i).gameObject);
+        for (int i = 0; i < AllChess.transform.childCount; i++)
+            Destroy(AllChess.transform.GetChild(i).gameObject);
+        wd.Map_ButtonList.Clear();
+        wd.ChessList.Clear();
+        wd.AnimationDataList.Clear();
+        wd.ConditionList.Clear();
+        wd.StoryConditionList.Clear();
+        wd.GlobalBuff.Clear();
+        wd.KillerDictionary.Clear();
+        wd.MoveDictionary.Clear();
+        wd.QiXiMapButton = null;
+        wd.MapLock = false;
+        wd.MaxDoubleJump = 0;
+        wd.MaxDoubleJumpAttack = 0;
+        wd.LevelGameTime = 0;
+        wd.endStatus = "";
+        wd.solveProcess = "";
+        UseSilkBagIndex = -1;
+        isSilking = false;
+    }
+
+    /// <summary>The board: one tile per cell, linked to its neighbours; a cell of kind 3 is no tile.</summary>
+    void BuildBoard(int mapType, string mapCells)
+    {
+        War_Data wd = Singleton<War_Data>.Instance;
+        wd.Map_Type = mapType;
+        int width = mapType == 2 ? 9 : 7;
+        string map = (mapCells ?? "").Replace(".", "");
+        int[] cells = new int[width * width];
+        for (int i = 0; i < cells.Length && i < map.Length; i++)
+            cells[i] = map[i] - '0';
+        wd.Map_Data_ByType[mapType] = cells;
+        for (int i = 0; i < cells.Length; i++)
+        {
+            Transform t = Instantiate(Tile, MayUI);
+            t.name = (i + 1).ToString();
+            t.localPosition = new Vector3(i % width - (width - 1) / 2f, (width - 1) / 2f - i / width, 0);
+            t.gameObject.SetActive(cells[i] != 3);
+            Map_Button mb = t.GetComponent<Map_Button>();
+            mb.Id = cells[i] == 3 ? 0 : i + 1;
+            wd.Map_ButtonList.Add(mb);
+        }
+        for (int i = 0; i < cells.Length; i++)
+        {
+            Map_Button mb = wd.Map_ButtonList[i];
+            int x = i % width, y = i / width;
+            mb.UP = Cell(x, y - 1, width);
+            mb.Down = Cell(x, y + 1, width);
+            mb.Left = Cell(x - 1, y, width);
+            mb.Right = Cell(x + 1, y, width);
+            mb.LeftUP = Cell(x - 1, y - 1, width);
+            mb.RightUP = Cell(x + 1, y - 1, width);
+            mb.LeftDown = Cell(x - 1, y + 1, width);
+            mb.RightDown = Cell(x + 1, y + 1, width);
         }
     }
 

@@ -98,15 +98,15 @@ namespace GameServer
         /// <summary>Soldiers the player owns (fields as SoldierData names them).</summary>
         public static readonly Dictionary<string, object>[] Soldiers =
         {
-            Soldier(1, "步兵", 1, 1, 100, 10, 500, 50),
-            Soldier(2, "弓兵", 2, 1, 120, 12, 400, 40),
-            Soldier(3, "騎兵", 3, 2, 150, 15, 600, 60),
+            Soldier(1, "步兵", 1, 1, 100, 10, 500, 50, "1002"),
+            Soldier(2, "弓兵", 2, 1, 120, 12, 400, 40, "1003"),
+            Soldier(3, "騎兵", 3, 2, 150, 15, 600, 60, "1001"),
         };
 
-        static Dictionary<string, object> Soldier(int id, string name, int camp, int quality, int atk, int addAtk, int hp, int addHp)
+        static Dictionary<string, object> Soldier(int id, string name, int camp, int quality, int atk, int addAtk, int hp, int addHp, string skillIds)
         {
             return Json.D("soldierId", id, "name", name, "icon", "soldier_" + id, "camp", camp, "quality", quality, "level", 1,
-                "skillIds", "", "baseAttack", atk, "addAttack", addAtk, "baseHp", hp, "addHp", addHp,
+                "skillIds", skillIds, "baseAttack", atk, "addAttack", addAtk, "baseHp", hp, "addHp", addHp,
                 "criticalStrikeRate", 0, "antiStrikeRate", 0, "continuityHurt", 0, "finalInjuryFree", 0, "criticalHurtRate", 0);
         }
 
