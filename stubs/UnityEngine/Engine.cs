@@ -402,11 +402,7 @@ namespace UnityEngine
         static void Out(object message) => Engine.LogHandler?.Invoke(message?.ToString() ?? "Null");
         public static void Log(object message) => Out(message);
         public static void Log(object message, Object context) => Out(message);
-        public static void LogWarning(object message) => Out(message);
-        public static void LogWarning(object message, Object context) => Out(message);
         public static void LogError(object message) => Out(message);
-        public static void LogError(object message, Object context) => Out(message);
         public static void LogException(Exception exception) => Out(exception);
-        public static void LogFormat(string format, params object[] args) => Out(string.Format(format, args));
     }
 }

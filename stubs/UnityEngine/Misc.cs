@@ -185,8 +185,6 @@ namespace UnityEngine
         public Shader shader { get; set; }
         public void SetVector(string name, Vector4 value) => props[name] = value;
         public Vector4 GetVector(string name) => props.TryGetValue(name, out var v) && v is Vector4 x ? x : Vector4.zero;
-        public void SetFloat(string name, float value) => props[name] = value;
-        public float GetFloat(string name) => props.TryGetValue(name, out var v) && v is float x ? x : 0;
     }
     public class TextAsset : Object
     {
@@ -205,8 +203,6 @@ namespace UnityEngine
             type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type) ? null : Resources.Placeholder(type, name);
         public bool Contains(string name) => true;
         public void Unload(bool unloadAllLoadedObjects) { }
-        public static AssetBundle LoadFromFile(string path) => File.Exists(path) ? new AssetBundle { _name = Path.GetFileName(path) } : null;
-        public static AssetBundleCreateRequest LoadFromFileAsync(string path) => new AssetBundleCreateRequest { assetBundle = LoadFromFile(path) };
     }
 
     // ---- application, settings, input ----
@@ -270,13 +266,10 @@ namespace UnityEngine
         }
         public static void SetString(string key, string value) => Set(key, 's', value ?? "");
         public static void SetInt(string key, int value) => Set(key, 'i', value.ToString(CultureInfo.InvariantCulture));
-        public static void SetFloat(string key, float value) => Set(key, 'f', value.ToString("R", CultureInfo.InvariantCulture));
         public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) => Get(key, 's', out var v) ? v : defaultValue;
         public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) => Get(key, 'i', out var v) ? int.Parse(v, CultureInfo.InvariantCulture) : defaultValue;
-        public static float GetFloat(string key) => GetFloat(key, 0);
-        public static float GetFloat(string key, float defaultValue) => Get(key, 'f', out var v) ? float.Parse(v, CultureInfo.InvariantCulture) : defaultValue;
         public static bool HasKey(string key) => Data.ContainsKey(key);
         public static void DeleteKey(string key) { if (Data.Remove(key)) Save(); }
         public static void DeleteAll() { Data.Clear(); Save(); }
@@ -377,7 +370,6 @@ namespace UnityEngine
     public class Canvas : Behaviour
     {
         public Camera worldCamera;
-        public RenderMode renderMode;
         public int sortingOrder;
         public bool overrideSorting;
     }
@@ -401,13 +393,9 @@ namespace UnityEngine
         A = 97, D = 100, S = 115, W = 119, Mouse0 = 323, Mouse1 = 324
     }
     public enum ForceMode2D { Force = 0, Impulse = 1 }
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class HeaderAttribute : Attribute
     {

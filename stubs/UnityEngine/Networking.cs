@@ -12,7 +12,6 @@ namespace UnityEngine.Networking
     public class UnityWebRequest : IDisposable
     {
         public const string kHttpVerbGET = "GET", kHttpVerbPOST = "POST", kHttpVerbPUT = "PUT", kHttpVerbDELETE = "DELETE";
-        public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
         static readonly HttpClient client = new HttpClient { Timeout = System.Threading.Timeout.InfiniteTimeSpan };
         readonly Dictionary<string, string> headers = new Dictionary<string, string>();
         Dictionary<string, string> responseHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
@@ -43,7 +42,6 @@ namespace UnityEngine.Networking
         public long responseCode { get; private set; }
         public float downloadProgress { get; private set; }
         public float uploadProgress => isDone ? 1 : 0;
-        public Result result => !isDone ? Result.InProgress : isNetworkError ? Result.ConnectionError : isHttpError ? Result.ProtocolError : Result.Success;
         public void SetRequestHeader(string name, string value) => headers[name] = value;
         public string GetResponseHeader(string name) => responseHeaders.TryGetValue(name, out var v) ? v : null;
         public Dictionary<string, string> GetResponseHeaders() => responseHeaders;

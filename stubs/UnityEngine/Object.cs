@@ -30,7 +30,6 @@ namespace UnityEngine
         public static void Destroy(Object obj) => Engine.QueueDestroy(obj, 0);
         public static void Destroy(Object obj, float t) => Engine.QueueDestroy(obj, t);
         public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
-        public static void DontDestroyOnLoad(Object target) { }
 
         public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null, false, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Clone(original, parent, false, null);
@@ -108,17 +107,6 @@ namespace UnityEngine
             foreach (var c in comps) if (type.IsInstanceOfType(c) && !c.destroyed) return c;
             return null;
         }
-        public T[] GetComponents<T>()
-        {
-            var l = new List<T>();
-            foreach (var c in comps) if (c is T t && !c.destroyed) l.Add(t);
-            return l.ToArray();
-        }
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            var a = GetComponentsInChildren<T>(includeInactive);
-            return a.Length > 0 ? a[0] : default;
-        }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var l = new List<T>();
@@ -130,15 +118,6 @@ namespace UnityEngine
             if (!inactive && !t.go.activeInHierarchy) return;
             foreach (var c in t.go.comps) if (c is T x && !c.destroyed) l.Add(x);
             foreach (var ch in t.children) Collect(ch, l, inactive);
-        }
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = tr; t is not null; t = t._parent)
-            {
-                var c = t.go.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default;
         }
     }
 
@@ -152,10 +131,7 @@ namespace UnityEngine
         public Transform transform => go?.transform;
         public T GetComponent<T>() => go.GetComponent<T>();
         public Component GetComponent(Type type) => go.GetComponent(type);
-        public T[] GetComponents<T>() => go.GetComponents<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
     }
 
     public class Behaviour : Component
@@ -188,15 +164,6 @@ namespace UnityEngine
             }
             Debug.LogError($"Coroutine '{methodName}' couldn't be started: no such method on {GetType().Name}");
             return null;
-        }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var c in Engine.coroutines) if (c.owner == (object)this && c.routine == routine) c.done = true;
-        }
-        public void StopCoroutine(string methodName)
-        {
-            foreach (var c in Engine.coroutines) if (c.owner == (object)this && c.method == methodName) c.done = true;
         }
         public void StopAllCoroutines() => Engine.StopCoroutinesOf(this);
         public static void print(object message) => Debug.Log(message);

@@ -126,7 +126,6 @@ namespace UnityEngine.UI
         string m_Text = "";
         public virtual string text { get => m_Text; set => m_Text = value ?? ""; }
         public int fontSize { get; set; } = 14;
-        public TextAnchor alignment { get; set; }
         public bool supportRichText { get; set; } = true;
         public virtual float preferredWidth => m_Text.Length * fontSize;
         public virtual float preferredHeight => fontSize;
@@ -180,7 +179,6 @@ namespace UnityEngine.UI
             get => m_IsOn;
             set { if (m_IsOn == value) return; m_IsOn = value; onValueChanged.Invoke(value); }
         }
-        public void SetIsOnWithoutNotify(bool value) => m_IsOn = value;
         public virtual void OnPointerClick(PointerEventData eventData)
         {
             if (IsActive() && IsInteractable()) isOn = !isOn;
@@ -210,7 +208,6 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(value);
             }
         }
-        public void SetTextWithoutNotify(string value) { m_Text = value ?? ""; if (textComponent != null) textComponent.text = m_Text; }
         public Graphic placeholder
         {
             get => m_Placeholder ??= transform?.Find("Placeholder")?.GetComponent<Graphic>();
@@ -249,7 +246,6 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(value);
             }
         }
-        public void SetValueWithoutNotify(int input) => m_Value = Clamp(input);
         // Views hold no options, so with none the value is taken as given.
         int Clamp(int v) => options.Count == 0 ? Math.Max(0, v) : Mathf.Clamp(v, 0, options.Count - 1);
         public void AddOptions(List<string> options) { foreach (var s in options) this.options.Add(new OptionData(s)); }
