@@ -1,5 +1,6 @@
 /// <summary>
-/// Server addresses; the first is the production server (TalkingdataManager tracks only there).
+/// Server addresses, from the GAME_SERVER_URL setting; TalkingdataManager tracks only while the
+/// client talks to the first.
 /// </summary>
 public static class Log
 {

@@ -172,8 +172,14 @@ public partial class War_Panel
         BuildBoard(0, "");
 
         string[] heroTiles = Entries(config.Hero);
-        for (int i = 0; i < wd.ShangZhenList.Count && i < heroTiles.Length; i++)
-            CreateGeneral(wd.ShangZhenList[i], TileById(heroTiles[i]), player);
+        // The generals take the stage's hero tiles in line-up slot order.
+        int placed = 0;
+        foreach (int heroId in wd.ShangZhenIndex)
+        {
+            HeroData hero = wd.ShangZhenList.Find(a => a.Id == heroId);
+            if (hero != null && placed < heroTiles.Length)
+                CreateGeneral(hero, TileById(heroTiles[placed++]), player);
+        }
         foreach (string entry in Entries(config.Enemy))
         {
             string[] data = entry.Split(':');

@@ -35,6 +35,8 @@ public class BiographyBattleTests
     static void Stage(string heroTiles, string enemy, params int[] heroes)
     {
         WD.ShangZhenList = heroes.Select(id => new HeroData { Id = id, camp = 1 }).ToList();
+        for (int i = 0; i < WD.ShangZhenIndex.Count; i++)
+            WD.ShangZhenIndex[i] = i < heroes.Length ? heroes[i] : 0;
         UIManager.instance.ShowUI("War_Panel");
         Game.Run(0.1f);
         EventCenter.Broadcast(eEventType.LIEZHUANGAME_INFO, new LieZhuanConfig

@@ -31,6 +31,9 @@ public static class Game
         }
         Jump.Const.Constant.base_url = server ? Server.Url : "http://127.0.0.1:" + GameServerHost.FreePort() + "/";
         Engine.Reset();
+        // The same world every run: the device language and the random sequence.
+        Environment.SetEnvironmentVariable("GAME_LANGUAGE", null);
+        UnityEngine.Random.InitState(1);
         ClearStatics();
         Logs.Clear();
         Engine.LogHandler = Logs.Add;

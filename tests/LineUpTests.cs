@@ -64,7 +64,7 @@ public class LineUpTests
         Assert.Equal(1002, war.liezhuanId);
         Assert.Equal(2, war.liezhuanLevel);
         Assert.Equal(1002, Game.Server.State.Logs[war.liezhuanLogId].LevelId);
-        Assert.True(Game.Active("War_Panel") || Game.Logs.Contains("UIManager: no view named War_Panel"));
+        Assert.True(Game.Active("War_Panel"));
     }
 
     [Fact]

@@ -116,6 +116,32 @@ namespace GameServer
             return (difficulty - 1) * 1000 + (section - 1) * 100 + level;
         }
 
+        /// <summary>Story levels' steps and star thresholds, from the level table (SectionConfig.csv).</summary>
+        static Dictionary<int, int[]> levelSteps;
+
+        /// <summary>Stars of a story win that used `used` steps: the steps left above the table's
+        /// second threshold give 3, above the first 2, else 1 (as the result screen counts them).</summary>
+        public static int Stars(int levelId, int used)
+        {
+            if (levelSteps == null)
+            {
+                levelSteps = new Dictionary<int, int[]>();
+                string[] lines = System.IO.File.ReadAllLines(System.IO.Path.Combine(AppContext.BaseDirectory, "StreamingAssets", "SectionConfig.csv"));
+                List<string> head = lines[0].Split(',').ToList();
+                int id = head.IndexOf("Id"), step = head.IndexOf("Step"), star = head.IndexOf("ThreeStar");
+                foreach (string line in lines.Skip(1).Where(l => l.Length > 0))
+                {
+                    string[] c = line.Split(',');
+                    string[] t = c[star].Split('|');
+                    levelSteps[int.Parse(c[id])] = new[] { int.Parse(c[step]), int.Parse(t[0]), int.Parse(t[1]) };
+                }
+            }
+            if (!levelSteps.TryGetValue(levelId, out int[] l))
+                return 1;
+            int left = l[0] - used;
+            return left > l[2] ? 3 : left > l[1] ? 2 : 1;
+        }
+
         public static int MaxExp(int level) { return 100 * level; }
         public static int MaxPhysical(int level) { return 95 + 5 * level; }
 

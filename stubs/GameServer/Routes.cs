@@ -248,7 +248,7 @@ namespace GameServer
             }
             bool story = Json.Has(p, "storyCondition");
             Dictionary<int, int> scores = Scores(log.Type);
-            int score = story ? 3 : 1;
+            int score = log.Type == 1 ? PlayerState.Stars(log.LevelId, Json.Has(p, "step") ? Json.Int(p, "step") : 0) : 1;
             scores[log.LevelId] = Math.Max(score, scores.TryGetValue(log.LevelId, out int old) ? old : 0);
             if (log.Type == 1) s.LastLevelId = Math.Max(s.LastLevelId, log.LevelId);
             s.Progress(log.Type == 1 ? 1 : 3);

@@ -6,10 +6,7 @@ namespace Coffee.UIEffects
     public enum EffectMode
     {
         None,
-        Grayscale,
-        Sepia,
-        Nega,
-        Pixel
+        Grayscale
     }
 
     public class UIEffect : MonoBehaviour

@@ -18,7 +18,6 @@ namespace UnityEngine
         public static string ResourcesPath = Setting("GAME_RESOURCES", "Resources");
         public static string StreamingAssetsPath = Setting("GAME_STREAMING_ASSETS", "StreamingAssets");
         public static string PersistentDataPath = Setting("GAME_DATA", "PersistentData");
-        public static IEnumerable<GameObject> SceneRoots => roots.ToArray();
 
         internal static readonly List<GameObject> roots = new List<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
@@ -83,7 +82,7 @@ namespace UnityEngine
             {
                 var handlers = t.go.comps.FindAll(c => c is IPointerDownHandler || c is IPointerUpHandler || c is IPointerClickHandler);
                 if (handlers.Count == 0) continue;
-                var data = new PointerEventData(EventSystem.current) { position = t.position };
+                var data = new PointerEventData { position = t.position };
                 bool Live(Component c) => !c.destroyed && c.go.activeInHierarchy && (c is not Behaviour b || b.enabled);
                 foreach (var c in handlers) if (c is IPointerDownHandler h && Live(c)) Guard(() => h.OnPointerDown(data));
                 foreach (var c in handlers) if (c is IPointerUpHandler h && Live(c)) Guard(() => h.OnPointerUp(data));
@@ -279,7 +278,7 @@ namespace UnityEngine
         }
 
         // ---- instantiate ----
-        internal static Object Clone(Object original, Transform parent, bool worldStays, Vector3? position)
+        internal static Object Clone(Object original, Transform parent)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             if (parent is not null && parent.destroyed) parent = null;
@@ -298,8 +297,7 @@ namespace UnityEngine
             foreach (var (a, b) in pairs) CopyFields(a, b, map);
             var tr = root.transform;
             tr.Attach(parent);
-            if (parent is null || worldStays) { tr.position = src.transform.position; tr.eulerAngles = src.transform.eulerAngles; }
-            if (position.HasValue) tr.position = position.Value;
+            if (parent is null) { tr.position = src.transform.position; tr.eulerAngles = src.transform.eulerAngles; }
             foreach (var (_, b) in pairs) if (b is MonoBehaviour mb) behaviours.Add(mb);
             if (root.activeInHierarchy) RefreshTree(root);
             return map[original];
@@ -311,7 +309,7 @@ namespace UnityEngine
             RectTransform st = (RectTransform)src.transform, dt = (RectTransform)dst.transform;
             map[st] = dt;
             dt.lpos = st.lpos; dt.leuler = st.leuler; dt.lscale = st.lscale;
-            dt.sizeDelta = st.sizeDelta; dt.anchorMin = st.anchorMin; dt.anchorMax = st.anchorMax; dt.pivot = st.pivot;
+            dt.sizeDelta = st.sizeDelta; dt.pivot = st.pivot;
             foreach (var c in src.comps)
             {
                 if (c is Transform || c.destroyed) continue;
@@ -389,20 +387,13 @@ namespace UnityEngine
 
     public static class Time
     {
-        static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
         public static float deltaTime => Engine.FrameTime;
-        public static float unscaledDeltaTime => Engine.FrameTime;
-        public static float time => (float)Engine.time;
-        public static int frameCount => Engine.frameCount;
-        public static float realtimeSinceStartup => (float)clock.Elapsed.TotalSeconds;
     }
 
     public static class Debug
     {
         static void Out(object message) => Engine.LogHandler?.Invoke(message?.ToString() ?? "Null");
         public static void Log(object message) => Out(message);
-        public static void Log(object message, Object context) => Out(message);
         public static void LogError(object message) => Out(message);
-        public static void LogException(Exception exception) => Out(exception);
     }
 }

@@ -35,8 +35,6 @@ namespace UnityEngine
             return o;
         }
         public static ResourceRequest LoadAsync(string path) => new ResourceRequest { asset = Load(path) };
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object => new ResourceRequest { asset = Load<T>(path) };
-        public static void UnloadUnusedAssets() { }
 
         internal static Object Placeholder(Type type, string name)
         {
@@ -137,35 +135,16 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; } = true;
-        public float progress { get; internal set; } = 1;
-        public bool allowSceneActivation { get; set; } = true;
     }
     public class ResourceRequest : AsyncOperation
     {
         public Object asset { get; internal set; }
     }
-    public class AssetBundleCreateRequest : AsyncOperation
-    {
-        public AssetBundle assetBundle { get; internal set; }
-    }
+    public class AssetBundleCreateRequest : AsyncOperation { }
 
     // ---- blank assets ----
     public class Sprite : Object { internal Sprite() { } }
-    public class Texture : Object
-    {
-        public virtual int width { get; set; } = 1;
-        public virtual int height { get; set; } = 1;
-    }
-    public class Texture2D : Texture
-    {
-        internal Texture2D() { }
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
-    }
-    public class AudioClip : Object
-    {
-        internal AudioClip() { }
-        public float length => 0;
-    }
+    public class AudioClip : Object { internal AudioClip() { } }
     public class Shader : Object
     {
         internal Shader() { }
@@ -180,29 +159,23 @@ namespace UnityEngine
     {
         readonly Dictionary<string, object> props = new Dictionary<string, object>();
         internal Material() { }
-        public Material(Shader shader) { this.shader = shader; _name = shader?.name; }
-        public Material(Material source) { shader = source.shader; _name = source.name; props = new Dictionary<string, object>(source.props); }
-        public Shader shader { get; set; }
+        public Material(Shader shader) { _name = shader?.name; }
+        public Material(Material source) { _name = source.name; props = new Dictionary<string, object>(source.props); }
         public void SetVector(string name, Vector4 value) => props[name] = value;
-        public Vector4 GetVector(string name) => props.TryGetValue(name, out var v) && v is Vector4 x ? x : Vector4.zero;
     }
     public class TextAsset : Object
     {
         public TextAsset() : this("") { }
         public TextAsset(string text) { this.text = text; }
         public string text { get; }
-        public byte[] bytes => Encoding.UTF8.GetBytes(text);
         public override string ToString() => text;
     }
     public class AssetBundle : Object
     {
         internal AssetBundle() { }
         public T LoadAsset<T>(string name) where T : Object => (T)LoadAsset(name, typeof(T));
-        public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
         public Object LoadAsset(string name, Type type) =>
             type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type) ? null : Resources.Placeholder(type, name);
-        public bool Contains(string name) => true;
-        public void Unload(bool unloadAllLoadedObjects) { }
     }
 
     // ---- application, settings, input ----
@@ -210,16 +183,10 @@ namespace UnityEngine
     {
         public static string streamingAssetsPath => Engine.StreamingAssetsPath;
         public static string persistentDataPath => Engine.PersistentDataPath;
-        public static string dataPath => AppContext.BaseDirectory;
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static SystemLanguage systemLanguage =>
             Enum.TryParse(Environment.GetEnvironmentVariable("GAME_LANGUAGE"), true, out SystemLanguage l) ? l : SystemLanguage.English;
-        public static bool isPlaying => true;
-        public static bool isEditor => false;
-        public static string version => "1.0";
-        public static int targetFrameRate { get; set; } = -1;
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
-        public static void Quit() => Debug.Log("Application.Quit");
     }
 
     // Values kept in <PersistentDataPath>/PlayerPrefs.txt ("key<TAB>type<TAB>value" lines), rewritten on every change.
@@ -270,9 +237,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue) => Get(key, 's', out var v) ? v : defaultValue;
         public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) => Get(key, 'i', out var v) ? int.Parse(v, CultureInfo.InvariantCulture) : defaultValue;
-        public static bool HasKey(string key) => Data.ContainsKey(key);
-        public static void DeleteKey(string key) { if (Data.Remove(key)) Save(); }
-        public static void DeleteAll() { Data.Clear(); Save(); }
         public static void Save()
         {
             var d = Data;
@@ -284,13 +248,9 @@ namespace UnityEngine
     public static class Input
     {
         public static bool GetKeyDown(KeyCode key) => false;
-        public static bool GetKey(KeyCode key) => false;
-        public static bool GetKeyUp(KeyCode key) => false;
         public static bool GetMouseButtonDown(int button) => false;
         public static bool GetMouseButtonUp(int button) => false;
-        public static bool GetMouseButton(int button) => false;
         public static Vector3 mousePosition => Vector3.zero;
-        public static int touchCount => 0;
     }
 
     // Rects are centred on their transform's world position; no camera maths.
@@ -301,7 +261,6 @@ namespace UnityEngine
             localPoint = screenPoint - (Vector2)rect.position;
             return true;
         }
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint) => RectangleContainsScreenPoint(rect, screenPoint, null);
         public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
         {
             var r = rect.rect;
@@ -326,60 +285,35 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1, pitch = 1;
-        public bool loop, mute, playOnAwake = true;
+        public bool loop;
         public bool isPlaying { get; private set; }
         // Stand-in record: the name of the last clip played (Play or PlayOneShot), and all of them in order.
         public string LastPlayed;
         public readonly List<string> Played = new List<string>();
         void Record(AudioClip c) { if (c == null) return; LastPlayed = c.name; Played.Add(c.name); }
         public void Play() { if (clip == null) return; isPlaying = true; Record(clip); }
-        public void Play(ulong delay) => Play();
-        public void PlayDelayed(float delay) => Play();
         public void PlayOneShot(AudioClip clip) => Record(clip);
-        public void PlayOneShot(AudioClip clip, float volumeScale) => Record(clip);
         public void Stop() => isPlaying = false;
-        public void Pause() => isPlaying = false;
-        public void UnPause() => isPlaying = clip != null;
     }
     public class Animation : Behaviour
     {
-        public bool isPlaying => false;
         public bool Play() => true;
-        public bool Play(string animation) => true;
-        public void Stop() { }
     }
-    public class Light : Behaviour
-    {
-        public float intensity = 1, range = 10;
-        public Color color = Color.white;
-    }
+    public class Light : Behaviour { }
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
-        public float gravityScale = 1, mass = 1;
-        public void AddForce(Vector2 force) => AddForce(force, ForceMode2D.Force);
-        public void AddForce(Vector2 force, ForceMode2D mode) { if (mode == ForceMode2D.Impulse) velocity += force / mass; }
-        public void AddRelativeForce(Vector2 relativeForce) => AddForce(relativeForce);
+        public void AddForce(Vector2 force, ForceMode2D mode) { if (mode == ForceMode2D.Impulse) velocity += force; }
         public void AddRelativeForce(Vector2 relativeForce, ForceMode2D mode) => AddForce(relativeForce, mode);
     }
-    public class Camera : Behaviour
-    {
-        public static Camera main => null;
-    }
+    public class Camera : Behaviour { }
     public class Canvas : Behaviour
     {
         public Camera worldCamera;
-        public int sortingOrder;
-        public bool overrideSorting;
     }
 
     // ---- enums and attributes ----
-    public enum RuntimePlatform
-    {
-        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
-        LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17
-    }
+    public enum RuntimePlatform { WindowsPlayer = 2, WindowsEditor = 7, Android = 11, LinuxPlayer = 13 }
     public enum SystemLanguage
     {
         Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian,
@@ -387,12 +321,8 @@ namespace UnityEngine
         Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian,
         Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
     }
-    public enum KeyCode
-    {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        A = 97, D = 100, S = 115, W = 119, Mouse0 = 323, Mouse1 = 324
-    }
-    public enum ForceMode2D { Force = 0, Impulse = 1 }
+    public enum KeyCode { Escape = 27 }
+    public enum ForceMode2D { Impulse = 1 }
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class SerializeField : Attribute { }
@@ -405,10 +335,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        public Type m_Type0;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
     }
 }
 

@@ -11,23 +11,14 @@ namespace UnityEngine.Networking
 {
     public class UnityWebRequest : IDisposable
     {
-        public const string kHttpVerbGET = "GET", kHttpVerbPOST = "POST", kHttpVerbPUT = "PUT", kHttpVerbDELETE = "DELETE";
+        public const string kHttpVerbGET = "GET";
         static readonly HttpClient client = new HttpClient { Timeout = System.Threading.Timeout.InfiniteTimeSpan };
         readonly Dictionary<string, string> headers = new Dictionary<string, string>();
-        Dictionary<string, string> responseHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
-        public UnityWebRequest() { }
-        public UnityWebRequest(string url) { this.url = url; }
         public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
         public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
         {
             this.url = url; this.method = method; this.downloadHandler = downloadHandler; this.uploadHandler = uploadHandler;
-        }
-        public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
-        public static UnityWebRequest Post(string uri, string postData)
-        {
-            var up = new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData ?? "")) { contentType = "application/x-www-form-urlencoded" };
-            return new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), up);
         }
 
         public string url { get; set; }
@@ -41,10 +32,7 @@ namespace UnityEngine.Networking
         public string error { get; private set; }
         public long responseCode { get; private set; }
         public float downloadProgress { get; private set; }
-        public float uploadProgress => isDone ? 1 : 0;
         public void SetRequestHeader(string name, string value) => headers[name] = value;
-        public string GetResponseHeader(string name) => responseHeaders.TryGetValue(name, out var v) ? v : null;
-        public Dictionary<string, string> GetResponseHeaders() => responseHeaders;
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
@@ -54,7 +42,7 @@ namespace UnityEngine.Networking
                 catch (Exception e) { Fail(e is OperationCanceledException ? "Request timeout" : "Cannot connect to destination host"); }
                 isDone = true;
             }
-            return new UnityWebRequestAsyncOperation { webRequest = this };
+            return new UnityWebRequestAsyncOperation();
         }
         void Fail(string message) { isNetworkError = true; error = message; responseCode = 0; }
 
@@ -71,11 +59,7 @@ namespace UnityEngine.Networking
                 return;
             }
             using var req = new HttpRequestMessage(new HttpMethod(method), uri);
-            if (uploadHandler != null)
-            {
-                req.Content = new ByteArrayContent(uploadHandler.data ?? new byte[0]);
-                if (uploadHandler.contentType != null) req.Content.Headers.TryAddWithoutValidation("Content-Type", uploadHandler.contentType);
-            }
+            if (uploadHandler != null) req.Content = new ByteArrayContent(uploadHandler.data ?? new byte[0]);
             foreach (var h in headers)
                 if (!req.Headers.TryAddWithoutValidation(h.Key, h.Value) && req.Content != null)
                 {
@@ -86,34 +70,25 @@ namespace UnityEngine.Networking
             using var resp = client.SendAsync(req, cts.Token).GetAwaiter().GetResult();
             byte[] body = resp.Content.ReadAsByteArrayAsync(cts.Token).GetAwaiter().GetResult();
             responseCode = (long)resp.StatusCode;
-            foreach (var h in resp.Headers) responseHeaders[h.Key] = string.Join(", ", h.Value);
-            foreach (var h in resp.Content.Headers) responseHeaders[h.Key] = string.Join(", ", h.Value);
             downloadHandler?.Receive(body, url);
             downloadProgress = 1;
             if (responseCode >= 400) { isHttpError = true; error = $"HTTP/1.1 {responseCode} {resp.ReasonPhrase}"; }
         }
 
-        public void Abort() { }
         public void Dispose() { }
     }
 
-    public class UnityWebRequestAsyncOperation : AsyncOperation
-    {
-        public UnityWebRequest webRequest { get; internal set; }
-    }
+    public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
     public static class UnityWebRequestAssetBundle
     {
         public static UnityWebRequest GetAssetBundle(string uri) =>
             new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerAssetBundle(uri, 0), null);
-        public static UnityWebRequest GetAssetBundle(string uri, uint crc) => GetAssetBundle(uri);
-        public static UnityWebRequest GetAssetBundle(string uri, uint version, uint crc) => GetAssetBundle(uri);
     }
 
     public abstract class UploadHandler : IDisposable
     {
         public byte[] data { get; protected set; }
-        public string contentType { get; set; }
         public void Dispose() { }
     }
     public sealed class UploadHandlerRaw : UploadHandler
@@ -125,7 +100,6 @@ namespace UnityEngine.Networking
     {
         public byte[] data { get; private set; }
         public string text => data == null ? null : Encoding.UTF8.GetString(data);
-        public bool isDone => data != null;
         internal virtual void Receive(byte[] bytes, string source) => data = bytes;
         public void Dispose() { }
     }

@@ -16,7 +16,6 @@ namespace UnityEngine
             get => this is Component c && c.go is not null ? c.go._name : _name;
             set { if (this is Component c && c.go is not null) c.go._name = value; else _name = value; }
         }
-        public int GetInstanceID() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
         public override string ToString() => $"{name} ({GetType().FullName})";
         public override int GetHashCode() => base.GetHashCode();
         public override bool Equals(object other) => other is null ? destroyed : other is Object o && this == o;
@@ -31,15 +30,8 @@ namespace UnityEngine
         public static void Destroy(Object obj, float t) => Engine.QueueDestroy(obj, t);
         public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null, false, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Clone(original, parent, false, null);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Engine.Clone(original, parent, worldPositionStays, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Engine.Clone(original, null, false, position);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Engine.Clone(original, parent, false, position);
-        public static Object Instantiate(Object original) => Engine.Clone(original, null, false, null);
-        public static Object Instantiate(Object original, Transform parent) => Engine.Clone(original, parent, false, null);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Engine.Clone(original, parent, instantiateInWorldSpace, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Engine.Clone(original, null, false, position);
+        public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Clone(original, parent);
 
         internal Object ShallowCopy() => (Object)MemberwiseClone();
     }
@@ -53,10 +45,6 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object", false, true) { }
         public GameObject(string name) : this(name, false, true) { }
-        public GameObject(string name, params Type[] components) : this(name, false, true)
-        {
-            foreach (var t in components) AddComponent(t);
-        }
         internal GameObject(string name, bool asset, bool register)
         {
             _name = name;
@@ -85,8 +73,7 @@ namespace UnityEngine
             if (type == null || !typeof(Component).IsAssignableFrom(type)) throw new ArgumentException("AddComponent: not a component type: " + type);
             if (type.IsAssignableFrom(typeof(RectTransform))) return tr;
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var rt in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (rt != null && GetComponent(rt) == null) AddComponent(rt);
+                if (req.m_Type0 != null && GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             var c = Engine.CreateRaw(this, type);
             comps.Add(c);
             if (c is MonoBehaviour mb && !isAsset)
@@ -130,8 +117,6 @@ namespace UnityEngine
         public GameObject gameObject => go;
         public Transform transform => go?.transform;
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
     }
 
     public class Behaviour : Component
@@ -166,7 +151,6 @@ namespace UnityEngine
             return null;
         }
         public void StopAllCoroutines() => Engine.StopCoroutinesOf(this);
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class Transform : Component, IEnumerable
@@ -176,7 +160,6 @@ namespace UnityEngine
         internal Vector3 lpos, leuler, lscale = Vector3.one;
 
         public Transform parent { get => _parent; set => SetParent(value, true); }
-        public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
         {
             if (p is not null && p.destroyed) p = null;
@@ -216,8 +199,6 @@ namespace UnityEngine
             set => leuler = _parent is null ? value : value - _parent.eulerAngles;
         }
         public Vector3 localEulerAngles { get => leuler; set => leuler = value; }
-        public Quaternion rotation { get => Quaternion.Euler(eulerAngles); set => eulerAngles = value.eulerAngles; }
-        public Quaternion localRotation { get => Quaternion.Euler(leuler); set => leuler = value.eulerAngles; }
 
         public int childCount => children.Count;
         public Transform GetChild(int index)
@@ -237,7 +218,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform root { get { var t = this; while (t._parent is not null) t = t._parent; return t; } }
         public bool IsChildOf(Transform p)
         {
             for (var t = this; t is not null; t = t._parent) if (ReferenceEquals(t, p)) return true;
@@ -261,7 +241,7 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public Vector2 sizeDelta = new Vector2(100, 100);
-        public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f), pivot = new Vector2(0.5f, 0.5f);
+        public Vector2 pivot = new Vector2(0.5f, 0.5f);
         public Vector2 anchoredPosition
         {
             get => new Vector2(lpos.x, lpos.y);

@@ -17,8 +17,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
-        public void RemoveAllListeners() => calls.Clear();
         public void Invoke()
         {
             foreach (var c in calls.ToArray()) Engine.Guard(() => c());
@@ -29,8 +27,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) => calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
-        public void RemoveAllListeners() => calls.Clear();
         public void Invoke(T0 arg0)
         {
             foreach (var c in calls.ToArray()) Engine.Guard(() => c(arg0));
@@ -57,28 +53,10 @@ namespace UnityEngine.EventSystems
         public virtual bool IsActive() => isActiveAndEnabled;
     }
 
-    public class EventSystem : UIBehaviour
+    public class PointerEventData
     {
-        public static EventSystem current { get; set; }
-    }
-
-    public abstract class AbstractEventData
-    {
-        public virtual bool used { get; private set; }
-        public virtual void Use() => used = true;
-    }
-    public class BaseEventData : AbstractEventData
-    {
-        public BaseEventData(EventSystem eventSystem) { }
-    }
-    public class PointerEventData : BaseEventData
-    {
-        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+        internal PointerEventData() { }
         public Vector2 position { get; set; }
-        public Vector2 pressPosition { get; set; }
-        public InputButton button { get; set; }
-        public GameObject pointerPress { get; set; }
     }
 }
 
@@ -94,30 +72,18 @@ namespace UnityEngine.UI
             get => m_Material ?? (defaultMaterial ??= new Material(Shader.Find("UI/Default")));
             set => m_Material = value;
         }
-        public bool raycastTarget { get; set; } = true;
         public RectTransform rectTransform => transform as RectTransform;
         public virtual void SetAllDirty() { }
-        public virtual void SetVerticesDirty() { }
-        public virtual void SetMaterialDirty() { }
         protected virtual void OnPopulateMesh(VertexHelper vh) => vh.Clear();
     }
 
-    public class MaskableGraphic : Graphic
-    {
-        public bool maskable { get; set; } = true;
-    }
+    public class MaskableGraphic : Graphic { }
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
         float m_FillAmount = 1;
         public Sprite sprite { get; set; }
-        public Sprite overrideSprite { get => sprite; set => sprite = value; }
         public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
-        public Type type { get; set; }
-        public FillMethod fillMethod { get; set; }
-        public bool preserveAspect { get; set; }
         public virtual void SetNativeSize() { }
     }
 
@@ -126,18 +92,15 @@ namespace UnityEngine.UI
         string m_Text = "";
         public virtual string text { get => m_Text; set => m_Text = value ?? ""; }
         public int fontSize { get; set; } = 14;
-        public bool supportRichText { get; set; } = true;
         public virtual float preferredWidth => m_Text.Length * fontSize;
-        public virtual float preferredHeight => fontSize;
     }
 
     public class RawImage : MaskableGraphic
     {
-        public Texture texture { get; set; }
         public Rect uvRect { get; set; } = new Rect(0, 0, 1, 1);
     }
 
-    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
+    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
     {
         Graphic m_TargetGraphic;
         public bool interactable { get; set; } = true;
@@ -154,8 +117,6 @@ namespace UnityEngine.UI
         public virtual bool IsInteractable() => interactable;
         public virtual void OnPointerDown(PointerEventData eventData) { }
         public virtual void OnPointerUp(PointerEventData eventData) { }
-        public virtual void OnPointerEnter(PointerEventData eventData) { }
-        public virtual void OnPointerExit(PointerEventData eventData) { }
     }
 
     public class Button : Selectable, IPointerClickHandler
@@ -188,20 +149,16 @@ namespace UnityEngine.UI
     public class InputField : Selectable, IPointerClickHandler
     {
         public class OnChangeEvent : UnityEvent<string> { }
-        public class SubmitEvent : UnityEvent<string> { }
         string m_Text = "";
         Graphic m_Placeholder;
         Text m_TextComponent;
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
-        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
-        public int characterLimit { get; set; }
         public string text
         {
             get => m_Text;
             set
             {
                 value ??= "";
-                if (characterLimit > 0 && value.Length > characterLimit) value = value.Substring(0, characterLimit);
                 if (m_Text == value) return;
                 m_Text = value;
                 if (textComponent != null) textComponent.text = value;
@@ -228,9 +185,7 @@ namespace UnityEngine.UI
         {
             public OptionData() { }
             public OptionData(string text) { this.text = text; }
-            public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
             public string text { get; set; }
-            public Sprite image { get; set; }
         }
         int m_Value;
         public List<OptionData> options { get; set; } = new List<OptionData>();
@@ -248,10 +203,6 @@ namespace UnityEngine.UI
         }
         // Views hold no options, so with none the value is taken as given.
         int Clamp(int v) => options.Count == 0 ? Math.Max(0, v) : Mathf.Clamp(v, 0, options.Count - 1);
-        public void AddOptions(List<string> options) { foreach (var s in options) this.options.Add(new OptionData(s)); }
-        public void AddOptions(List<OptionData> options) => this.options.AddRange(options);
-        public void ClearOptions() { options.Clear(); m_Value = 0; }
-        public void RefreshShownValue() { }
         public virtual void OnPointerClick(PointerEventData eventData) { }
     }
 
@@ -261,10 +212,6 @@ namespace UnityEngine.UI
         RectTransform m_Content;
         float h, v = 1;
         public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
-        public bool horizontal { get; set; } = true;
-        public bool vertical { get; set; } = true;
-        public Vector2 velocity { get; set; }
-        public RectTransform viewport { get; set; }
         public RectTransform content
         {
             get
@@ -300,23 +247,13 @@ namespace UnityEngine.UI
             get => v;
             set { if (v == value) return; v = value; onValueChanged.Invoke(new Vector2(h, v)); }
         }
-        public Vector2 normalizedPosition
-        {
-            get => new Vector2(h, v);
-            set { if (h == value.x && v == value.y) return; h = value.x; v = value.y; onValueChanged.Invoke(value); }
-        }
-        public void StopMovement() => velocity = Vector2.zero;
     }
 
     public class VertexHelper : IDisposable
     {
-        readonly List<(Vector3 pos, Color32 color, Vector2 uv)> verts = new List<(Vector3, Color32, Vector2)>();
-        readonly List<int> indices = new List<int>();
-        public int currentVertCount => verts.Count;
-        public int currentIndexCount => indices.Count;
-        public void Clear() { verts.Clear(); indices.Clear(); }
-        public void AddVert(Vector3 position, Color32 color, Vector2 uv0) => verts.Add((position, color, uv0));
-        public void AddTriangle(int idx0, int idx1, int idx2) { indices.Add(idx0); indices.Add(idx1); indices.Add(idx2); }
+        public void Clear() { }
+        public void AddVert(Vector3 position, Color32 color, Vector2 uv0) { }
+        public void AddTriangle(int idx0, int idx1, int idx2) { }
         public void Dispose() { }
     }
 }
