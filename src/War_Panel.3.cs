@@ -582,7 +582,8 @@ public partial class War_Panel
         if (UseSilkBagIndex == 0)
             mb.chess.Die(1);
         else
-            mb.chess.BuffList.RemoveAll(b => b is Buff_Type_0 || b is Buff_Type_2 || b is Buff_Type_3);
+            foreach (Buff b in mb.chess.BuffList.FindAll(b => b is Buff_Type_0 || b is Buff_Type_2 || b is Buff_Type_3))
+                DestroyOneChessBuff(mb.chess, b);
         wd.Now_Player.Now_MapButton = null;
         wd.Now_Player.Last_MapButton = null;
         StartCoroutine(ShowAni());

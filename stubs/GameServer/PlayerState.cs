@@ -36,7 +36,8 @@ namespace GameServer
     public class PlayerState
     {
         // ---- fixed content ----
-        public const int StageCost = 6;             // stamina per story or biography stage
+        public const int StageCost = 6;
+        public const int LieZhuanStages = 9;        // stages of a biography chapter per difficulty             // stamina per story or biography stage
         public const int WinExp = 60;
         public const int TaskExp = 20;
         public const int RenameCost = 100000;       // every rename after the first

@@ -319,7 +319,7 @@ namespace GameServer
             if (difficulty < 1 || difficulty > 3) throw new GameFail("unknown difficulty");
             int open = 1;
             while (Won(2, section, open, difficulty)) open++;
-            if (s.AllLieZhuan) open = Math.Max(open, 30);
+            if (s.AllLieZhuan) open = Math.Max(open, PlayerState.LieZhuanStages);
             var list = new List<object>();
             for (int l = 1; l <= open; l++)
             {
