@@ -47,6 +47,7 @@ public class FrameworkTests
         finally
         {
             Engine.StreamingAssetsPath = assets;
+            Directory.Delete(copy, true);
         }
     }
 
@@ -126,6 +127,7 @@ public class FrameworkTests
         finally
         {
             Engine.StreamingAssetsPath = assets;
+            Directory.Delete(dir, true);
         }
     }
 

@@ -20,6 +20,16 @@ public static class Game
     /// <summary>The server stand-in of the current test, in-process on a free port.</summary>
     public static GameServerHost Server;
 
+    /// <summary>Each test's saved data lives in its own folder under this one, removed at exit.</summary>
+    static readonly string DataRoot = MakeDataRoot();
+
+    static string MakeDataRoot()
+    {
+        string root = Path.Combine(Path.GetTempPath(), "gametest-" + Environment.ProcessId);
+        AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { Directory.Delete(root, true); } catch (IOException) { } };
+        return root;
+    }
+
     public static GameObject Start(bool loading = false, bool server = true)
     {
         Server?.Stop();
@@ -37,7 +47,7 @@ public static class Game
         ClearStatics();
         Logs.Clear();
         Engine.LogHandler = Logs.Add;
-        Engine.PersistentDataPath = Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
+        Engine.PersistentDataPath = Path.Combine(DataRoot, Guid.NewGuid().ToString("N"));
         Root = loading ? Boot.Start() : Boot.CreateRoot();
         return Root;
     }
