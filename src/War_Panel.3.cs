@@ -359,28 +359,14 @@ public partial class War_Panel
     public Chess CreateOneChess(int chessId, Map_Button mb)
     {
         ChessConfig config = GameConfigDataBase.GetConfigData<ChessConfig>(chessId.ToString());
-        Chess chess = Instantiate(Resources.Load<GameObject>("Map/Chess"), AllChess.transform).AddComponent<Chess>();
-        chess.guid = War_Data.GuidTo16String();
-        chess.Id = chessId;
-        chess.myLord = Singleton<War_Data>.Instance.Now_Player;
         string[] names = config.Name.Split('|');
-        chess.NPC_Name.text = names[0];
-        chess.NPC_All_Name = names[names.Length - 1];
-        chess.Name = chess.NPC_All_Name;
+        Chess chess = NewChess(mb, Singleton<War_Data>.Instance.Now_Player, names[0], names[names.Length - 1], config.Attack, config.Hp);
+        chess.Id = chessId;
         chess.Icon = config.Icon;
         Color color = Color_Table.GetColor(config.Color);
         chess.NPC_Quan.color = color;
         chess.NPC_Name.color = color;
         chess.CampColor.color = color;
-        chess.baseAttack = config.Attack;
-        chess.baseAttackNormal = config.Attack;
-        chess.baseHp = config.Hp;
-        chess.baseHpMax = config.Hp;
-        chess.baseHpNormal = config.Hp;
-        chess.HPText.transform.parent.gameObject.SetActive(true);
-        mb.chess = chess;
-        chess.MB = mb;
-        chess.transform.position = mb.transform.position;
         Buff typeBuff = TypeBuffFactory.Create(chess, config.Type);
         if (typeBuff != null)
             chess.BuffList.Add(typeBuff);
@@ -391,6 +377,30 @@ public partial class War_Panel
                 chess.BuffList.Add(valueBuff);
         }
         Singleton<War_Data>.Instance.ChessList.Add(chess);
+        return chess;
+    }
+
+    /// <summary>
+    /// A new piece of owner's standing on mb, with its shown (short) and full name, attack and hit
+    /// points; the caller adds it to ChessList once it is complete.
+    /// </summary>
+    Chess NewChess(Map_Button mb, Player owner, string shortName, string fullName, float attack, float hp)
+    {
+        Chess chess = Instantiate(Resources.Load<GameObject>("Map/Chess"), AllChess.transform).AddComponent<Chess>();
+        chess.guid = War_Data.GuidTo16String();
+        chess.myLord = owner;
+        chess.NPC_Name.text = shortName;
+        chess.NPC_All_Name = fullName;
+        chess.Name = fullName;
+        chess.baseAttack = attack;
+        chess.baseAttackNormal = attack;
+        chess.baseHp = hp;
+        chess.baseHpMax = hp;
+        chess.baseHpNormal = hp;
+        chess.HPText.transform.parent.gameObject.SetActive(true);
+        mb.chess = chess;
+        chess.MB = mb;
+        chess.transform.position = mb.transform.position;
         return chess;
     }
 

@@ -205,26 +205,12 @@ public partial class War_Panel
     /// <summary>A piece of owner on mb, in the owner's colour, with the Map/Chess look.</summary>
     Chess CreatePKChess(Map_Button mb, Player owner, string name, float attack, float hp, string skillId)
     {
-        Chess chess = Instantiate(Resources.Load<GameObject>("Map/Chess"), AllChess.transform).AddComponent<Chess>();
-        chess.guid = War_Data.GuidTo16String();
-        chess.myLord = owner;
-        chess.NPC_Name.text = name;
-        chess.NPC_All_Name = name;
-        chess.Name = name;
+        Chess chess = NewChess(mb, owner, name, name, attack, hp);
         chess.CampColor.color = owner.MyColor;
-        chess.baseAttack = attack;
-        chess.baseAttackNormal = attack;
-        chess.baseHp = hp;
-        chess.baseHpMax = hp;
-        chess.baseHpNormal = hp;
         chess.SkillIds = skillId;
         if (!string.IsNullOrEmpty(skillId))
             chess.myJiNeng = GameConfigDataBase.GetConfigData<JiNengConfig>(skillId);
-        chess.HPText.transform.parent.gameObject.SetActive(true);
         chess.SetOver(false);
-        mb.chess = chess;
-        chess.MB = mb;
-        chess.transform.position = mb.transform.position;
         Singleton<War_Data>.Instance.ChessList.Add(chess);
         return chess;
     }
