@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.Text;
@@ -9,12 +10,15 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Runs the player loop in real time and takes typed commands on standard input, one a line:
-/// click PATH, type PATH TEXT (an input field's text, or a dropdown's option number), wait SECONDS,
-/// show, quit. PATH is an object path under the UI root.
+/// click PATH, press PATH SECONDS, drag PATH DX DY, type PATH TEXT (an input field's text, or a
+/// dropdown's option number), wait SECONDS, show, quit. PATH is an object path under the UI root;
+/// a part NAME[N] is the N-th child of that name.
 /// </summary>
 public static class Program
 {
     static GameObject root;
+    /// <summary>A press or drag in progress: one step before each frame; commands wait for it.</summary>
+    static readonly Queue<Action> gesture = new Queue<Action>();
 
     public static int Main(string[] args)
     {
@@ -34,14 +38,16 @@ public static class Program
         float waitLeft = 0;
         while (true)
         {
-            if (waitLeft <= 0 && lines.TryTake(out string command))
+            if (waitLeft <= 0 && gesture.Count == 0 && lines.TryTake(out string command))
             {
                 if (!Run(command.Trim(), ref waitLeft))
                     return 0;
                 continue;
             }
-            if (waitLeft <= 0 && lines.IsCompleted)
+            if (waitLeft <= 0 && gesture.Count == 0 && lines.IsCompleted)
                 return 0;
+            if (gesture.Count > 0)
+                gesture.Dequeue()();
             Engine.Step();
             waitLeft -= Engine.FrameTime;
             frameEnd += Engine.FrameTime;
@@ -76,6 +82,31 @@ public static class Program
                 else if (Find(command.Substring(6).Trim()) is GameObject target)
                     Engine.Click(target);
                 break;
+            case "press":
+                if (parts.Length < 3 || !float.TryParse(parts[2], NumberStyles.Float, CultureInfo.InvariantCulture, out float held))
+                    Console.WriteLine("usage: press PATH SECONDS");
+                else if (Find(parts[1]) is GameObject pressed)
+                {
+                    gesture.Enqueue(() => Engine.Press(pressed));
+                    for (int i = 1; i < Math.Max(1, (int)Math.Round(held / Engine.FrameTime)); i++)
+                        gesture.Enqueue(() => { });
+                    gesture.Enqueue(Engine.Release);
+                }
+                break;
+            case "drag":
+                string[] drag = command.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                if (drag.Length < 4 || !float.TryParse(drag[2], NumberStyles.Float, CultureInfo.InvariantCulture, out float dx)
+                    || !float.TryParse(drag[3], NumberStyles.Float, CultureInfo.InvariantCulture, out float dy))
+                    Console.WriteLine("usage: drag PATH DX DY");
+                else if (Find(drag[1]) is GameObject dragged)
+                {
+                    // Down, then the move spread over DragFrames frames, then up.
+                    gesture.Enqueue(() => Engine.Press(dragged));
+                    for (int i = 0; i < DragFrames; i++)
+                        gesture.Enqueue(() => Engine.Drag(new Vector3(dx / DragFrames, dy / DragFrames, 0)));
+                    gesture.Enqueue(Engine.Release);
+                }
+                break;
             case "type":
                 if (parts.Length < 2)
                     Console.WriteLine("usage: type PATH TEXT");
@@ -92,21 +123,44 @@ public static class Program
                 }
                 break;
             default:
-                Console.WriteLine("commands: click PATH | type PATH TEXT | wait SECONDS | show | quit");
+                Console.WriteLine("commands: click PATH | press PATH SECONDS | drag PATH DX DY | type PATH TEXT | wait SECONDS | show | quit");
                 break;
         }
         return true;
     }
 
+    const int DragFrames = 9;
+
     static GameObject Find(string path)
     {
-        Transform t = root.transform.Find(path);
+        Transform t = Lookup(root.transform, path);
         if (t == null || !t.gameObject.activeInHierarchy)
         {
             Console.WriteLine("no active object " + path);
             return null;
         }
         return t.gameObject;
+    }
+
+    /// <summary>The object at PATH under from, where a part NAME[N] is the N-th child named NAME (from 1).</summary>
+    public static Transform Lookup(Transform from, string path)
+    {
+        foreach (string part in path.Split('/'))
+        {
+            string name = part;
+            int n = 1, open = part.LastIndexOf('[');
+            if (open > 0 && part.EndsWith("]") && int.TryParse(part.Substring(open + 1, part.Length - open - 2), out n))
+                name = part.Substring(0, open);
+            else
+                n = 1;
+            Transform next = null;
+            for (int i = 0; i < from.childCount && next == null; i++)
+                if (from.GetChild(i).name == name && --n == 0)
+                    next = from.GetChild(i);
+            if ((from = next) == null)
+                return null;
+        }
+        return from;
     }
 
     /// <summary>Prints the active screens as a tree with texts and toggle states.</summary>

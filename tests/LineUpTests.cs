@@ -19,11 +19,19 @@ public class LineUpTests
     }
 
     /// <summary>Drags the carousel so that the card stands in the middle, where it is largest.</summary>
+    /// <summary>Drags the stage carousel as a player does, so that the card comes to the centre and the screen snaps to it.</summary>
     static void Centre(int card)
     {
-        RectTransform content = Game.Find(Cards.TrimEnd('/')).GetComponent<RectTransform>();
-        content.anchoredPosition = new Vector2(-((RectTransform)content.GetChild(card)).anchoredPosition.x, 0);
-        Game.Run(0.1f);
+        Game.Run(2.5f);
+        float x = Game.Find(Cards + card).transform.position.x;
+        Engine.Press(Game.Find("LieZhuan_Panel/NewPageView"));
+        for (int i = 0; i < 9; i++)
+        {
+            Game.Run(Engine.FrameTime);
+            Engine.Drag(new Vector3(-x / 9, 0, 0));
+        }
+        Engine.Release();
+        Game.Run(2.5f);
     }
 
     static EffectMode Effect(int card) => Game.Find(Cards + card + "/Icon").GetComponent<UIEffect>().effectMode;

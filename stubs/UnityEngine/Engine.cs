@@ -75,18 +75,61 @@ namespace UnityEngine
             for (int i = 0; i < n; i++) Step();
         }
 
+        // ---- the pointer: one finger or the mouse, in world units (the stand-in's screen) ----
+        static GameObject pressed;
+        static bool dragged;
+        internal static Vector3 pointer;
+        internal static int downFrame = -1, upFrame = -1;
+
+        /// <summary>Pointer down, up and click on go, as a tap gives them.</summary>
         public static void Click(GameObject go)
         {
+            Press(go);
+            Release();
+        }
+
+        /// <summary>The pointer goes down on go and stays down; Input reports it in the next frame.</summary>
+        public static void Press(GameObject go)
+        {
             if (go == null || !go.activeInHierarchy) return;
-            for (var t = go.transform; t is not null; t = t._parent)
+            pressed = go;
+            dragged = false;
+            pointer = go.transform.position;
+            downFrame = frameCount + 1;
+            Send<IPointerDownHandler>(h => h.OnPointerDown);
+        }
+
+        /// <summary>The held pointer moves by delta; the scroll view it is on scrolls with it.</summary>
+        public static void Drag(Vector3 delta)
+        {
+            if (pressed == null) return;
+            pointer += delta;
+            dragged = true;
+            for (var t = pressed.transform; t is not null; t = t._parent)
+                if (t.go.GetComponent<UI.ScrollRect>() is UI.ScrollRect s) { s.Drag(delta); return; }
+        }
+
+        /// <summary>The pointer comes up; a press that did not drag is a click.</summary>
+        public static void Release()
+        {
+            if (pressed == null) return;
+            upFrame = frameCount + 1;
+            Send<IPointerUpHandler>(h => h.OnPointerUp);
+            if (!dragged) Send<IPointerClickHandler>(h => h.OnPointerClick);
+            pressed = null;
+        }
+
+        /// <summary>Hands the pointer event to the nearest handlers of its kind, from the pressed object up.</summary>
+        static void Send<T>(Func<T, Action<PointerEventData>> handler)
+        {
+            if (!pressed.activeInHierarchy) return;
+            var data = new PointerEventData { position = pointer };
+            for (var t = pressed.transform; t is not null; t = t._parent)
             {
-                var handlers = t.go.comps.FindAll(c => c is IPointerDownHandler || c is IPointerUpHandler || c is IPointerClickHandler);
+                var handlers = t.go.comps.FindAll(c => c is T);
                 if (handlers.Count == 0) continue;
-                var data = new PointerEventData { position = t.position };
-                bool Live(Component c) => !c.destroyed && c.go.activeInHierarchy && (c is not Behaviour b || b.enabled);
-                foreach (var c in handlers) if (c is IPointerDownHandler h && Live(c)) Guard(() => h.OnPointerDown(data));
-                foreach (var c in handlers) if (c is IPointerUpHandler h && Live(c)) Guard(() => h.OnPointerUp(data));
-                foreach (var c in handlers) if (c is IPointerClickHandler h && Live(c)) Guard(() => h.OnPointerClick(data));
+                foreach (var c in handlers)
+                    if (!c.destroyed && c.go.activeInHierarchy && (c is not Behaviour b || b.enabled)) Guard(() => handler((T)(object)c)(data));
                 return;
             }
         }
@@ -103,6 +146,8 @@ namespace UnityEngine
             Resources.cache.Clear();
             time = 0;
             frameCount = 0;
+            pressed = null;
+            downFrame = upFrame = -1;
             Errors.Clear();
         }
 

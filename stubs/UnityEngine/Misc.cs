@@ -64,7 +64,7 @@ namespace UnityEngine
         }
 
         // One object a line, two spaces a level: "Name: Comp1 Comp2"; a trailing "!" on the name
-        // starts it inactive; "#" lines are comments.
+        // starts it inactive; "pos=X,Y", "size=W,H" and "scale=S" set its layout; "#" lines are comments.
         static GameObject Build(string file)
         {
             var lines = File.ReadAllLines(file);
@@ -90,7 +90,18 @@ namespace UnityEngine
                 stack.Add(g);
                 if (colon < 0) continue;
                 foreach (var cn in body.Substring(colon + 1).Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    if (cn.Contains('='))
+                    {
+                        var v = cn.Substring(cn.IndexOf('=') + 1).Split(',').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
+                        if (cn.StartsWith("pos=")) g.transform.localPosition = new Vector3(v[0], v[1], 0);
+                        else if (cn.StartsWith("size=")) ((RectTransform)g.transform).sizeDelta = new Vector2(v[0], v[1]);
+                        else if (cn.StartsWith("scale=")) g.transform.localScale = new Vector3(v[0], v[0], v[0]);
+                        else throw new FormatException(where + "unknown setting '" + cn + "'");
+                        continue;
+                    }
                     g.AddComponent(FindType(cn) ?? throw new FormatException(where + "unknown component '" + cn + "'"));
+                }
             }
             return root ?? throw new FormatException(file + ": empty view");
         }
@@ -248,9 +259,9 @@ namespace UnityEngine
     public static class Input
     {
         public static bool GetKeyDown(KeyCode key) => false;
-        public static bool GetMouseButtonDown(int button) => false;
-        public static bool GetMouseButtonUp(int button) => false;
-        public static Vector3 mousePosition => Vector3.zero;
+        public static bool GetMouseButtonDown(int button) => button == 0 && Engine.downFrame == Engine.frameCount;
+        public static bool GetMouseButtonUp(int button) => button == 0 && Engine.upFrame == Engine.frameCount;
+        public static Vector3 mousePosition => Engine.pointer;
     }
 
     // Rects are centred on their transform's world position; no camera maths.

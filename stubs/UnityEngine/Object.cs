@@ -186,13 +186,21 @@ namespace UnityEngine
         }
         List<Transform> Siblings() => _parent?.children;
 
+        // World position: the parent's, plus the local position in the parent's world scale.
         public Vector3 position
         {
-            get => _parent is null ? lpos : _parent.position + lpos;
-            set => lpos = _parent is null ? value : value - _parent.position;
+            get => _parent is null ? lpos : _parent.position + Scale(_parent.lossyScale, lpos);
+            set
+            {
+                if (_parent is null) { lpos = value; return; }
+                Vector3 d = value - _parent.position, s = _parent.lossyScale;
+                lpos = new Vector3(s.x != 0 ? d.x / s.x : lpos.x, s.y != 0 ? d.y / s.y : lpos.y, s.z != 0 ? d.z / s.z : lpos.z);
+            }
         }
         public Vector3 localPosition { get => lpos; set => lpos = value; }
         public Vector3 localScale { get => lscale; set => lscale = value; }
+        internal Vector3 lossyScale => _parent is null ? lscale : Scale(_parent.lossyScale, lscale);
+        static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
         public Vector3 eulerAngles
         {
             get => _parent is null ? leuler : _parent.eulerAngles + leuler;

@@ -237,10 +237,28 @@ namespace UnityEngine.UI
             }
             return null;
         }
+        // The content's left edge sits at its parent's (the viewport's) origin; the position moves
+        // it across the width that the content has beyond the viewport, and no further.
+        float Range => content.parent is RectTransform view ? content.sizeDelta.x - view.sizeDelta.x : 0;
         public float horizontalNormalizedPosition
         {
             get => h;
-            set { if (h == value) return; h = value; onValueChanged.Invoke(new Vector2(h, v)); }
+            set
+            {
+                if (h == value) return;
+                h = value;
+                if (Range > 0) content.anchoredPosition = new Vector2(-Mathf.Clamp01(h) * Range, content.anchoredPosition.y);
+                onValueChanged.Invoke(new Vector2(h, v));
+            }
+        }
+        /// <summary>A drag by delta (world units) moves the content within its range and reports the position.</summary>
+        internal void Drag(Vector3 delta)
+        {
+            if (Range <= 0) return;
+            float x = Math.Clamp(content.anchoredPosition.x + delta.x / content.parent.lossyScale.x, -Range, 0);
+            content.anchoredPosition = new Vector2(x, content.anchoredPosition.y);
+            h = -x / Range;
+            onValueChanged.Invoke(new Vector2(h, v));
         }
         public float verticalNormalizedPosition
         {
