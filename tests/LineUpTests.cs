@@ -108,9 +108,49 @@ public class LineUpTests
         Engine.Click(Game.Find("BuZhen_Panel/WuJiangList/Viewport/Content/weihuode").transform.GetChild(0).gameObject);
         Game.Run(0.2f);
         Assert.False(Game.Active("WuJiangData_Panel/ShangXia"));
+        Assert.False(Game.Active("WuJiangData_Panel/QiangHua"));
         Game.Click("WuJiangData_Panel/Back");
         Assert.False(Game.Active("WuJiangData_Panel"));
         Assert.True(Game.Active("BuZhen_Panel"));
+        Game.NoErrors();
+    }
+
+    [Fact]
+    public void ShardsBoughtInTheMarketUpgradeAGeneralFromItsDetailScreenAndUnlockItsHead()
+    {
+        // 呂布 (quality 2, head at level 2) in slot 2 with 5 shards; level 1 to 2 takes 10.
+        SignIn(s => { s.AddGeneral(4, 6).Position = 2; });
+        Game.Click("Main_Panel/BuZhen", 0.5f);
+        Assert.Equal("5/10", Game.Text(Slots + "1/Suipain"));
+        Game.Click(Slots + "1");
+        Game.Click("WuJiangData_Panel/QiangHua", 0.5f);
+        Tip("not enough shards");
+        Assert.Equal("Lv.1", Game.Text("WuJiangData_Panel/Level"));
+        Assert.Equal(new[] { 1, 6 }, new[] { Game.Server.State.Generals[4].Level, Game.Server.State.Generals[4].Count });
+        Game.Click("WuJiangData_Panel/Back");
+        Game.Click("BuZhen_Panel/Back", 0.5f);
+
+        Game.Click("Main_Panel/JiShi", 0.5f);
+        Game.Click("JiShi_Panel/MoneyButton");
+        Game.Click("JiShi_Panel/MoneyKuang/General4", 0.5f);
+        Game.Click("BoxHave_PopUp/BG", 0.5f);
+        Game.Click("JiShi_Panel/Back", 0.5f);
+        Game.Click("Main_Panel/BuZhen", 0.5f);
+        Assert.Equal("10/10", Game.Text(Slots + "1/Suipain"));
+        Game.Click(Slots + "1");
+        Game.Click("WuJiangData_Panel/QiangHua", 0.5f);
+        Assert.Equal("Lv.2", Game.Text("WuJiangData_Panel/Level"));
+        Assert.Equal("Lv.2", Game.Text(Slots + "1/IconAll/Icon/LevelBg/Level"));
+        Assert.Equal("0/20", Game.Text(Slots + "1/Suipain"));
+        Assert.Equal(new[] { 2, 1 }, new[] { Game.Server.State.Generals[4].Level, Game.Server.State.Generals[4].Count });
+        Game.Click("WuJiangData_Panel/Back");
+        Game.Click("BuZhen_Panel/Back", 0.5f);
+
+        Game.Click("Main_Panel/Mine", 0.5f);
+        Game.Click("Mine_Panel/PlayerDataKuang/HeadButton", 0.5f);
+        Game.Click("MineChange_Panel/HeadKuang/HeadView/Content/4");
+        Game.Click("MineChange_Panel/HeadKuang/HeadSureButton", 0.5f);
+        Assert.Equal("4", Game.Server.State.Icon);
         Game.NoErrors();
     }
 

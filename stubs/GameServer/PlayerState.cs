@@ -143,6 +143,19 @@ namespace GameServer
             return left > l[2] ? 3 : left > l[1] ? 2 : 1;
         }
 
+        /// <summary>General upgrade costs, from the cost table (HeroXiaoHaoConfig.csv): a row per level, a column per quality.</summary>
+        static string[][] upgradeRows;
+
+        /// <summary>Shards that raise a general of this quality from `level`; past the table's last row it is at its top level.</summary>
+        public static int UpgradeCost(int level, int quality)
+        {
+            upgradeRows ??= System.IO.File.ReadAllLines(System.IO.Path.Combine(AppContext.BaseDirectory, "StreamingAssets", "HeroXiaoHaoConfig.csv"))
+                .Where(l => l.Length > 0).Select(l => l.Split(',')).ToArray();
+            string[] row = upgradeRows.FirstOrDefault(r => r[0] == level.ToString());
+            if (row == null) throw new GameFail("max level");
+            return int.Parse(row[Array.IndexOf(upgradeRows[0], "carNum" + quality)]);
+        }
+
         public static int MaxExp(int level) { return 100 * level; }
         public static int MaxPhysical(int level) { return 95 + 5 * level; }
 

@@ -72,6 +72,7 @@ namespace GameServer
                 { "WujiangService/getUserGeneralIdList", GetUserGeneralIdList },
                 { "WujiangService/updateUserGeneralOnBattle", UpdateUserGeneralOnBattle },
                 { "WujiangService/offUserGeneralOnBattle", OffUserGeneralOnBattle },
+                { "WujiangService/upgradeUserGeneral", UpgradeUserGeneral },
                 { "WujiangService/getUserSoldierList", p => Json.D("userSoldierList", PlayerState.Soldiers) },
                 { "JishiService/getLastestMarketUserLog", GetMarket },
                 { "JishiService/buyMarketFreeAreaInfo", BuyMarketFreeAreaInfo },
@@ -370,6 +371,17 @@ namespace GameServer
             if (g.Position == 0) throw new GameFail("general not on battle");
             g.Position = 0;
             return Json.D("generalId", g.Id);
+        }
+
+        /// <summary>One level up for the shards of the cost table; count holds the general itself and its shards.</summary>
+        object UpgradeUserGeneral(JsonData p)
+        {
+            General g = Owned(p);
+            int cost = PlayerState.UpgradeCost(g.Level, g.Quality);
+            if (g.Count - 1 < cost) throw new GameFail("not enough shards");
+            g.Count -= cost;
+            g.Level++;
+            return Json.D("generalId", g.Id, "level", g.Level, "count", g.Count, "quality", g.Quality, "camp", g.Camp);
         }
 
         // ---- JishiService ----

@@ -29,6 +29,11 @@ namespace Jump.Service
             HttpHandler.Post(owner, "WujiangService/offUserGeneralOnBattle", param, callBack);
         }
 
+        public static void upgradeUserGeneral(MonoBehaviour owner, Dictionary<string, object> param, CallBack<object> callBack)
+        {
+            HttpHandler.Post(owner, "WujiangService/upgradeUserGeneral", param, callBack);
+        }
+
         public static void getUserSoldierList(MonoBehaviour owner, Dictionary<string, object> param, CallBack<object> callBack)
         {
             HttpHandler.Post(owner, "WujiangService/getUserSoldierList", param, callBack);
