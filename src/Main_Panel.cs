@@ -16,6 +16,7 @@ public class Main_Panel : BaseUI
     private Text Physical;
     private Text Money;
     private ScrollRect LevelView;
+    private GuideMask Newbie;
 
     void Awake()
     {
@@ -52,6 +53,10 @@ public class Main_Panel : BaseUI
             UIManager.instance.ShowUI("Setting_Panel");
         });
         EventCenter.AddListener<string, string>(eEventType.ON_UPDATE, OnUpdate);
+
+        // The level-3 biography guide: its hub step lasts until the biography button is clicked.
+        Newbie = UnityHelper.Find(transform, "Newbie").GetComponent<GuideMask>();
+        UnityHelper.Find(transform, "LieZhuan").GetComponent<Button>().onClick.AddListener(() => Newbie.gameObject.SetActive(false));
     }
 
     public override void BeginAni()
@@ -63,6 +68,25 @@ public class Main_Panel : BaseUI
     {
         if (pageName == GetType().ToString())
             Refresh();
+        if (pageName == GetType().ToString() && comePageName == "LevelUp_PopUp" && Global_Data.Instance.NowNewBie == "LieZhuan")
+            ShowNewBie();
+    }
+
+    /// <summary>
+    /// The biography guide's step after the level-up card's: its text, and the ring and finger on
+    /// the biography button (Newbie's children: 0 ring, 1 text panel, 2 finger).
+    /// </summary>
+    void ShowNewBie()
+    {
+        NewbieConfig step = Global_Data.Instance.NewbieThisTimeList[Global_Data.Instance.NewbieThisTimeIndex];
+        RectTransform target = UnityHelper.Find(transform, "LieZhuan").GetComponent<RectTransform>();
+        Newbie.gameObject.SetActive(true);
+        Newbie.color = new Color(0, 0, 0, 0.5f);
+        Newbie.TargetItem = target;
+        Newbie.transform.Find("Panel/TitleName").GetComponent<Text>().text = step.Name;
+        Newbie.transform.Find("Panel/Info0").GetComponent<Text>().text = step.Info;
+        Newbie.transform.GetChild(0).position = target.position;
+        Newbie.transform.GetChild(2).position = target.position;
     }
 
     void Refresh()

@@ -482,10 +482,10 @@ public partial class War_Panel
         Talk_Npc.sprite = ResourcesMgr.GetInstance().getLiHuiBigSpriteByAb(tc.Icon);
     }
 
-    /// <summary>Starts the level's guide (NewbieConfig node "War_&lt;section Id&gt;") once.</summary>
-    void isNewHand()
+    /// <summary>Starts a guide once: node, else the level's (NewbieConfig node "War_&lt;section Id&gt;").</summary>
+    void isNewHand(string node = null)
     {
-        string node = "War_" + Singleton<War_Data>.Instance.Now_Section_Data.Id;
+        node = node ?? "War_" + Singleton<War_Data>.Instance.Now_Section_Data.Id;
         List<NewbieConfig> steps = Global_Data.Instance.NewbieList.FindAll(a => a.node == node);
         if (steps.Count == 0 || Global_Data.Instance.UserGuideList.Contains(node))
             return;
@@ -498,7 +498,7 @@ public partial class War_Panel
 
     /// <summary>
     /// The next guide step: its text, and the ring and hand on its tile (Place); past the last
-    /// step the guide closes for good.
+    /// step the guide closes for good (the biography battle's as "liubeiOnBattle").
     /// </summary>
     public void onNewBie(bool touchNext)
     {
@@ -507,7 +507,7 @@ public partial class War_Panel
         if (gd.NewbieThisTimeIndex >= gd.NewbieThisTimeList.Count)
         {
             Newbie.gameObject.SetActive(false);
-            gd.UserGuideList.Add(gd.NowNewBie);
+            gd.UserGuideList.Add(gd.NowNewBie == "LieZhuan_War" ? "liubeiOnBattle" : gd.NowNewBie);
             gd.NowNewBie = "";
             return;
         }

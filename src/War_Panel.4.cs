@@ -200,6 +200,9 @@ public partial class War_Panel
         Newbie.gameObject.SetActive(false);
         Combo.gameObject.SetActive(false);
         ShowTurn();
+        // The level-3 biography guide (node "LieZhuan", from the level-up card) carries on here.
+        if (Global_Data.Instance.NowNewBie.StartsWith("LieZhuan"))
+            isNewHand("LieZhuan_War");
     }
 
     /// <summary>A piece of owner on mb, in the owner's colour, with the Map/Chess look.</summary>

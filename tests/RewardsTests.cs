@@ -10,6 +10,7 @@ public class RewardsTests : IDisposable
 {
     const string Tasks = "Target_Panel/Mission/MissionView/Viewport/Content/";
     const string Days = "Target_Panel/QianDao/QianDaoKuang/";
+    const string Tiles = "War_Panel/StoryPlay/MayUI/";
 
     static void SignIn()
     {
@@ -221,28 +222,65 @@ public class RewardsTests : IDisposable
     }
 
     [Fact]
-    public void TheLevelThreeBiographyGuideStartsWhenTheLevelRewardIsClosed()
+    public void TheLevelThreeBiographyGuideLeadsThroughTheHubToTheFirstBiographyRecruitOnce()
     {
-        Game.Start(loading: true);
-        Game.Server.State.TaskCount[0] = 1;
-        Game.Server.State.Level = 2;
-        Game.Server.State.Exp = 190;
-        Game.Run(2);
-        Game.Click("LoginUI/Login", 0.5f);
-        Game.Click("Main_Panel/Target", 0.5f);
-        Game.Click(Tasks + "Task1/Claim", 0.5f);
-        CloseRewards();
+        // Five wins of the first story level bring a new player to level 3 (the second to level 2).
+        SignIn();
+        Game.Click("Main_Panel/LevelView/Content/1", 0.5f);
+        for (int i = 0; i < 3; i++)
+            Game.Click("War_Panel/Talk_ALL");
+        for (int win = 1; win <= 5; win++)
+        {
+            if (win > 1)
+                Game.Click("GameResults_Panel/Replay", 0.5f);
+            Game.Click(Tiles + 15, 0.05f);
+            Game.Click(Tiles + 22, 2);
+            Game.Click(Tiles + 24, 2);
+            if (win == 2)
+                Game.Click("LevelUp_PopUp/Kuang/BG", 0.5f);
+        }
+        Assert.Equal(3, Global_Data.Instance.level);
         Assert.False(Game.Active("LevelUp_PopUp/Newbie"));
         Game.Click("LevelUp_PopUp/BoxButton", 0.5f);
         CloseRewards();
-        Assert.True(Game.Active("LevelUp_PopUp/Newbie/Panel"));
-        Assert.Equal("武將列傳", Game.Text("LevelUp_PopUp/Newbie/Panel/TitleName"));
-        Assert.Equal("LieZhuan", Global_Data.Instance.NowNewBie);
-        // The next step points at the first new feature.
+        Assert.Equal("主公，武將列傳已經開啟，快去看看吧！", Game.Text("LevelUp_PopUp/Newbie/Panel/Info0"));
         Game.Click("LevelUp_PopUp/Newbie");
-        Assert.False(Game.Active("LevelUp_PopUp/Newbie/Panel"));
-        Assert.True(Game.Active("LevelUp_PopUp/Newbie/Finger"));
-        Assert.Equal(1, Global_Data.Instance.NewbieThisTimeIndex);
+        Game.Click("LevelUp_PopUp/Kuang/xingongneng/xingongnengList/Func1", 0.5f);
+        Assert.Equal("點擊這裡進入武將列傳。", Game.Text("Main_Panel/Newbie/Panel/Info0"));
+        Game.Click("Main_Panel/LieZhuan", 0.5f);
+        Assert.True(Game.Active("LieZhuan_Panel"));
+        Assert.False(Game.Find("Main_Panel/Newbie").activeSelf);
+
+        // The first stage: the soldier card is taken only on the step's tile (1), which ends the guide.
+        Game.Click("LieZhuan_Panel/BookPageView/Viewport/Content/Book1", 0.5f);
+        Game.Click("LieZhuan_Panel/NewPageView/TiaoZhan", 0.5f);
+        Assert.Equal("把士兵拖到指定的位置。", Game.Text("War_Panel/Newbie/Kuang/Info0"));
+        Game.Click("War_Panel/AllPKPlayButton/PKzhao", 0.5f);
+        Game.Click("War_Panel/ZhaoBG/ZhaoSoldierView/Viewport/Content/1");
+        GameObject card = Game.Find("War_Panel/ZhaoBG/ZhaoCard");
+        foreach (int tile in new[] { 2, 1 })
+        {
+            card.transform.position = Singleton<War_Data>.Instance.Map_ButtonList[tile - 1].transform.position;
+            Engine.Click(card);
+            Game.Run(2);
+        }
+        Assert.False(Singleton<War_Data>.Instance.Map_ButtonList[1].HaveChess());
+        Assert.True(Singleton<War_Data>.Instance.Map_ButtonList[0].chess.isSoldier);
+        Assert.False(Game.Active("War_Panel/Newbie"));
+        Assert.Contains("liubeiOnBattle", Global_Data.Instance.UserGuideList);
+
+        // A reward closed at level 3 leaves the guide off; the level-4 card shows none.
+        Game.Click("War_Panel/Back");
+        Game.Click("War_Panel/BackKuang/YesBack", 0.5f);
+        Game.Server.State.Exp = 270;
+        Game.Click("Main_Panel/Target", 0.5f);
+        Game.Click(Tasks + "Task1/Claim", 0.5f);
+        CloseRewards();
+        Game.Click(Tasks + "Task4/Claim", 0.5f);
+        CloseRewards();
+        Assert.Equal(4, Global_Data.Instance.level);
+        Assert.True(Game.Active("LevelUp_PopUp"));
+        Assert.False(Game.Active("LevelUp_PopUp/Newbie"));
         Game.NoErrors();
     }
 
