@@ -251,7 +251,7 @@ public class RewardsTests : IDisposable
         Assert.True(Game.Active("LieZhuan_Panel"));
         Assert.False(Game.Find("Main_Panel/Newbie").activeSelf);
 
-        // The first stage: the soldier card is taken only on the step's tile (1), which ends the guide.
+        // The first stage: the soldier card, dragged, is taken only on the step's tile (1), which ends the guide.
         Game.Click("LieZhuan_Panel/BookPageView/Viewport/Content/Book1", 0.5f);
         Game.Click("LieZhuan_Panel/NewPageView/TiaoZhan", 0.5f);
         Assert.Equal("把士兵拖到指定的位置。", Game.Text("War_Panel/Newbie/Kuang/Info0"));
@@ -260,8 +260,11 @@ public class RewardsTests : IDisposable
         GameObject card = Game.Find("War_Panel/ZhaoBG/ZhaoCard");
         foreach (int tile in new[] { 2, 1 })
         {
-            card.transform.position = Singleton<War_Data>.Instance.Map_ButtonList[tile - 1].transform.position;
-            Engine.Click(card);
+            Engine.Press(card);
+            Game.Run(0.1f);
+            Engine.Drag(Singleton<War_Data>.Instance.Map_ButtonList[tile - 1].transform.position - card.transform.position);
+            Game.Run(0.1f);
+            Engine.Release();
             Game.Run(2);
         }
         Assert.False(Singleton<War_Data>.Instance.Map_ButtonList[1].HaveChess());
