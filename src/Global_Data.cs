@@ -61,6 +61,13 @@ public class Global_Data : Singleton<Global_Data>
     public bool isTouchVibration = true;
     public bool isAcoustics = true;
 
+    /// <summary>The saved settings and admin mode (MineChange_Panel's "canLogic") apply from the start.</summary>
+    public Global_Data()
+    {
+        GetGameSetting();
+        canLogic = PlayerPrefs.GetInt("canLogic") == 1;
+    }
+
     /// <summary>
     /// Reads the settings Setting_Panel saved ("True"/"False"); an unsaved one keeps its value.
     /// </summary>

@@ -30,7 +30,8 @@ public static class Game
         return root;
     }
 
-    public static GameObject Start(bool loading = false, bool server = true)
+    /// <summary>A new run; data is the saved-data folder of an earlier one, else a new folder.</summary>
+    public static GameObject Start(bool loading = false, bool server = true, string data = null)
     {
         Server?.Stop();
         Server = null;
@@ -47,7 +48,7 @@ public static class Game
         ClearStatics();
         Logs.Clear();
         Engine.LogHandler = Logs.Add;
-        Engine.PersistentDataPath = Path.Combine(DataRoot, Guid.NewGuid().ToString("N"));
+        Engine.PersistentDataPath = data ?? Path.Combine(DataRoot, Guid.NewGuid().ToString("N"));
         Root = loading ? Boot.Start() : Boot.CreateRoot();
         return Root;
     }

@@ -4,9 +4,9 @@ using Xunit;
 
 public class ProfileTests
 {
-    static void SignIn()
+    static void SignIn(string data = null)
     {
-        Game.Start(loading: true);
+        Game.Start(loading: true, data: data);
         Game.Run(2);
         Game.Click("LoginUI/Login", 0.5f);
     }
@@ -129,12 +129,17 @@ public class ProfileTests
         Assert.False(Global_Data.Instance.isAcoustics);
         Game.Click("Setting_Panel/Titel/return_Button");
         Assert.True(Game.Active("Main_Panel"));
+        Game.Click("Main_Panel/Mine", 0.5f);
+        Game.Click("Mine_Panel/PlayerDataKuang/NameButton", 0.5f);
+        Type("MineChange_Panel/NameKuang/InputField", "whosyourdaddy");
+        Game.Click("MineChange_Panel/NameKuang/SureButton", 0.5f);
 
-        // A new run on the same saved data.
-        string data = Engine.PersistentDataPath;
-        SignIn();
-        Engine.PersistentDataPath = data;
-        Assert.True(Global_Data.Instance.isAcoustics);
+        // A new run on the same saved data: sound stays off and admin mode on from the start.
+        SignIn(Engine.PersistentDataPath);
+        Assert.False(Global_Data.Instance.isAcoustics);
+        Game.Click("Main_Panel/Mine", 0.5f);
+        Assert.True(Game.Active("Mine_Panel/GMKuangButton"));
+        Game.Click("Mine_Panel/Back", 0.5f);
         Game.Click("Main_Panel/Setting");
         Assert.True(Game.Find(content + "1").GetComponent<Toggle>().isOn);
         Assert.False(Game.Find(content + "7").GetComponent<Toggle>().isOn);
