@@ -33,6 +33,8 @@ public class Main_Panel : BaseUI
         UnityHelper.Find(transform, "BuZhen").GetComponent<Button>().onClick.AddListener(() =>
         {
             MusicManager.instance.playEffect("touch");
+            if (Locked())
+                return;
             UIManager.instance.ShowUIasy("BuZhen_Panel", (str) =>
             {
                 EventCenter.Broadcast(eEventType.ON_UPDATE, "BuZhen_Panel", "Main_Panel");
@@ -137,9 +139,20 @@ public class Main_Panel : BaseUI
         });
     }
 
+    /// <summary>The biography and the line-up open from level 3, as on the profile screen.</summary>
+    static bool Locked()
+    {
+        if (Global_Data.Instance.level >= 3)
+            return false;
+        UIManager.instance.ShowTips("該功能3級解鎖");
+        return true;
+    }
+
     void OnLieZhuan()
     {
         MusicManager.instance.playEffect("touch");
+        if (Locked())
+            return;
         Global_Data.Instance.liezhuan_difficulty = 1;
         Dictionary<string, object> parm = new Dictionary<string, object>();
         parm.Add("difficulty", Global_Data.Instance.liezhuan_difficulty);

@@ -329,10 +329,24 @@ public partial class War_Panel
         parameters.Add("isFinishLevel", win ? 1 : 0);
         LevelService.finishLevel(this, parameters, delegate (object obj)
         {
+            // The reply is credited as the story's result screen credits it: stamina given back,
+            // drops, and the level-up card.
+            JsonData info = "success" == CommonUtil.getStatus(obj) ? ((JsonData)obj)["data"]["levelInfo"] : null;
+            if (info != null && CommonUtil.hasKey(info, "recoverPhysical"))
+                Global_Data.Instance.physical += int.Parse(info["recoverPhysical"].ToString());
+            JsonData reward = info != null && CommonUtil.hasKey(info, "reward") ? info["reward"] : null;
+            for (int i = 0; reward != null && i < reward["dropList"].Count; i++)
+                Global_Data.Instance.AddResource(reward["dropList"][i]);
             UIManager.instance.ShowUIasy("LieZhuan_Panel", delegate (string str)
             {
                 EventCenter.Broadcast(eEventType.ON_UPDATE, "LieZhuan_Panel", "War_Panel");
                 UIManager.instance.ShowTips(win ? "列傳勝利" : "列傳失敗");
+                if (reward != null && CommonUtil.hasKey(reward, "updateLevelInfo") && CommonUtil.hasKey(reward["updateLevelInfo"], "upgradeLevelReward")
+                    && reward["updateLevelInfo"]["upgradeLevelReward"]["dropList"].Count > 0)
+                {
+                    UIManager.instance.ShowUI("LevelUp_PopUp", null);
+                    EventCenter.Broadcast(eEventType.LEVEL_UP, reward["updateLevelInfo"]);
+                }
             }, "War_Panel");
         });
         return true;

@@ -19,12 +19,14 @@ public class BiographyBattleTests
     const string Books = "LieZhuan_Panel/BookPageView/Viewport/Content/";
     static War_Data WD => Singleton<War_Data>.Instance;
 
+    /// <summary>Signs in (after before has set up the server's player) and plays to level 3, where the biography and the line-up open.</summary>
     static void SignIn(System.Action<PlayerState> before = null)
     {
         Game.Start(loading: true);
         before?.Invoke(Game.Server.State);
         Game.Run(2);
         Game.Click("LoginUI/Login", 0.5f);
+        Game.PlayToLevelThree();
     }
 
     /// <summary>
@@ -90,10 +92,11 @@ public class BiographyBattleTests
     [Fact]
     public void AStageIsPlayedFromTheBiographyScreenAgainstTheRobotToAWin()
     {
-        SignIn(s => s.Level = 3);
+        SignIn();
         Game.Click("Main_Panel/LieZhuan", 0.5f);
         Game.Click(Books + "Book1", 0.5f);
         Random.InitState(1);
+        int money = Global_Data.Instance.myMoney;
         Game.Click("LieZhuan_Panel/NewPageView/TiaoZhan", 0.5f);
         // 劉備 from the line-up on the stage's first Hero tile, with his HeroConfig stats and skill.
         Assert.Equal("九原從軍", Game.Text("War_Panel/StoryName"));
@@ -134,13 +137,40 @@ public class BiographyBattleTests
         Game.Click(Pk + "QiXiOpen");
         Tap(27);
         Tap(28, 26);
+        // The win's experience takes the player to level 4.
+        PlayerState state = Game.Server.State;
+        state.Exp = 290;
         Tap(40);
         Assert.False(Game.Active("War_Panel"));
         Assert.True(Game.Active("LieZhuan_Panel/NewPageView/Viewport/Content/0/Stars/Star1"));
         Tip("列傳勝利");
-        PlayerState state = Game.Server.State;
         Assert.True(state.Logs[WD.liezhuanLogId].Finished);
         Assert.Equal(1, state.LieZhuanScores[PlayerState.LevelId(1, 1, 1)]);
+        // The reply is credited: the win's money, and the level-up card.
+        Assert.Equal(money + 200, Global_Data.Instance.myMoney);
+        Assert.Equal("3              4", Game.Text("LevelUp_PopUp/Kuang/dengjiNum"));
+        Assert.Equal(4, Global_Data.Instance.level);
+        Game.NoErrors();
+    }
+
+    [Fact]
+    public void TheSecondBookHoldsNineStagesWhoseEnemyGeneralCastsItsSkillOnTheRobotsTurn()
+    {
+        SignIn(s => s.AllLieZhuan = true);
+        Game.Click("Main_Panel/LieZhuan", 0.5f);
+        Game.Click(Books + "Book2", 0.5f);
+        Transform cards = Game.Find("LieZhuan_Panel/NewPageView/Viewport/Content").transform;
+        Assert.Equal(new[] { "汴水之戰", "宛城之戰", "下邳之戰", "白馬之戰", "官渡之戰", "白狼山", "赤壁之戰", "濡須之戰", "潼關之戰" },
+            cards.Cast<Transform>().Select(card => card.Find("NameBg/Name").GetComponent<UnityEngine.UI.Text>().text));
+        Random.InitState(1);
+        Game.Click("LieZhuan_Panel/NewPageView/TiaoZhan", 0.5f);
+        Assert.Equal("汴水之戰", Game.Text("War_Panel/StoryName"));
+        Chess general = WD.ChessList.Find(c => !c.isSoldier && c.myLord == WD.PlayerList[1]);
+        Assert.Equal(23, general.myJiNeng.Id);
+        // 徐榮 comes at the player's pieces and casts his volley once one stands diagonal to him.
+        for (int turn = 0; turn < 6 && general.JiNengCDindex <= 0; turn++)
+            Pass();
+        Assert.True(general.JiNengCDindex > 0);
         Game.NoErrors();
     }
 
@@ -227,19 +257,22 @@ public class BiographyBattleTests
         Game.NoErrors();
 
         // Entered from the biography screen: the robot's skill takes 劉備's last hitpoints; the loss
-        // goes to the server (half the stamina back, no score) and the biography screen returns.
-        SignIn(s => s.Level = 3);
+        // goes to the server (half the stamina back, no score) and the biography screen returns
+        // with the stamina given back.
+        SignIn();
+        int physical = Game.Server.State.Physical;
         Game.Click("Main_Panel/LieZhuan", 0.5f);
         Game.Click(Books + "Book1", 0.5f);
         Game.Click("LieZhuan_Panel/NewPageView/TiaoZhan", 0.5f);
-        Assert.Equal(94, Game.Server.State.Physical);
+        Assert.Equal(physical - 6, Game.Server.State.Physical);
         At(39).baseHp = 30;
         Pass();
         Assert.False(Game.Active("War_Panel"));
         Assert.True(Game.Active("LieZhuan_Panel/NewPageView"));
         Tip("列傳失敗");
         Assert.True(Game.Server.State.Logs[WD.liezhuanLogId].Finished);
-        Assert.Equal(97, Game.Server.State.Physical);
+        Assert.Equal(physical - 3, Game.Server.State.Physical);
+        Assert.Equal(physical - 3, Global_Data.Instance.physical);
         Assert.Empty(Game.Server.State.LieZhuanScores);
         Game.NoErrors();
     }

@@ -89,6 +89,30 @@ public static class Game
         Run(then);
     }
 
+    /// <summary>
+    /// From the hub: story level 1 won five times, which brings a new player to level 3 (the
+    /// level-2 card closed on the way); back to the hub with the level-3 card closed, unless back is false.
+    /// </summary>
+    public static void PlayToLevelThree(bool back = true)
+    {
+        Click("Main_Panel/LevelView/Content/1", 0.5f);
+        for (int i = 0; i < 3; i++)
+            Click("War_Panel/Talk_ALL");
+        for (int win = 1; win <= 5; win++)
+        {
+            if (win > 1)
+                Click("GameResults_Panel/Replay", 0.5f);
+            Click("War_Panel/StoryPlay/MayUI/15", 0.05f);
+            Click("War_Panel/StoryPlay/MayUI/22", 2);
+            Click("War_Panel/StoryPlay/MayUI/24", 2);
+            if (win == 2 || win == 5 && back)
+                Click("LevelUp_PopUp/Kuang/BG", 0.5f);
+        }
+        Assert.Equal(3, Global_Data.Instance.level);
+        if (back)
+            Click("GameResults_Panel/Back", 0.5f);
+    }
+
     public static string Text(string path) => Find(path).GetComponent<Text>().text;
 
     public static void NoErrors() => Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));

@@ -10,12 +10,15 @@ public class LineUpTests
     const string Cards = "LieZhuan_Panel/NewPageView/Viewport/Content/";
     const string Slots = "BuZhen_Panel/ShangZhenList/";
 
-    static void SignIn(System.Action<PlayerState> before = null)
+    /// <summary>Signs in (after before has set up the server's player) and plays to level 3, where the biography and the line-up open.</summary>
+    static void SignIn(System.Action<PlayerState> before = null, bool play = true)
     {
         Game.Start(loading: true);
         before?.Invoke(Game.Server.State);
         Game.Run(2);
         Game.Click("LoginUI/Login", 0.5f);
+        if (play)
+            Game.PlayToLevelThree();
     }
 
     /// <summary>Drags the carousel so that the card stands in the middle, where it is largest.</summary>
@@ -42,7 +45,7 @@ public class LineUpTests
     public void TheBiographyScreenEntersTheCentredStageOfTheChosenBookAndDifficulty()
     {
         // Level 3 opens the first book; stage 1 of difficulty 2 is won with two stars.
-        SignIn(s => { s.Level = 3; s.LieZhuanScores[PlayerState.LevelId(1, 1, 2)] = 2; });
+        SignIn(s => s.LieZhuanScores[PlayerState.LevelId(1, 1, 2)] = 2);
         Game.Click("Main_Panel/LieZhuan", 0.5f);
         Assert.Equal("呂布傳", Game.Text(Books + "Book1/Name"));
         Assert.False(Game.Active(Books + "Book1/Lock"));
@@ -81,14 +84,15 @@ public class LineUpTests
         SignIn();
         Game.Click("Main_Panel/BuZhen", 0.5f);
         War_Data war = Singleton<War_Data>.Instance;
-        // Two open slots (general 1 in the first), four locked; three generals owned, three not.
+        // Level 3: three open slots (general 1 in the first), three locked; four generals owned (呂布
+        // from the story's drops), two not.
         Assert.Equal("劉備", Game.Text(Slots + "0/IconAll/Icon/NameBg/Name"));
         Assert.True(Game.Active(Slots + "1/NoShangzhen"));
-        Assert.True(Game.Active(Slots + "2/Logic"));
-        Assert.Equal(new[] { 1, 0, -1, -1, -1, -1 }, war.ShangZhenIndex);
+        Assert.True(Game.Active(Slots + "3/Logic"));
+        Assert.Equal(new[] { 1, 0, 0, -1, -1, -1 }, war.ShangZhenIndex);
         Transform owned = Game.Find("BuZhen_Panel/WuJiangList/Viewport/Content/yihuode").transform;
-        Assert.Equal(3, owned.childCount);
-        Assert.Equal(3, Game.Find("BuZhen_Panel/WuJiangList/Viewport/Content/weihuode").transform.childCount);
+        Assert.Equal(4, owned.childCount);
+        Assert.Equal(2, Game.Find("BuZhen_Panel/WuJiangList/Viewport/Content/weihuode").transform.childCount);
 
         Engine.Click(owned.GetChild(1).gameObject);
         Game.Run(0.2f);
@@ -99,7 +103,7 @@ public class LineUpTests
         Game.Click("WuJiangData_Panel/ShangXia", 0.5f);
         Assert.False(Game.Active("WuJiangData_Panel"));
         Assert.Equal(2, Game.Server.State.Generals[2].Position);
-        Assert.Equal(new[] { 1, 2, -1, -1, -1, -1 }, war.ShangZhenIndex);
+        Assert.Equal(new[] { 1, 2, 0, -1, -1, -1 }, war.ShangZhenIndex);
         Assert.Equal("司馬懿", Game.Text(Slots + "1/IconAll/Icon/NameBg/Name"));
         Assert.Equal("0/5", Game.Text(Slots + "1/Suipain"));
         Assert.True(owned.GetChild(1).Find("IconAll/Shangzhen").gameObject.activeSelf);
@@ -108,7 +112,7 @@ public class LineUpTests
         Assert.Equal("下陣", Game.Text("WuJiangData_Panel/ShangXia/Text"));
         Game.Click("WuJiangData_Panel/ShangXia", 0.5f);
         Assert.Equal(0, Game.Server.State.Generals[2].Position);
-        Assert.Equal(new[] { 1, 0, -1, -1, -1, -1 }, war.ShangZhenIndex);
+        Assert.Equal(new[] { 1, 0, 0, -1, -1, -1 }, war.ShangZhenIndex);
         Assert.DoesNotContain(war.ShangZhenList, h => h.Id == 2);
         Assert.True(Game.Active(Slots + "1/NoShangzhen"));
         Assert.False(owned.GetChild(1).Find("IconAll/Shangzhen").gameObject.activeSelf);
@@ -126,8 +130,8 @@ public class LineUpTests
     [Fact]
     public void ShardsBoughtInTheMarketUpgradeAGeneralFromItsDetailScreenAndUnlockItsHead()
     {
-        // 呂布 (quality 2, head at level 2) in slot 2 with 5 shards; level 1 to 2 takes 10.
-        SignIn(s => { s.AddGeneral(4, 6).Position = 2; });
+        // 呂布 (quality 2, head at level 2) in slot 2 with 5 shards (the story's drops); level 1 to 2 takes 10.
+        SignIn(s => s.AddGeneral(4, 1).Position = 2);
         Game.Click("Main_Panel/BuZhen", 0.5f);
         Assert.Equal("5/10", Game.Text(Slots + "1/Suipain"));
         Game.Click(Slots + "1");
@@ -165,9 +169,14 @@ public class LineUpTests
     [Fact]
     public void WithEveryOpenSlotTakenANewGeneralReplacesTheOneInTheSlotTapped()
     {
+        // 劉備 and 司馬懿 on; 呂布 takes the slot that level 3 opened.
         SignIn(s => s.Generals[2].Position = 2);
         Game.Click("Main_Panel/BuZhen", 0.5f);
-        Engine.Click(Game.Find("BuZhen_Panel/WuJiangList/Viewport/Content/yihuode").transform.GetChild(2).gameObject);
+        Transform owned = Game.Find("BuZhen_Panel/WuJiangList/Viewport/Content/yihuode").transform;
+        Engine.Click(owned.GetChild(3).gameObject);
+        Game.Run(0.2f);
+        Game.Click("WuJiangData_Panel/ShangXia", 0.5f);
+        Engine.Click(owned.GetChild(2).gameObject);
         Game.Run(0.2f);
         Game.Click("WuJiangData_Panel/ShangXia", 0.5f);
         Assert.True(Game.Active("BuZhen_Panel/TiHuan"));
@@ -175,7 +184,7 @@ public class LineUpTests
         Game.Click(Slots + "0", 0.5f);
         Assert.False(Game.Active("BuZhen_Panel/TiHuan"));
         Assert.False(Game.Active("WuJiangData_Panel"));
-        Assert.Equal(new[] { 3, 2, -1, -1, -1, -1 }, Singleton<War_Data>.Instance.ShangZhenIndex);
+        Assert.Equal(new[] { 3, 2, 4, -1, -1, -1 }, Singleton<War_Data>.Instance.ShangZhenIndex);
         Assert.Equal("孫權", Game.Text(Slots + "0/IconAll/Icon/NameBg/Name"));
         Assert.Equal(1, Game.Server.State.Generals[3].Position);
         Assert.Equal(0, Game.Server.State.Generals[1].Position);
@@ -185,17 +194,21 @@ public class LineUpTests
     [Fact]
     public void LockedBooksStagesAndSlotsAndAnEmptyLineUpAreRefused()
     {
-        SignIn(s => s.Generals[1].Position = 0);
-        int physical = Game.Server.State.Physical;
-        // Level 1: no book is open.
+        SignIn(s => s.Generals[1].Position = 0, play: false);
+        // Level 1: the hub keeps the biography and the line-up shut.
         Game.Click("Main_Panel/LieZhuan", 0.5f);
-        Game.Click(Books + "Book1", 0.5f);
+        Tip("該功能3級解鎖");
+        Game.Click("Main_Panel/BuZhen", 0.5f);
+        Tip("該功能3級解鎖");
+        Assert.True(Game.Active("Main_Panel"));
+
+        // Level 3 opens the first book only.
+        Game.PlayToLevelThree();
+        int physical = Game.Server.State.Physical;
+        Game.Click("Main_Panel/LieZhuan", 0.5f);
+        Game.Click(Books + "Book2", 0.5f);
         Tip("該列傳尚未解鎖");
         Assert.False(Game.Active("LieZhuan_Panel/NewPageView"));
-
-        Game.Server.State.Level = 3;
-        Game.Click("LieZhuan_Panel/Back", 0.5f);
-        Game.Click("Main_Panel/LieZhuan", 0.5f);
         Game.Click(Books + "Book1", 0.5f);
         Centre(1);
         Game.Click("LieZhuan_Panel/NewPageView/TiaoZhan", 0.5f);
@@ -208,7 +221,7 @@ public class LineUpTests
 
         // The line-up from the biography screen: a locked slot and an empty one.
         Game.Click("LieZhuan_Panel/BuZhen", 0.5f);
-        Game.Click(Slots + "2");
+        Game.Click(Slots + "3");
         Tip("該上陣位置未解鎖");
         Game.Click(Slots + "0");
         Tip("請在上陣欄選擇上陣的武將");

@@ -10,7 +10,6 @@ public class RewardsTests : IDisposable
 {
     const string Tasks = "Target_Panel/Mission/MissionView/Viewport/Content/";
     const string Days = "Target_Panel/QianDao/QianDaoKuang/";
-    const string Tiles = "War_Panel/StoryPlay/MayUI/";
 
     static void SignIn()
     {
@@ -226,20 +225,7 @@ public class RewardsTests : IDisposable
     {
         // Five wins of the first story level bring a new player to level 3 (the second to level 2).
         SignIn();
-        Game.Click("Main_Panel/LevelView/Content/1", 0.5f);
-        for (int i = 0; i < 3; i++)
-            Game.Click("War_Panel/Talk_ALL");
-        for (int win = 1; win <= 5; win++)
-        {
-            if (win > 1)
-                Game.Click("GameResults_Panel/Replay", 0.5f);
-            Game.Click(Tiles + 15, 0.05f);
-            Game.Click(Tiles + 22, 2);
-            Game.Click(Tiles + 24, 2);
-            if (win == 2)
-                Game.Click("LevelUp_PopUp/Kuang/BG", 0.5f);
-        }
-        Assert.Equal(3, Global_Data.Instance.level);
+        Game.PlayToLevelThree(back: false);
         Assert.False(Game.Active("LevelUp_PopUp/Newbie"));
         Game.Click("LevelUp_PopUp/BoxButton", 0.5f);
         CloseRewards();

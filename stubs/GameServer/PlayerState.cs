@@ -143,14 +143,33 @@ namespace GameServer
             return left > l[2] ? 3 : left > l[1] ? 2 : 1;
         }
 
+        /// <summary>The rows of a config table copied beside the server, the field names first.</summary>
+        static string[][] Table(string file)
+        {
+            return System.IO.File.ReadAllLines(System.IO.Path.Combine(AppContext.BaseDirectory, "StreamingAssets", file))
+                .Where(l => l.Length > 0).Select(l => l.Split(',')).ToArray();
+        }
+
+        /// <summary>Biography chapters that the stage table (LieZhuanConfig.csv) holds.</summary>
+        static int chapters;
+        public static int Chapters()
+        {
+            if (chapters == 0)
+            {
+                string[][] t = Table("LieZhuanConfig.csv");
+                int c = Array.IndexOf(t[0], "ChapterId");
+                chapters = t.Skip(1).Max(r => int.Parse(r[c]));
+            }
+            return chapters;
+        }
+
         /// <summary>General upgrade costs, from the cost table (HeroXiaoHaoConfig.csv): a row per level, a column per quality.</summary>
         static string[][] upgradeRows;
 
         /// <summary>Shards that raise a general of this quality from `level`; past the table's last row it is at its top level.</summary>
         public static int UpgradeCost(int level, int quality)
         {
-            upgradeRows ??= System.IO.File.ReadAllLines(System.IO.Path.Combine(AppContext.BaseDirectory, "StreamingAssets", "HeroXiaoHaoConfig.csv"))
-                .Where(l => l.Length > 0).Select(l => l.Split(',')).ToArray();
+            upgradeRows ??= Table("HeroXiaoHaoConfig.csv");
             string[] row = upgradeRows.FirstOrDefault(r => r[0] == level.ToString());
             if (row == null) throw new GameFail("max level");
             return int.Parse(row[Array.IndexOf(upgradeRows[0], "carNum" + quality)]);
@@ -236,7 +255,7 @@ namespace GameServer
         public string DayLogId() { return Day.ToString("yyyyMMdd"); }
         public string WeekLogId() { return WeekStart.ToString("yyyyMMdd"); }
 
-        public int UnlockedSections() { return AllLieZhuan ? 8 : Math.Clamp(Level - 2, 0, 8); }
+        public int UnlockedSections() { return Math.Min(AllLieZhuan ? 8 : Math.Clamp(Level - 2, 0, 8), Chapters()); }
 
         public void Progress(int taskId) { TaskCount[taskId - 1]++; }
 
@@ -306,7 +325,7 @@ namespace GameServer
                     funcs.Add(Json.D("funcId", 5));
                 }
                 // The biography first: the level-3 guide points at the first feature button.
-                if (l >= 3 && l <= 10) funcs.Add(Json.D("funcId", 7, "funcVar1", (l - 2).ToString()));
+                if (l >= 3 && l - 2 <= Chapters()) funcs.Add(Json.D("funcId", 7, "funcVar1", (l - 2).ToString()));
                 if (l >= 3 && l <= 6) funcs.Add(Json.D("funcId", 1, "funcVar1", l.ToString()));
                 if (l == 4) funcs.Add(Json.D("funcId", 8));
             }
