@@ -156,8 +156,11 @@ public class BiographyBattleTests
     [Fact]
     public void TheSecondBookHoldsNineStagesWhoseEnemyGeneralCastsItsSkillOnTheRobotsTurn()
     {
+        // Every biography the table holds is open, and only those.
         SignIn(s => s.AllLieZhuan = true);
         Game.Click("Main_Panel/LieZhuan", 0.5f);
+        Game.Click(Books + "Book3", 0.5f);
+        Tip("該列傳尚未解鎖");
         Game.Click(Books + "Book2", 0.5f);
         Transform cards = Game.Find("LieZhuan_Panel/NewPageView/Viewport/Content").transform;
         Assert.Equal(new[] { "汴水之戰", "宛城之戰", "下邳之戰", "白馬之戰", "官渡之戰", "白狼山", "赤壁之戰", "濡須之戰", "潼關之戰" },
