@@ -55,10 +55,7 @@ public class Main_Panel : BaseUI
             UIManager.instance.ShowUI("Setting_Panel");
         });
         EventCenter.AddListener<string, string>(eEventType.ON_UPDATE, OnUpdate);
-
-        // The level-3 biography guide: its hub step lasts until the biography button is clicked.
         Newbie = UnityHelper.Find(transform, "Newbie").GetComponent<GuideMask>();
-        UnityHelper.Find(transform, "LieZhuan").GetComponent<Button>().onClick.AddListener(() => Newbie.gameObject.SetActive(false));
     }
 
     public override void BeginAni()
@@ -151,6 +148,8 @@ public class Main_Panel : BaseUI
     void OnLieZhuan()
     {
         MusicManager.instance.playEffect("touch");
+        // The level-3 biography guide's hub step lasts until this button is clicked.
+        Newbie.gameObject.SetActive(false);
         if (Locked())
             return;
         Global_Data.Instance.liezhuan_difficulty = 1;

@@ -127,12 +127,10 @@ namespace GameServer
             if (levelSteps == null)
             {
                 levelSteps = new Dictionary<int, int[]>();
-                string[] lines = System.IO.File.ReadAllLines(System.IO.Path.Combine(AppContext.BaseDirectory, "StreamingAssets", "SectionConfig.csv"));
-                List<string> head = lines[0].Split(',').ToList();
-                int id = head.IndexOf("Id"), step = head.IndexOf("Step"), star = head.IndexOf("ThreeStar");
-                foreach (string line in lines.Skip(1).Where(l => l.Length > 0))
+                string[][] rows = Table("SectionConfig.csv");
+                int id = Array.IndexOf(rows[0], "Id"), step = Array.IndexOf(rows[0], "Step"), star = Array.IndexOf(rows[0], "ThreeStar");
+                foreach (string[] c in rows.Skip(1))
                 {
-                    string[] c = line.Split(',');
                     string[] t = c[star].Split('|');
                     levelSteps[int.Parse(c[id])] = new[] { int.Parse(c[step]), int.Parse(t[0]), int.Parse(t[1]) };
                 }
