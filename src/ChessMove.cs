@@ -77,16 +77,13 @@ public class ChessMove : Chess, IPointerClickHandler, IPointerDownHandler, IPoin
                 }
                 else if (Global_Data.Instance.NowNewBie == "LieZhuan_War")
                 {
-                    // During the tutorial, only a type 5 step at its listed tile accepts the drop,
-                    // and the new piece is moved under the story layer so it stays visible.
+                    // During the tutorial, only a type 5 step at its listed tile accepts the drop.
                     if (Global_Data.Instance.NewbieThisTimeList[Global_Data.Instance.NewbieThisTimeIndex].Type == 5)
                     {
                         if (MBTarget == Singleton<War_Data>.Instance.Map_ButtonList.Find(a => a.Id.ToString() == Global_Data.Instance.NewbieThisTimeList[Global_Data.Instance.NewbieThisTimeIndex].Place))
                         {
                             Debug.Log(Id + "===" + Camp);
                             Singleton<War_Data>.Instance.WP.CreateOnePKChessMove(this, MBTarget, Singleton<War_Data>.Instance.Now_Player);
-                            transform.parent = Singleton<War_Data>.Instance.WP.StoryPlay.transform;
-                            transform.SetAsLastSibling();
                         }
                     }
                 }

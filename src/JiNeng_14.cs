@@ -62,8 +62,6 @@ public class JiNeng_14 : JiNeng
 		Singleton<War_Data>.Instance.WP.JiNengBG.SetActive(value: true);
 		Singleton<War_Data>.Instance.WP.JiNengBG_AllSelect.SetActive(value: false);
 		List<Chess> list = Singleton<War_Data>.Instance.ChessList.FindAll((Chess a) => a.isOpponent() && !a.isSoldier);
-		// Throws if every opponent is a soldier, because list is then empty; RobotCanUse counts
-		// soldiers too.
 		int index = Random.Range(0, list.Count);
 		onJiNengTouch(list[index].MB);
 	}
@@ -77,7 +75,7 @@ public class JiNeng_14 : JiNeng
 		// maxAttackIndex.
 		maxAttackIndex = int.Parse(array[1]) + 1;
 		maxAttackIndexBase = int.Parse(array[1]) + 1;
-		if (Singleton<War_Data>.Instance.ChessList.FindAll((Chess a) => a.isOpponent()).Count > 0)
+		if (Singleton<War_Data>.Instance.ChessList.FindAll((Chess a) => a.isOpponent() && !a.isSoldier).Count > 0)
 		{
 			return true;
 		}

@@ -451,6 +451,7 @@ public partial class War_Panel
         TipBG.gameObject.SetActive(true);
         TipBG_Name.text = "";
         TipBG_Info1.text = "";
+        TipBG_Icon.gameObject.SetActive(mb.HaveChess());
         if (mb.HaveChess())
         {
             ChessConfig config = GameConfigDataBase.GetConfigData<ChessConfig>(mb.chess.Id.ToString());

@@ -70,6 +70,7 @@ public class WuJiangData_Panel : BaseUI
             // The reply holds the general's new level and count, as in the general list.
             HeroData hero = Singleton<War_Data>.Instance.IHaveList.Find(a => a.Id == nowWJB.WuJiangId);
             hero.Init(data["data"]);
+            Singleton<War_Data>.Instance.ShangZhenList.Find(a => a.Id == hero.Id)?.Init(data["data"]);
             Level.text = "Lv." + hero.level;
             EventCenter.Broadcast<HeroData>(eEventType.QIANGHUA_BACK, hero);
         });

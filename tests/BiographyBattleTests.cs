@@ -280,6 +280,22 @@ public class BiographyBattleTests
         Game.NoErrors();
     }
 
+    [Fact]
+    public void TheRobotHoldsItsFireVolleyWhileOnlySoldiersStandAgainstIt()
+    {
+        // 烈焰連營 (14) picks a general among the opponents; against soldiers alone the robot plays on.
+        Game.Start();
+        Stage("25", "4:C", 1);
+        At(25).isSoldier = true;
+        Chess robot = At(4);
+        robot.myJiNeng = GameConfigDataBase.GetConfigData<JiNengConfig>("14");
+        Pass();
+        Assert.Equal(0, WD.PlayerIndex);
+        Assert.Equal(0, robot.JiNengCDindex);
+        Assert.Null(WD.WP.NowJineng);
+        Game.NoErrors();
+    }
+
     static void Recruit(int soldier, int tile)
     {
         Game.Click(Pk + "PKzhao", 0.5f);

@@ -159,6 +159,7 @@ public class LineUpTests
         Game.Click("BuZhen_Panel/Back", 0.5f);
 
         Game.Click("Main_Panel/Mine", 0.5f);
+        Assert.Equal("Lv.2", Game.Text("Mine_Panel/WuJiangDataKuang/AllWuJiang/1/IconAll/Icon/LevelBg/Text"));
         Game.Click("Mine_Panel/PlayerDataKuang/HeadButton", 0.5f);
         Game.Click("MineChange_Panel/HeadKuang/HeadView/Content/4");
         Game.Click("MineChange_Panel/HeadKuang/HeadSureButton", 0.5f);
