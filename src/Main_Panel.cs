@@ -65,9 +65,10 @@ public class Main_Panel : BaseUI
 
     void OnUpdate(string pageName, string comePageName)
     {
-        if (pageName == GetType().ToString())
-            Refresh();
-        if (pageName == GetType().ToString() && comePageName == "LevelUp_PopUp" && Global_Data.Instance.NowNewBie == "LieZhuan")
+        if (pageName != GetType().ToString())
+            return;
+        Refresh();
+        if (comePageName == "LevelUp_PopUp" && Global_Data.Instance.NowNewBie == "LieZhuan")
             ShowNewBie();
     }
 
