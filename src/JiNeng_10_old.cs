@@ -98,6 +98,7 @@ public class JiNeng_10_old : JiNeng
 
     void onGiveUp()
     {
+        UnityEngine.Object.Destroy(effect);
         UnityEngine.Object.Destroy(Singleton<War_Data>.Instance.WP.NowJineng.gameObject);
         Singleton<War_Data>.Instance.WP.NowJineng = null;
         Singleton<War_Data>.Instance.WP.JiNengBG.SetActive(false);
@@ -110,13 +111,16 @@ public class JiNeng_10_old : JiNeng
         if (!MB.HaveChess())
         {
             // A step onto an empty orthogonal neighbour is a single move. It always ends the skill
-            // after one landing attack and never chains.
+            // after one landing attack and never chains; after a leap the use is already paid.
             if (MB == MyWuJiang.MB.UP || MB == MyWuJiang.MB.Down || MB == MyWuJiang.MB.Left || MB == MyWuJiang.MB.Right)
             {
                 jiNengState = JiNengState.Launch;
 
-                Singleton<War_Data>.Instance.Now_Player.ReduceAnger(myJNC.Power);
-                MyWuJiang.AddCd(Int32.Parse(myJNC.CD));
+                if (!isJump)
+                {
+                    Singleton<War_Data>.Instance.Now_Player.ReduceAnger(myJNC.Power);
+                    MyWuJiang.AddCd(Int32.Parse(myJNC.CD));
+                }
                 MyWuJiang.transform.SetAsLastSibling();
                 MyWuJiang.transform.DOScale(1.5f, 0.25f).SetLoops(2, LoopType.Yoyo);
                 MyWuJiang.transform.DOMove(MB.transform.position, 0.5f).OnComplete(delegate

@@ -53,8 +53,7 @@ using UnityEngine;
     public override void RobotUseJiNeng()
     {
         isRoboting = true;
-        // Picks distinct random empty cells; if fewer cells exist than canCreateIndex, the inner
-        // loop never finishes.
+        // Picks distinct random empty cells; RobotCanUse has checked that enough of them exist.
         List<Map_Button> vm = Singleton<War_Data>.Instance.Map_ButtonList.FindAll(a => (a.Id > 0 &&  a.chess== null)&&!(a.BuffList.Count > 0));
         List<int> inter = new List<int>();
         int i = UnityEngine.Random.Range(0, vm.Count);
@@ -82,9 +81,8 @@ using UnityEngine;
         shanghai = MyWuJiang.baseAttack * (shanghai / 100);
         baoji = MyWuJiang.criticalStrikeRate;
         baojibili = MyWuJiang.criticalHurtRate;
-        // This count leaves out the Id > 0 test used by RobotUseJiNeng, so the two cell counts can
-        // differ.
-        if (Singleton<War_Data>.Instance.Map_ButtonList.FindAll(a => (a.chess == null) && !(a.BuffList.Count > 0)).Count >= canCreateIndex)
+        // Counts the same cells RobotUseJiNeng picks from.
+        if (Singleton<War_Data>.Instance.Map_ButtonList.FindAll(a => (a.Id > 0 && a.chess == null) && !(a.BuffList.Count > 0)).Count >= canCreateIndex)
         {
             return true;
         }

@@ -33,7 +33,7 @@ public class JiNeng_13_old : JiNeng
         effect.transform.GetChild(1).DORotate(new Vector3(0, 0, -360), 0.5f, RotateMode.LocalAxisAdd).SetLoops(-1).SetEase(Ease.Linear);
         // The configured value is a damage multiplier applied to baseAttack in GetJiNengShangHai;
         // it must parse as a float.
-        jinengAttack = float.Parse(myJNC.Value);
+        jinengAttack = float.Parse(myJNC.Value, System.Globalization.CultureInfo.InvariantCulture);
     }
 
     public override void RobotUseJiNeng()
@@ -105,6 +105,7 @@ public class JiNeng_13_old : JiNeng
 
     private void onGiveUp()
     {
+        GameObject.Destroy(effect);
         GameObject.Destroy(Singleton<War_Data>.Instance.WP.NowJineng.gameObject);
         Singleton<War_Data>.Instance.WP.NowJineng = null;
         Singleton<War_Data>.Instance.WP.JiNengBG.SetActive(false); 
@@ -121,11 +122,14 @@ public class JiNeng_13_old : JiNeng
                 MB == MyWuJiang.MB.Left || 
                 MB == MyWuJiang.MB.Right)
             {
-                // A single step ends the ability at once, so its cost is paid here; jump chains
-                // pay once inside Jump instead.
+                // A single step ends the ability at once, so its cost is paid here unless a jump
+                // of this chain has paid it inside Jump already.
                 jiNengState = JiNengState.Launch;
-                Singleton<War_Data>.Instance.Now_Player.ReduceAnger(myJNC.Power);
-                MyWuJiang.AddCd(int.Parse(myJNC.CD));
+                if (!isJump)
+                {
+                    Singleton<War_Data>.Instance.Now_Player.ReduceAnger(myJNC.Power);
+                    MyWuJiang.AddCd(int.Parse(myJNC.CD));
+                }
 
                 // Moving to the last sibling draws the moving piece above the others during the
                 // scale and move tweens.

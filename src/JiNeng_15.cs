@@ -58,8 +58,7 @@ public class JiNeng_15 : JiNeng
 		List<int> list2 = new List<int>();
 		int item = Random.Range(0, list.Count);
 		list2.Add(item);
-		// Loops forever if canCreateIndex exceeds the number of opponents, since no new distinct
-		// index can be drawn.
+		// RobotCanUse has checked that at least canCreateIndex opponents stand on the board.
 		while (list2.Count < canCreateIndex)
 		{
 			int num = Random.Range(0, list.Count);
@@ -80,9 +79,8 @@ public class JiNeng_15 : JiNeng
 		string[] array = myJNC.Value.Split('|');
 		canCreateIndex = int.Parse(array[1]);
 		BuffLife = int.Parse(array[0]);
-		// This check counts empty tiles with no buff, not enemy pieces, so it does not bound the
-		// selection loop above.
-		if (Singleton<War_Data>.Instance.Map_ButtonList.FindAll((Map_Button a) => a.chess == null && a.BuffList.Count <= 0).Count >= canCreateIndex)
+		// Counts the enemy pieces the selection loop above draws from.
+		if (Singleton<War_Data>.Instance.ChessList.FindAll((Chess a) => a.isOpponent()).Count >= canCreateIndex)
 		{
 			return true;
 		}

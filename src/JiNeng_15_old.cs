@@ -93,9 +93,8 @@ public class JiNeng_15_old : JiNeng
         canCreateIndex = int.Parse(vs[0]);
         BuffLife = int.Parse(vs[1]);
 
-        // This count omits the Id > 0 filter used when picking, so it can be larger than the real
-        // candidate list.
-        if (Singleton<War_Data>.Instance.Map_ButtonList.FindAll(a => a.chess == null && a.BuffList.Count <= 0).Count >= canCreateIndex)
+        // Counts the same candidate cells RobotUseJiNeng picks from.
+        if (Singleton<War_Data>.Instance.Map_ButtonList.FindAll(a => a.Id > 0 && a.chess == null && a.BuffList.Count <= 0).Count >= canCreateIndex)
         {
             return true;
         }

@@ -85,7 +85,7 @@ public class JiNeng_16_old : JiNeng
         canCreateIndex = int.Parse(vs[1]);
         BuffLife = int.Parse(vs[0].Substring(0, vs[0].Length - 1));
 
-        if (Singleton<War_Data>.Instance.Map_ButtonList.FindAll(a => a.chess == null && a.BuffList.Count <= 0).Count >= canCreateIndex)
+        if (Singleton<War_Data>.Instance.Map_ButtonList.FindAll(a => a.Id > 0 && a.chess == null && a.BuffList.Count <= 0).Count >= canCreateIndex)
         {
             return true;
         }

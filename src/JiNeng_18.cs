@@ -61,8 +61,7 @@ public class JiNeng_18 : JiNeng
         isRoboting = true;
         War_Data.Instance.WP.JiNengBG.SetActive(true);
         War_Data.Instance.WP.JiNengBG_AllSelect.SetActive(false);
-        // Any non-soldier opponent may be picked. The list is not checked for being empty, and an
-        // empty list makes the index invalid.
+        // Any non-soldier opponent may be picked; RobotCanUse has checked that one stands.
         List<Chess> nearbyEnemies = War_Data.Instance.ChessList.FindAll(a => a.isOpponent() && !a.isSoldier);
 
         // The AI aims at the cell of a randomly chosen enemy general, so that enemy is always at
@@ -75,7 +74,7 @@ public class JiNeng_18 : JiNeng
         // The AI path never calls UseJiNeng, so canKillIndex is parsed here too; without it the AI
         // damage would use 0 and deal nothing.
         canKillIndex = float.Parse(myJNC.Value.Substring(0, myJNC.Value.Length - 1)) / 100f;
-        if (War_Data.Instance.Now_Player.Power > 3 && Random.Range(0, 3) == 0)
+        if (War_Data.Instance.Now_Player.Power > 3 && Random.Range(0, 3) == 0 && War_Data.Instance.ChessList.Exists(a => a.isOpponent() && !a.isSoldier))
         {
             return true;
         }

@@ -142,14 +142,14 @@ public class JiNeng_24_old : JiNeng
         {
             if (!MB.HaveChess())
             {
-                if ((MyWuJiang.MB.UP != null && MB == MyWuJiang.MB.UP.UP && MyWuJiang.MB.UP.HaveChess())
-                    || (MyWuJiang.MB.Down != null && MB == MyWuJiang.MB.Down.Down && MyWuJiang.MB.Down.HaveChess())
-                    || (MyWuJiang.MB.Left != null && MB == MyWuJiang.MB.Left.Left && MyWuJiang.MB.Left.HaveChess())
-                    || (MyWuJiang.MB.Right != null && MB == MyWuJiang.MB.Right.Right && MyWuJiang.MB.Right.HaveChess())
-                    || (MyWuJiang.MB.LeftUP != null && MB == MyWuJiang.MB.LeftUP.LeftUP && MyWuJiang.MB.LeftUP.HaveChess())
-                    || (MyWuJiang.MB.RightUP != null && MB == MyWuJiang.MB.RightUP.RightUP && MyWuJiang.MB.RightUP.HaveChess())
-                    || (MyWuJiang.MB.LeftDown != null && MB == MyWuJiang.MB.LeftDown.LeftDown && MyWuJiang.MB.LeftDown.HaveChess())
-                    || (MyWuJiang.MB.RightDown != null && MB == MyWuJiang.MB.RightDown.RightDown && MyWuJiang.MB.RightDown.HaveChess()))
+                if ((MyWuJiang.MB.UP != null && MB == MyWuJiang.MB.UP.UP && MyWuJiang.MB.UP.HaveChess() && !doubleJumList.Contains(MyWuJiang.MB.UP.chess.guid))
+                    || (MyWuJiang.MB.Down != null && MB == MyWuJiang.MB.Down.Down && MyWuJiang.MB.Down.HaveChess() && !doubleJumList.Contains(MyWuJiang.MB.Down.chess.guid))
+                    || (MyWuJiang.MB.Left != null && MB == MyWuJiang.MB.Left.Left && MyWuJiang.MB.Left.HaveChess() && !doubleJumList.Contains(MyWuJiang.MB.Left.chess.guid))
+                    || (MyWuJiang.MB.Right != null && MB == MyWuJiang.MB.Right.Right && MyWuJiang.MB.Right.HaveChess() && !doubleJumList.Contains(MyWuJiang.MB.Right.chess.guid))
+                    || (MyWuJiang.MB.LeftUP != null && MB == MyWuJiang.MB.LeftUP.LeftUP && MyWuJiang.MB.LeftUP.HaveChess() && !doubleJumList.Contains(MyWuJiang.MB.LeftUP.chess.guid))
+                    || (MyWuJiang.MB.RightUP != null && MB == MyWuJiang.MB.RightUP.RightUP && MyWuJiang.MB.RightUP.HaveChess() && !doubleJumList.Contains(MyWuJiang.MB.RightUP.chess.guid))
+                    || (MyWuJiang.MB.LeftDown != null && MB == MyWuJiang.MB.LeftDown.LeftDown && MyWuJiang.MB.LeftDown.HaveChess() && !doubleJumList.Contains(MyWuJiang.MB.LeftDown.chess.guid))
+                    || (MyWuJiang.MB.RightDown != null && MB == MyWuJiang.MB.RightDown.RightDown && MyWuJiang.MB.RightDown.HaveChess() && !doubleJumList.Contains(MyWuJiang.MB.RightDown.chess.guid)))
                 {
                     // Markers are cleared before the leap because haveDoubleJumpWhenZero rebuilds
                     // them from the new position and decides by their count.

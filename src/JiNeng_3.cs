@@ -49,9 +49,8 @@ public class JiNeng_3 : JiNeng
         List<Chess> temp = Singleton<War_Data>.Instance.ChessList.FindAll((a) => a.isOpponent());
         Map_Button Oppo = null;
         bool Find = true;
-        // Loops until some randomly picked opponent has an empty orthogonal neighbour. If the list
-        // is empty, Random.Range(0, 0) returns 0 and indexing throws; if no opponent has a free
-        // side, the loop never ends.
+        // Loops until some randomly picked opponent has an empty orthogonal neighbour; RobotCanUse
+        // has checked that one has.
         while (Find)
         {
             Chess chess = temp[Random.Range(0, temp.Count)];
@@ -88,7 +87,11 @@ public class JiNeng_3 : JiNeng
         // The robot path never calls UseJiNeng, so the multiplier has to be parsed here as well;
         // otherwise GetJiNengShangHai would use 0 or a stale value.
         jinengAttack = float.Parse(myJNC.Value.Substring(0, myJNC.Value.Length - 1)) / 100.0f;
-        return true;
+        if (Singleton<War_Data>.Instance.ChessList.Exists(a => a.isOpponent() && ((a.MB.UP != null && !a.MB.UP.HaveChess()) || (a.MB.Down != null && !a.MB.Down.HaveChess()) || (a.MB.Left != null && !a.MB.Left.HaveChess()) || (a.MB.Right != null && !a.MB.Right.HaveChess()))))
+            return true;
+        Destroy(Singleton<War_Data>.Instance.WP.NowJineng.gameObject);
+        Singleton<War_Data>.Instance.WP.NowJineng = null;
+        return false;
     }
     public override bool GetJiNengShangHai(out int shanghai, Map_Button MB)
     {

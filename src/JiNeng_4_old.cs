@@ -94,9 +94,9 @@ public class JiNeng_4_old : JiNeng
                 }
             }
         }
-        // The skill value comes from config text. float.Parse throws if it is not a number and
-        // uses the current culture's decimal separator.
-        jinengAttack = float.Parse(myJNC.Value);
+        // The skill value comes from config text. float.Parse throws if it is not a number; the
+        // config writes its decimals with a dot whatever the device's culture.
+        jinengAttack = float.Parse(myJNC.Value, System.Globalization.CultureInfo.InvariantCulture);
     }
 
     /// <summary>
@@ -120,7 +120,7 @@ public class JiNeng_4_old : JiNeng
     {
         // This path runs without UseJiNeng, so the skill value has to be parsed here before any
         // damage is computed.
-        jinengAttack = float.Parse(myJNC.Value);
+        jinengAttack = float.Parse(myJNC.Value, System.Globalization.CultureInfo.InvariantCulture);
         for (int i = 0; i < Singleton<War_Data>.Instance.Map_ButtonList.Count; i++)
         {
             if (Singleton<War_Data>.Instance.Map_ButtonList[i].gameObject.activeSelf && !Singleton<War_Data>.Instance.Map_ButtonList[i].HaveChess())
@@ -253,20 +253,20 @@ public class JiNeng_4_old : JiNeng
             if (!MB.HaveChess())
             {
                 //上
-                if ((MyWuJiang.MB.UP != null && MB == MyWuJiang.MB.UP.UP && MyWuJiang.MB.UP.HaveChess()) ||
-                   (MyWuJiang.MB.UP != null && MyWuJiang.MB.UP.UP != null && MB == MyWuJiang.MB.UP.UP.UP && (MyWuJiang.MB.UP.HaveChess() || MyWuJiang.MB.UP.UP.HaveChess()))
+                if ((MyWuJiang.MB.UP != null && MB == MyWuJiang.MB.UP.UP && MyWuJiang.MB.UP.HaveChess() && !doubleJumList.Contains(MyWuJiang.MB.UP.chess.guid)) ||
+                   (MyWuJiang.MB.UP != null && MyWuJiang.MB.UP.UP != null && MB == MyWuJiang.MB.UP.UP.UP && ((MyWuJiang.MB.UP.HaveChess() && !doubleJumList.Contains(MyWuJiang.MB.UP.chess.guid)) || (MyWuJiang.MB.UP.UP.HaveChess() && !doubleJumList.Contains(MyWuJiang.MB.UP.UP.chess.guid))))
                     ||
                     //下
-                    (MyWuJiang.MB.Down != null && MB == MyWuJiang.MB.Down.Down && MyWuJiang.MB.Down.HaveChess()) ||
-                    (MyWuJiang.MB.Down != null && MyWuJiang.MB.Down.Down != null && MB == MyWuJiang.MB.Down.Down.Down && (MyWuJiang.MB.Down.HaveChess() || MyWuJiang.MB.Down.Down.HaveChess()))
+                    (MyWuJiang.MB.Down != null && MB == MyWuJiang.MB.Down.Down && MyWuJiang.MB.Down.HaveChess() && !doubleJumList.Contains(MyWuJiang.MB.Down.chess.guid)) ||
+                    (MyWuJiang.MB.Down != null && MyWuJiang.MB.Down.Down != null && MB == MyWuJiang.MB.Down.Down.Down && ((MyWuJiang.MB.Down.HaveChess() && !doubleJumList.Contains(MyWuJiang.MB.Down.chess.guid)) || (MyWuJiang.MB.Down.Down.HaveChess() && !doubleJumList.Contains(MyWuJiang.MB.Down.Down.chess.guid))))
                      ||
                     //左
-                    (MyWuJiang.MB.Left != null && MB == MyWuJiang.MB.Left.Left && MyWuJiang.MB.Left.HaveChess()) ||
-                    (MyWuJiang.MB.Left != null && MyWuJiang.MB.Left.Left != null && MB == MyWuJiang.MB.Left.Left.Left && (MyWuJiang.MB.Left.HaveChess() || MyWuJiang.MB.Left.Left.HaveChess()))
+                    (MyWuJiang.MB.Left != null && MB == MyWuJiang.MB.Left.Left && MyWuJiang.MB.Left.HaveChess() && !doubleJumList.Contains(MyWuJiang.MB.Left.chess.guid)) ||
+                    (MyWuJiang.MB.Left != null && MyWuJiang.MB.Left.Left != null && MB == MyWuJiang.MB.Left.Left.Left && ((MyWuJiang.MB.Left.HaveChess() && !doubleJumList.Contains(MyWuJiang.MB.Left.chess.guid)) || (MyWuJiang.MB.Left.Left.HaveChess() && !doubleJumList.Contains(MyWuJiang.MB.Left.Left.chess.guid))))
                      ||
                     //右
-                    (MyWuJiang.MB.Right != null && MB == MyWuJiang.MB.Right.Right && MyWuJiang.MB.Right.HaveChess()) ||
-                    (MyWuJiang.MB.Right != null && MyWuJiang.MB.Right.Right != null && MB == MyWuJiang.MB.Right.Right.Right && (MyWuJiang.MB.Right.HaveChess() || MyWuJiang.MB.Right.Right.HaveChess())))
+                    (MyWuJiang.MB.Right != null && MB == MyWuJiang.MB.Right.Right && MyWuJiang.MB.Right.HaveChess() && !doubleJumList.Contains(MyWuJiang.MB.Right.chess.guid)) ||
+                    (MyWuJiang.MB.Right != null && MyWuJiang.MB.Right.Right != null && MB == MyWuJiang.MB.Right.Right.Right && ((MyWuJiang.MB.Right.HaveChess() && !doubleJumList.Contains(MyWuJiang.MB.Right.chess.guid)) || (MyWuJiang.MB.Right.Right.HaveChess() && !doubleJumList.Contains(MyWuJiang.MB.Right.Right.chess.guid)))))
                 {
 
                     Singleton<War_Data>.Instance.WP.JiNengBG.SetActive(false);

@@ -161,8 +161,9 @@ public class JiNeng_9 : JiNeng
     {
 
         // A tap only counts on an occupied square that isn't the caster. The first valid tap picks
-        // chess1, and a different second piece picks chess2. Tapping chess1 again does nothing.
-        if (MB.HaveChess() && MB.chess != MyWuJiang)
+        // chess1, and a different second piece picks chess2. Tapping chess1 again does nothing, and
+        // once the duel has launched no tap counts.
+        if (jiNengState == JiNengState.Select && MB.HaveChess() && MB.chess != MyWuJiang)
         {
             if (chess1 == null)
             {

@@ -63,7 +63,7 @@ public class RobotManager : MonoBehaviour
             for (int j = 0; j < a.WayDataList.Count; j++)
             {
                 int lastIndex = a.WayDataList[j].WayList.Count - 1;
-                if (Singleton<War_Data>.Instance.MapAttackList.Contains(a.WayDataList[j].WayList[lastIndex]) && a.WayDataList[j].actionType != ActionType.Attack)
+                if (lastIndex >= 0 && Singleton<War_Data>.Instance.MapAttackList.Contains(a.WayDataList[j].WayList[lastIndex]) && a.WayDataList[j].actionType != ActionType.Attack)
                 {
                     a.WayDataList.RemoveAt(j);
                     j--;

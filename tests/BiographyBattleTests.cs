@@ -193,6 +193,8 @@ public class BiographyBattleTests
             new object[] { 7, "25", "18:C", new[] { 25 }, "18=E180 25=P300 | 3/0" },
             new object[] { 8, "25", "18:S|11:C", new int[0], "11=E120 18=E40 25=P200 | 3/0" },
             new object[] { 9, "25|32", "18:C", new[] { 18, 32 }, "25=P200 32=P160 | 3/0" },
+            // A tap on a piece while the duel plays does not launch it again.
+            new object[] { 9, "25|32", "18:C", new[] { 18, 32, 32 }, "25=P200 32=P160 | 3/0" },
             new object[] { 10, "25", "17:C", new[] { 24, 0 }, "17=E80 24=P200 | 3/0" },
             new object[] { 11, "25", "18:C", new int[0], "18=E180 25=P200 | 3/-1" },
             new object[] { 12, "25", "18:C|11:S", new[] { 18 }, "11=E50 18=E60 25=P200 | 3/0" },
@@ -281,7 +283,7 @@ public class BiographyBattleTests
     }
 
     [Fact]
-    public void TheRobotHoldsItsFireVolleyWhileOnlySoldiersStandAgainstIt()
+    public void TheRobotHoldsASkillThatFindsNoTarget()
     {
         // 烈焰連營 (14) picks a general among the opponents; against soldiers alone the robot plays on.
         Game.Start();
@@ -292,6 +294,17 @@ public class BiographyBattleTests
         Pass();
         Assert.Equal(0, WD.PlayerIndex);
         Assert.Equal(0, robot.JiNengCDindex);
+        Assert.Null(WD.WP.NowJineng);
+        Game.NoErrors();
+
+        // 龍膽突襲 (3) lands beside an opponent; with 劉備 boxed into the corner the robot moves
+        // first (and may then land on the tile it freed).
+        Game.Start();
+        Stage("1", "2:C|8:S", 1);
+        At(2).myJiNeng = GameConfigDataBase.GetConfigData<JiNengConfig>("3");
+        Pass();
+        Assert.Equal(0, WD.PlayerIndex);
+        Assert.NotEqual("1=P300 2=E180 8=E100", Board());
         Assert.Null(WD.WP.NowJineng);
         Game.NoErrors();
     }
