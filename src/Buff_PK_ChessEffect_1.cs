@@ -154,9 +154,9 @@ public class Buff_PK_ChessEffect_1 : Buff
     public override void initBuff(string data)
     {
         string[] Datas = data.Split('|');
-        ShanShai = float.Parse(Datas[0]);
-        BaoJi = float.Parse(Datas[1]);
-        BaoJiBiLi = float.Parse(Datas[2]);
+        ShanShai = float.Parse(Datas[0], System.Globalization.CultureInfo.InvariantCulture);
+        BaoJi = float.Parse(Datas[1], System.Globalization.CultureInfo.InvariantCulture);
+        BaoJiBiLi = float.Parse(Datas[2], System.Globalization.CultureInfo.InvariantCulture);
         Life = int.Parse(Datas[3]) * 2;
     }
 
