@@ -31,9 +31,11 @@ public class Buff_Value_2 : Buff
 
     public override void AttackChess(int attackid)
     {
-        // Counts every attack. chessId is used only in the tip text and does not filter the kills
-        // here.
-        KillNum++;
+        // Counts the attacks on pieces of chessId, or on any piece when chessId is 0.
+        if (chessId==0||attackid==chessId)
+        {
+            KillNum++;
+        }
     }
 
     public override void initBuff(string data)

@@ -270,6 +270,13 @@ public class StoryBattleTests
         Assert.Equal(1, Hp(24));
         Tap(24, 26);
         Assert.Equal(0, At(25));
+        // A veteran of strongmen: taking a rebel does not count.
+        Play("22:3|23:10|25:1");
+        Chess zhangFei = WD.Map_ButtonList[21].chess;
+        zhangFei.BuffList.Add(ValueBuffFactory.Create(zhangFei, "2:11^1"));
+        Tap(22, 24);
+        Tap(25, 23);
+        Assert.Equal(1, At(25));
         // Believer (5): jumping Zhang Jiao kills the jumper.
         Play("22:34|23:12");
         Tap(22, 24);
