@@ -24,11 +24,17 @@ public class Buff_Value_13 : Buff
             for (int i = 0; i < createNum-n; i++)
             {
                 int NowIndex=Random.Range(0,Singleton<War_Data>.Instance.Map_ButtonList.Count);
+                int Tried=0;
                 // Walks forward and wraps around until it finds a tile that is empty and is not
-                // the one under attack. If no such tile exists, this loop never ends.
-                while (Singleton<War_Data>.Instance.Map_ButtonList[NowIndex].HaveChess()||Singleton<War_Data>.Instance.Map_ButtonList[NowIndex]==Singleton<War_Data>.Instance.Now_Player.BeAttack_MapButton)
+                // the one under attack. If no such tile exists, no more pieces are made.
+                while (Tried<Singleton<War_Data>.Instance.Map_ButtonList.Count&&(Singleton<War_Data>.Instance.Map_ButtonList[NowIndex].HaveChess()||Singleton<War_Data>.Instance.Map_ButtonList[NowIndex]==Singleton<War_Data>.Instance.Now_Player.BeAttack_MapButton))
                 {
                     NowIndex=(NowIndex+1)%Singleton<War_Data>.Instance.Map_ButtonList.Count;
+                    Tried++;
+                }
+                if (Tried==Singleton<War_Data>.Instance.Map_ButtonList.Count)
+                {
+                    break;
                 }
                 Chess Ch=Singleton<War_Data>.Instance.WP.CreateOneChess(createId,Singleton<War_Data>.Instance.Map_ButtonList[NowIndex]);
                 ad.handleChessList.Add(Ch);

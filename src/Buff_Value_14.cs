@@ -18,12 +18,18 @@ public class Buff_Value_14 : Buff
             index++;
             Debug.Log("触发生成！！");
             int NowIndex=Random.Range(0,Singleton<War_Data>.Instance.Map_ButtonList.Count);
-            // Skips occupied tiles, the tile under attack and tiles whose map type value is 3. The
-            // loop never ends if every tile is excluded.
-            while (Singleton<War_Data>.Instance.Map_ButtonList[NowIndex].HaveChess()||Singleton<War_Data>.Instance.Map_ButtonList[NowIndex]==Singleton<War_Data>.Instance.Now_Player.BeAttack_MapButton
-            ||Singleton<War_Data>.Instance.Map_Data_ByType[Singleton<War_Data>.Instance.Map_Type][NowIndex]==3)
+            int Tried=0;
+            // Skips occupied tiles, the tile under attack and tiles whose map type value is 3. If
+            // every tile is excluded, nothing is spawned.
+            while (Tried<Singleton<War_Data>.Instance.Map_ButtonList.Count&&(Singleton<War_Data>.Instance.Map_ButtonList[NowIndex].HaveChess()||Singleton<War_Data>.Instance.Map_ButtonList[NowIndex]==Singleton<War_Data>.Instance.Now_Player.BeAttack_MapButton
+            ||Singleton<War_Data>.Instance.Map_Data_ByType[Singleton<War_Data>.Instance.Map_Type][NowIndex]==3))
             {
                 NowIndex=(NowIndex+1)%Singleton<War_Data>.Instance.Map_ButtonList.Count;
+                Tried++;
+            }
+            if (Tried==Singleton<War_Data>.Instance.Map_ButtonList.Count)
+            {
+                return 0;
             }
              Singleton<War_Data>.Instance.WP.CreateOneChess(createId,Singleton<War_Data>.Instance.Map_ButtonList[NowIndex]);
              return 1;
