@@ -86,8 +86,8 @@ public class BoxHave_PopUp : BaseUI
         LevelupList = upList;
 
         // Loock is cleared only by the tween on the last shown slot. An empty dropList starts no
-        // tween, so the popup stays locked.
-        Loock = true;
+        // tween, so the popup is not locked at all.
+        Loock = dropList.Count > 0;
         for (int i = 0; i < 10; i++)
         {
             // Every slot starts collapsed on X so each revealed slot grows in horizontally from

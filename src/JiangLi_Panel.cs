@@ -30,6 +30,11 @@ public class JiangLi_Panel : BaseUI
         EventCenter.AddListener<JsonData, int>(eEventType.ON_JIANGLI, OnJiangLi);
     }
 
+    private void OnDestroy()
+    {
+        EventCenter.RemoveListener<JsonData, int>(eEventType.ON_JIANGLI, OnJiangLi);
+    }
+
     /// <summary>
     /// Rebuilds or refreshes the milestone list from a server reply; Type tells the two reward
     /// sources apart and decides which claim request OnButton sends.

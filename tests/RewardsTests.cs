@@ -169,6 +169,30 @@ public class RewardsTests : IDisposable
     }
 
     [Fact]
+    public void AnEmptyRewardListClosesOnTheFirstTap()
+    {
+        SignIn();
+        UIFrameWork.UIManager.instance.ShowUI("BoxHave_PopUp");
+        EventCenter.Broadcast<LitJson.JsonData, LitJson.JsonData>(eEventType.BOX_HAVE, LitJson.JsonMapper.ToObject("[]"), null);
+        Game.Run(0.5f);
+        CloseRewards();
+        Game.NoErrors();
+    }
+
+    [Fact]
+    public void TheChestScreenBuiltAgainAfterItWasDestroyedListsTheChests()
+    {
+        SignIn();
+        Game.Click("Main_Panel/JiangLi", 0.5f);
+        Game.Click("JiangLi_Panel/Back", 0.5f);
+        UnityEngine.Object.Destroy(Game.Find("JiangLi_Panel"));
+        Game.Run(0.1f);
+        Game.Click("Main_Panel/JiangLi", 0.5f);
+        Assert.Equal(4, Game.Find("JiangLi_Panel/JiangLiView/Viewport/Content").transform.childCount);
+        Game.NoErrors();
+    }
+
+    [Fact]
     public void ALevelUpAfterARewardShowsTheLevelUpCardAndItsFeatures()
     {
         Game.Start(loading: true);
