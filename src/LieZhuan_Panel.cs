@@ -477,7 +477,7 @@ public class LieZhuan_Panel : BaseUI
 					LieZhuanButtonList[j].nowLieZhuanConfig = LiezhuanList[i];
 					if (j < jsonData.Count && CommonUtil.hasKey(jsonData[j], "score"))
 					{
-						int num2 = int.Parse(jsonData[j]["level"].ToString());
+						int num2 = GameConfigDataBase.GetConfigData<LieZhuanConfig>(jsonData[j]["level"].ToString()).Level;
 						if (num2 > num)
 						{
 							num = num2;

@@ -64,6 +64,9 @@ public class LineUpTests
         Assert.False(Game.Active(Cards + "0/Stars/Star3"));
         Assert.Equal(EffectMode.None, Effect(1));
         Assert.Equal(EffectMode.Grayscale, Effect(2));
+        // The screen centres the next stage by itself.
+        Game.Run(2.5f);
+        Assert.InRange(Game.Find(Cards + "1").transform.position.x, -1f, 1f);
 
         Centre(1);
         int server = Game.Server.State.Physical, local = Global_Data.Instance.physical;
