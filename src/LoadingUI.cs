@@ -109,6 +109,7 @@ public class LoadingUI : BaseUI {
         if (uwr.isNetworkError || uwr.isHttpError)
         {
             LoadError=true;
+            OKindex++;
             Debuger.Log("没有资源" + uwr.error);
         }
         else if (uwr.isDone)
@@ -126,6 +127,7 @@ public class LoadingUI : BaseUI {
         if (uwr_ui.isNetworkError || uwr_ui.isHttpError)
         {
             LoadError=true;
+            OKindex++;
             Debuger.Log("没有资源" + uwr_ui.error);
         }
         else if (uwr_ui.isDone)
@@ -140,14 +142,16 @@ public class LoadingUI : BaseUI {
             return;
         }
          
-        // OKindex counts successful pack loads. Both packs must succeed and the bar must reach
-        // 100; if either pack fails, the screen stays here.
-        if(curProgressValue>=100&&OKindex>=2){
+        // OKindex counts finished pack loads, failed ones included. Both must finish and the bar
+        // must reach 100; a failed pack's progress never fills the bar, so after a failure the
+        // screen goes on without it.
+        if((curProgressValue>=100||LoadError)&&OKindex>=2){
             LiadingText.text= "100%";
             LiadingTiao.fillAmount= 1;
             var SLC=GameConfigDataBase.GetConfigDataOneById<LieZhuanSoldierConfig>("310100508");
             // Setting the lock makes this branch run once, so LoginUI is opened a single time.
             AniLock=true;
+            uwr.Dispose();uwr_ui.Dispose();
             Global_Data.Instance.SectionList=GameConfigDataBase.GetConfigDatas<SectionConfig>();
             UIManager.instance.ShowUI("LoginUI", null);
             return;

@@ -27,7 +27,7 @@ public class FrameworkTests
     }
 
     [Fact]
-    public void LoadingScreenWaitsWhenABundleIsMissing()
+    public void LoadingScreenGoesOnToSignInWhenABundleIsMissing()
     {
         string assets = Engine.StreamingAssetsPath;
         string copy = Path.Combine(Path.GetTempPath(), "gametest-assets-" + System.Guid.NewGuid().ToString("N"));
@@ -40,9 +40,10 @@ public class FrameworkTests
             Engine.StreamingAssetsPath = copy;
             Game.Start(loading: true);
             Game.Run(3f);
-            Assert.NotEqual("100%", Game.Text("LoadingUI/loading/Num"));
             Assert.Contains(Game.Logs, l => l.Contains("没有资源"));
-            Assert.False(Game.Active("LoginUI"));
+            Assert.NotNull(ResourcesMgr.GetInstance().MusicAb);
+            Assert.Null(ResourcesMgr.GetInstance().LiHuiBig);
+            Assert.True(Game.Active("LoginUI"));
         }
         finally
         {
