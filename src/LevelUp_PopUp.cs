@@ -96,7 +96,7 @@ public class LevelUp_PopUp : BaseUI
 
         BoxButton.onClick.AddListener(()=> {
             // Hidden on click so the same reward cannot be opened twice; onJson shows it again on
-            // the next level-up.
+            // the next level-up with a reward.
             BoxButton.gameObject.SetActive(false);
             UIManager.instance.ShowUI("BoxHave_PopUp");
             EventCenter.Broadcast<JsonData, JsonData>(eEventType.BOX_HAVE, boxHaveData, null);
@@ -104,7 +104,7 @@ public class LevelUp_PopUp : BaseUI
 
         Box = UnityHelper.Find(transform, "Box");
 
-        // Listeners are added in Awake and never removed in this class.
+        // Listeners are added in Awake and removed in OnDestroy.
         EventCenter.AddListener<JsonData>(eEventType.LEVEL_UP, onJson);
 
         EventCenter.AddListener<string, string>(eEventType.ON_UPDATE, OnUpdate);
@@ -124,6 +124,12 @@ public class LevelUp_PopUp : BaseUI
 
 
 
+    }
+
+    void OnDestroy()
+    {
+        EventCenter.RemoveListener<JsonData>(eEventType.LEVEL_UP, onJson);
+        EventCenter.RemoveListener<string, string>(eEventType.ON_UPDATE, OnUpdate);
     }
 
     public void onNewBie(bool TouchNext = false)
@@ -424,8 +430,9 @@ public class LevelUp_PopUp : BaseUI
         }
         jinengTextList.Clear();
 
-        // boxHaveData is only replaced when a non-empty dropList arrives; otherwise the box button
-        // still appears and broadcasts whatever the previous level-up left in the field, or null.
+        // boxHaveData is only set when a non-empty dropList arrives; otherwise it is cleared and
+        // the box button stays hidden.
+        boxHaveData = null;
         if (Jump.Tool.CommonUtil.hasKey(data, "upgradeLevelReward") && data["upgradeLevelReward"]["dropList"].Count > 0)
         {
             boxHaveData = data["upgradeLevelReward"]["dropList"];
@@ -435,7 +442,7 @@ public class LevelUp_PopUp : BaseUI
 
 
 
-        BoxButton.gameObject.SetActive(true);
+        BoxButton.gameObject.SetActive(boxHaveData != null);
         Box.localScale = Vector3.zero;
         // Scales the box from 0 to 300 with an elastic overshoot; 300 is its full display scale.
         Box.DOScale(300, 0.6f).SetEase(Ease.OutElastic);

@@ -309,6 +309,7 @@ public class Setting_Panel : BaseUI
     void OnToggleClick(Toggle toggle, bool isSwitch)
     {
         Debug.Log(toggle.name);
+        isChange = true;
         switch (toggle.name)
         {
             case "1":
