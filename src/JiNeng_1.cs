@@ -113,9 +113,9 @@ public class JiNeng_1 : JiNeng
     private void onJiNengTouch(Map_Button MB)
     {
         Debug.Log("发动！！！！");
-        // Only the first valid touch in Wait starts the skill; state changes at once, which blocks
+        // Only the first valid touch in Select starts the skill; state changes at once, which blocks
         // repeat touches.
-        if (jiNengState == JiNengState.Wait)
+        if (jiNengState == JiNengState.Select)
         {
             if (MB.HaveChess() && MB.chess.isOpponent())
             {

@@ -110,7 +110,7 @@ public class JiNeng_12 : JiNeng
     {
         // Giving up is allowed only before launch; once anger and cooldown are spent the skill
         // must run to the end.
-        if (jiNengState != 0)
+        if (jiNengState != JiNengState.Select)
             return;
 
         Destroy(Singleton<War_Data>.Instance.WP.NowJineng.gameObject);
@@ -123,7 +123,7 @@ public class JiNeng_12 : JiNeng
     void onJiNengTouch(Map_Button MB)
     {
         Debug.Log("发动！！！！");
-        if (jiNengState == 0)
+        if (jiNengState == JiNengState.Select)
         {
             // Anger and cooldown are charged only for a valid enemy target; clicking anywhere else
             // shows a tip and leaves the skill in selection.

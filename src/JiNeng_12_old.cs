@@ -111,7 +111,7 @@ using UnityEngine;
 
     void onGiveUp()
     {
-        if (jiNengState != 0)
+        if (jiNengState != JiNengState.Select)
             return;
 
         Destroy(Singleton<War_Data>.Instance.WP.NowJineng.gameObject);
@@ -124,7 +124,7 @@ using UnityEngine;
     {
 
         Debug.Log("发动！！！！");
-        if (jiNengState == 0 )
+        if (jiNengState == JiNengState.Select)
         {
             if (!MB.HaveChess() && MB.BuffList.Count <= 0)
             {

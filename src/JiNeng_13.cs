@@ -149,7 +149,7 @@ public class JiNeng_13 : JiNeng
 	{
 		// Any state other than the default means the skill has already launched, so later touches
 		// or a second event are ignored.
-		if (jiNengState != default(JiNengState))
+		if (jiNengState != JiNengState.Select)
 		{
 			return;
 		}

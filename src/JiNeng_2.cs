@@ -200,7 +200,7 @@ public class JiNeng_2 : JiNeng
     {
         Debug.Log("发动！！！！");
         // Setting Launch below blocks repeated touches while the animation chain runs.
-        if (jiNengState == JiNengState.Noraml)
+        if (jiNengState == JiNengState.Select)
         {
             if (MB.HaveChess() && MB.chess.isOpponent()) //攻击敌方的棋子
             {

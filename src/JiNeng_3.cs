@@ -140,7 +140,7 @@ public class JiNeng_3 : JiNeng
         Debug.Log("发动！！！！");
         // The state check makes a second tap, or an event arriving during the animation, do
         // nothing. The skill fires once per instance.
-        if (jiNengState == JiNengState.NoLaunch)//未发动
+        if (jiNengState == JiNengState.Select)//未发动
         {
             if (!MB.HaveChess())
             {

@@ -297,7 +297,7 @@ public class JiNeng_4 : JiNeng
 
         // Touches are accepted only while waiting. Switching to Launch at once makes repeat
         // touches during the animation do nothing.
-        if (jiNengState == JiNengState.WaitUseJiNeng)
+        if (jiNengState == JiNengState.Select)
         {
             // Only cells collected by the direction scan are valid targets. Any other touch just
             // shows a tip.

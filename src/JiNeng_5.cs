@@ -201,7 +201,7 @@ public class JiNeng_5 : JiNeng {
         Debug.Log("发动！！！！");
         // The state check makes repeated touches during the cut-in do nothing, so anger and
         // cooldown are charged once.
-        if (jiNengState == JiNengState.None) {
+        if (jiNengState == JiNengState.Select) {
             // MBList.Contains limits targets to the cells gathered in UseJiNeng or RobotCanUse.
             if (MB.HaveChess() && MB.chess.isOpponent() && MBList.Contains(MB)) {
             jiNengState = JiNengState.Launch;

@@ -93,7 +93,7 @@ public class JiNeng_6 : JiNeng
     {
         // Confirm works only while waiting for a pick, and only with at least one complete pair. A
         // piece chosen without a square leaves the counts unequal and is ignored.
-        if (jiNengState != JiNengState.Wait)
+        if (jiNengState != JiNengState.Select)
         {
             return;
         }
@@ -119,7 +119,7 @@ public class JiNeng_6 : JiNeng
     }
     private void onJiNengTouch(Map_Button MB)
     {
-        if (jiNengState == JiNengState.Wait)
+        if (jiNengState == JiNengState.Select)
         {
             if (selectType == 0)
             {

@@ -84,7 +84,7 @@ public class JiNeng_7 : JiNeng
     {
         // Cancel is ignored once the skill has launched. The turn animation restarts only when
         // isFirst is set.
-        if (jiNengState != JiNengState.Wait)
+        if (jiNengState != JiNengState.Select)
         {
             return;
         }
@@ -99,7 +99,7 @@ public class JiNeng_7 : JiNeng
     private void onJiNengTouch(Map_Button MB)
     {
         Debug.Log("发动！！！！");
-        if (jiNengState == JiNengState.Wait)
+        if (jiNengState == JiNengState.Select)
         {
             if (MB.HaveChess() && !MB.chess.isOpponent())
             {
