@@ -25,10 +25,10 @@ public class JiNeng_12 : JiNeng
         Singleton<War_Data>.Instance.WP.JiNengBG.transform.SetAsLastSibling();
 
         // Enemy units are raised above the skill overlay so they stay clickable while it is shown.
-        List<Chess> c1 = Singleton<War_Data>.Instance.ChessList.FindAll(a => a.isOpponent());
-        for (int i=0;i< c1.Count;i++)
+        List<Chess> opponents = Singleton<War_Data>.Instance.ChessList.FindAll(a => a.isOpponent());
+        for (int i=0;i< opponents.Count;i++)
         {
-            c1[i].transform.SetAsLastSibling();
+            opponents[i].transform.SetAsLastSibling();
         }
         string[] vs = myJNC.Value.Split('|');
         // Each Value part ends in one suffix character that is cut off before parsing, so "150%"
@@ -53,32 +53,32 @@ public class JiNeng_12 : JiNeng
         Singleton<War_Data>.Instance.WP.JiNengBG.SetActive(true);
         Singleton<War_Data>.Instance.WP.JiNengBG_AllSelect.SetActive(false);
                                                  //判断选择单位 的提示显示阵营中兵最多的
-                                                 List<Chess> c1 = Singleton<War_Data>.Instance.ChessList.FindAll(a => a.isOpponent());
+                                                 List<Chess> opponents = Singleton<War_Data>.Instance.ChessList.FindAll(a => a.isOpponent());
                                                  // Camps are assumed to run 1 to 4; any other Camp
                                                  // value indexes outside this array.
-                                                 int[] ints = new int[4];
-                                                 for (int i = 0; i < c1.Count; i++)
+                                                 int[] campCounts = new int[4];
+                                                 for (int i = 0; i < opponents.Count; i++)
                                                  {
-                                                     ints[c1[i].Camp - 1]++;
+                                                     campCounts[opponents[i].Camp - 1]++;
                                                  }
-                                                 int max = ints[0];
+                                                 int max = campCounts[0];
                                                  int index = 0;
                                                  // Strict greater-than keeps the lowest camp on a
                                                  // tie, so counts {2,3,3,0} pick camp 2 (index 1).
-                                                 for (int i = 1; i < ints.Length; i++)
+                                                 for (int i = 1; i < campCounts.Length; i++)
                                                  {
-                                                     if (ints[i] > max)
+                                                     if (campCounts[i] > max)
                                                      {
-                                                         max = ints[i];
+                                                         max = campCounts[i];
                                                          index = i;
                                                      }
                                                  }
                                                  // If no enemy is on the board, every count is zero,
                                                  // camp 1 is picked, this list is empty and
-                                                 // c1[index2] throws.
-                                                 c1 = Singleton<War_Data>.Instance.ChessList.FindAll(a => a.isOpponent() &&(a.Camp == index+1));
-                                                 int index2 = UnityEngine.Random.Range(0, c1.Count);
-                                                 onJiNengTouch(c1[index2].MB);
+                                                 // opponents[index2] throws.
+                                                 opponents = Singleton<War_Data>.Instance.ChessList.FindAll(a => a.isOpponent() &&(a.Camp == index+1));
+                                                 int index2 = UnityEngine.Random.Range(0, opponents.Count);
+                                                 onJiNengTouch(opponents[index2].MB);
                                            
     }
     public override bool RobotCanUse()
@@ -159,7 +159,7 @@ public class JiNeng_12 : JiNeng
                             Singleton<War_Data>.Instance.WP.LiHui.transform.localScale = Vector3.one;
                             Singleton<War_Data>.Instance.WP.LiHui.gameObject.SetActive(false);
 			//----------------------------发动技能------------------------------------------
-			List<Chess> c1 = Singleton<War_Data>.Instance.ChessList.FindAll(a => a.isOpponent() && a != MB.chess&&a.Camp==MB.chess.Camp);
+			List<Chess> sameCamp = Singleton<War_Data>.Instance.ChessList.FindAll(a => a.isOpponent() && a != MB.chess&&a.Camp==MB.chess.Camp);
 			//输出类技能
 			MB.chess.transform.SetAsLastSibling();
 			GameObject particle1 = GameObject.Instantiate(ResourcesMgr.Get_Prefab("EffectPrefabs/JiNeng/JiNengEffect_12"),MB.chess.transform);
@@ -175,20 +175,20 @@ public class JiNeng_12 : JiNeng
 			{
 			    MB.chess.Die(0);
 			}
-			for (int i=0;i< c1.Count;i++)
+			for (int i=0;i< sameCamp.Count;i++)
 			{
-			                c1[i].transform.SetAsLastSibling();
+			                sameCamp[i].transform.SetAsLastSibling();
 					GameObject particle = GameObject.Instantiate(ResourcesMgr.Get_Prefab(
-					    "EffectPrefabs/JiNeng/JiNengEffect_12"), c1[i].transform);
+					    "EffectPrefabs/JiNeng/JiNengEffect_12"), sameCamp[i].transform);
 					particle.transform.localPosition = new Vector3(0, -20, 0);
 					GameObject.Destroy(particle, 1.8f);
 				    total = 0;
-                                    iscrit = GetJiNengShangHai(out total, c1[i].MB, shanghaibili2);
-                                    Singleton<War_Data>.Instance.WP.TextEffect("-" + total, c1[i].transform.position, iscrit, Color.red);
-				    c1[i].baseHp -= total;
-				    if (c1[i].getHP() <= 0)
+                                    iscrit = GetJiNengShangHai(out total, sameCamp[i].MB, shanghaibili2);
+                                    Singleton<War_Data>.Instance.WP.TextEffect("-" + total, sameCamp[i].transform.position, iscrit, Color.red);
+				    sameCamp[i].baseHp -= total;
+				    if (sameCamp[i].getHP() <= 0)
 				    {
-					c1[i].Die(0);
+					sameCamp[i].Die(0);
 				    }
 			}
 
@@ -223,18 +223,17 @@ public class JiNeng_12 : JiNeng
     {
         // Damage is attack × ratio × (1 − damage reduction), rounded half away from zero: 200 ×
         // 1.5 × (1 − 0.2) = 240.
-        float f = MyWuJiang.baseAttack * jinengAttack * (1f - MB.chess.finalInjuryFree);
-        shanghai = (int)Math.Round(f, 0, MidpointRounding.AwayFromZero);
+        float damage = MyWuJiang.baseAttack * jinengAttack * (1f - MB.chess.finalInjuryFree);
+        shanghai = (int)Math.Round(damage, 0, MidpointRounding.AwayFromZero);
         // The crit chance is the attacker's rate minus the target's resistance, in percent; 0.3 −
         // 0.1 gives a 20% chance, and a value of zero or less never crits.
-        float f2 = MyWuJiang.criticalStrikeRate - MB.chess.antiStrikeRate;
-        f2 *= 100;
-        int num = UnityEngine.Random.Range(0, 100);
-        if (num < f2)
+        float criticalRate = MyWuJiang.criticalStrikeRate - MB.chess.antiStrikeRate;
+        criticalRate *= 100;
+        if (UnityEngine.Random.Range(0, 100) < criticalRate)
         {
             // A crit scales the unrounded value, so 240 × 1.5 = 360, which is then rounded.
-            f *= MyWuJiang.criticalHurtRate;
-            shanghai = (int)Math.Round(f, 0, MidpointRounding.AwayFromZero);
+            damage *= MyWuJiang.criticalHurtRate;
+            shanghai = (int)Math.Round(damage, 0, MidpointRounding.AwayFromZero);
             return true;
         }
         return false;

@@ -54,21 +54,20 @@ using UnityEngine;
     {
         isRoboting = true;
         // Picks distinct random empty cells; RobotCanUse has checked that enough of them exist.
-        List<Map_Button> vm = Singleton<War_Data>.Instance.Map_ButtonList.FindAll(a => (a.Id > 0 &&  a.chess== null)&&!(a.BuffList.Count > 0));
-        List<int> inter = new List<int>();
-        int i = UnityEngine.Random.Range(0, vm.Count);
-        inter.Add(i);
+        List<Map_Button> emptyCells = Singleton<War_Data>.Instance.Map_ButtonList.FindAll(a => (a.Id > 0 &&  a.chess== null)&&!(a.BuffList.Count > 0));
+        List<int> picked = new List<int>();
+        picked.Add(UnityEngine.Random.Range(0, emptyCells.Count));
 
-        while (inter.Count < canCreateIndex)
+        while (picked.Count < canCreateIndex)
         {
-            int j = UnityEngine.Random.Range(0, vm.Count);
-            while (inter.Contains(j))
-                j = UnityEngine.Random.Range(0, vm.Count);
-            inter.Add(j);
+            int j = UnityEngine.Random.Range(0, emptyCells.Count);
+            while (picked.Contains(j))
+                j = UnityEngine.Random.Range(0, emptyCells.Count);
+            picked.Add(j);
         }
-        for (int k = 0; k < inter.Count; k++)
+        for (int k = 0; k < picked.Count; k++)
         {
-            onJiNengTouch(vm[inter[k]]);
+            onJiNengTouch(emptyCells[picked[k]]);
         }
 
     }

@@ -23,11 +23,11 @@ public class JiNeng_13 : JiNeng
 
 	public override void UseJiNeng()
 	{
-		string[] array = myJNC.Value.Split('|');
+		string[] values = myJNC.Value.Split('|');
 		// Value is "<percent><suffix>|<anger>"; the last character of the first field is dropped
 		// before parsing, so "150%|2" gives an attack factor of 1.5 and an anger reward of 2.
-		jinengAttack = float.Parse(array[0].Substring(0, array[0].Length - 1)) / 100f;
-		jinengAnger = int.Parse(array[1]);
+		jinengAttack = float.Parse(values[0].Substring(0, values[0].Length - 1)) / 100f;
+		jinengAnger = int.Parse(values[1]);
 		Singleton<War_Data>.Instance.WP.JiNengBG.SetActive(value: true);
 		Singleton<War_Data>.Instance.WP.JiNengBG_AllSelect.SetActive(value: true);
 		Singleton<War_Data>.Instance.WP.JiNengBG.transform.SetAsLastSibling();
@@ -35,24 +35,24 @@ public class JiNeng_13 : JiNeng
 		Singleton<War_Data>.Instance.WP.JiNengBG.transform.SetAsLastSibling();
 		// Each neighbour is checked for existence, an occupant and that the occupant is an
 		// opponent; only those cells become valid targets in MBList.
-		if ((bool)MyWuJiang.MB.UP && MyWuJiang.MB.UP.HaveChess() && MyWuJiang.MB.UP.chess.isOpponent())
+		if (MyWuJiang.MB.UP && MyWuJiang.MB.UP.HaveChess() && MyWuJiang.MB.UP.chess.isOpponent())
 		{
 			// Raising the target piece to last sibling draws it above the skill background so the
 			// highlighted candidates stay visible.
 			MyWuJiang.MB.UP.chess.transform.SetAsLastSibling();
 			MBList.Add(MyWuJiang.MB.UP);
 		}
-		if ((bool)MyWuJiang.MB.Down && MyWuJiang.MB.Down.HaveChess() && MyWuJiang.MB.Down.chess.isOpponent())
+		if (MyWuJiang.MB.Down && MyWuJiang.MB.Down.HaveChess() && MyWuJiang.MB.Down.chess.isOpponent())
 		{
 			MyWuJiang.MB.Down.chess.transform.SetAsLastSibling();
 			MBList.Add(MyWuJiang.MB.Down);
 		}
-		if ((bool)MyWuJiang.MB.Left && MyWuJiang.MB.Left.HaveChess() && MyWuJiang.MB.Left.chess.isOpponent())
+		if (MyWuJiang.MB.Left && MyWuJiang.MB.Left.HaveChess() && MyWuJiang.MB.Left.chess.isOpponent())
 		{
 			MyWuJiang.MB.Left.chess.transform.SetAsLastSibling();
 			MBList.Add(MyWuJiang.MB.Left);
 		}
-		if ((bool)MyWuJiang.MB.Right && MyWuJiang.MB.Right.HaveChess() && MyWuJiang.MB.Right.chess.isOpponent())
+		if (MyWuJiang.MB.Right && MyWuJiang.MB.Right.HaveChess() && MyWuJiang.MB.Right.chess.isOpponent())
 		{
 			MyWuJiang.MB.Right.chess.transform.SetAsLastSibling();
 			MBList.Add(MyWuJiang.MB.Right);
@@ -78,22 +78,22 @@ public class JiNeng_13 : JiNeng
 
 	public override bool RobotCanUse()
 	{
-		string[] array = myJNC.Value.Split('|');
-		jinengAttack = float.Parse(array[0].Substring(0, array[0].Length - 1)) / 100f;
-		jinengAnger = int.Parse(array[1]);
-		if ((bool)MyWuJiang.MB.UP && MyWuJiang.MB.UP.HaveChess() && MyWuJiang.MB.UP.chess.isOpponent())
+		string[] values = myJNC.Value.Split('|');
+		jinengAttack = float.Parse(values[0].Substring(0, values[0].Length - 1)) / 100f;
+		jinengAnger = int.Parse(values[1]);
+		if (MyWuJiang.MB.UP && MyWuJiang.MB.UP.HaveChess() && MyWuJiang.MB.UP.chess.isOpponent())
 		{
 			MBList.Add(MyWuJiang.MB.UP);
 		}
-		if ((bool)MyWuJiang.MB.Down && MyWuJiang.MB.Down.HaveChess() && MyWuJiang.MB.Down.chess.isOpponent())
+		if (MyWuJiang.MB.Down && MyWuJiang.MB.Down.HaveChess() && MyWuJiang.MB.Down.chess.isOpponent())
 		{
 			MBList.Add(MyWuJiang.MB.Down);
 		}
-		if ((bool)MyWuJiang.MB.Left && MyWuJiang.MB.Left.HaveChess() && MyWuJiang.MB.Left.chess.isOpponent())
+		if (MyWuJiang.MB.Left && MyWuJiang.MB.Left.HaveChess() && MyWuJiang.MB.Left.chess.isOpponent())
 		{
 			MBList.Add(MyWuJiang.MB.Left);
 		}
-		if ((bool)MyWuJiang.MB.Right && MyWuJiang.MB.Right.HaveChess() && MyWuJiang.MB.Right.chess.isOpponent())
+		if (MyWuJiang.MB.Right && MyWuJiang.MB.Right.HaveChess() && MyWuJiang.MB.Right.chess.isOpponent())
 		{
 			MBList.Add(MyWuJiang.MB.Right);
 		}
@@ -108,19 +108,19 @@ public class JiNeng_13 : JiNeng
 	{
 		// Damage scales base attack by the skill factor and reduces it by the target's injury-free
 		// share, e.g. 200 * 1.5 * (1 - 0.2) = 240.
-		float num = MyWuJiang.baseAttack * jinengAttack * (1f - MB.chess.finalInjuryFree);
+		float damage = MyWuJiang.baseAttack * jinengAttack * (1f - MB.chess.finalInjuryFree);
 		// The non-critical value is rounded here so shanghai is set on both return paths.
-		shanghai = (int)Math.Round(num, MidpointRounding.AwayFromZero);
-		float num2 = MyWuJiang.criticalStrikeRate - MB.chess.antiStrikeRate;
+		shanghai = (int)Math.Round(damage, MidpointRounding.AwayFromZero);
+		float criticalRate = MyWuJiang.criticalStrikeRate - MB.chess.antiStrikeRate;
 		// The crit chance is the attacker rate minus the target's resistance, turned into a
 		// percent; a value of 0 or less never crits, 100 or more always does.
-		num2 *= 100f;
-		if (Random.Range(0, 100) < num2)
+		criticalRate *= 100f;
+		if (Random.Range(0, 100) < criticalRate)
 		{
 			// The critical multiplier is applied to the unrounded value, so 240 * 1.5 gives 360
 			// before rounding.
-			num *= MyWuJiang.criticalHurtRate;
-			shanghai = (int)Math.Round(num, MidpointRounding.AwayFromZero);
+			damage *= MyWuJiang.criticalHurtRate;
+			shanghai = (int)Math.Round(damage, MidpointRounding.AwayFromZero);
 			return true;
 		}
 		return false;
@@ -179,9 +179,9 @@ public class JiNeng_13 : JiNeng
 				Singleton<War_Data>.Instance.WP.LiHuiName.transform.localScale = new Vector3(2f, 2f, 2f);
 				Singleton<War_Data>.Instance.WP.LiHuiName.transform.DOScale(1f, 0.3f).SetEase(Ease.OutBounce).OnComplete(delegate
 				{
-					GameObject obj = Object.Instantiate(ResourcesMgr.Get_Prefab("EffectOther/JiNengName"));
-					obj.transform.position = new Vector3(Singleton<War_Data>.Instance.WP.LiHuiName.transform.position.x, Singleton<War_Data>.Instance.WP.LiHuiName.transform.position.y - 2f);
-					Object.Destroy(obj, 1f);
+					GameObject nameEffect = Object.Instantiate(ResourcesMgr.Get_Prefab("EffectOther/JiNengName"));
+					nameEffect.transform.position = new Vector3(Singleton<War_Data>.Instance.WP.LiHuiName.transform.position.x, Singleton<War_Data>.Instance.WP.LiHuiName.transform.position.y - 2f);
+					Object.Destroy(nameEffect, 1f);
 					Singleton<War_Data>.Instance.WP.LiHui.transform.DOScale(0f, 0.2f).SetDelay(0.7f).OnComplete(delegate
 					{
 						Singleton<War_Data>.Instance.WP.LiHuiNameBG.fillAmount = 0f;
@@ -239,8 +239,8 @@ public class JiNeng_13 : JiNeng
 	private Vector3 GetBetweenPoint(Vector3 start, Vector3 end, float percent = 0.5f)
 	{
 		// Linear interpolation, e.g. from (0,0,0) to (10,0,0) at 0.5 gives (5,0,0).
-		Vector3 normalized = (end - start).normalized;
-		float num = Vector3.Distance(start, end);
-		return normalized * (num * percent) + start;
+		Vector3 direction = (end - start).normalized;
+		float distance = Vector3.Distance(start, end);
+		return direction * (distance * percent) + start;
 	}
 }
