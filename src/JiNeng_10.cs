@@ -185,11 +185,11 @@ public class JiNeng_10 : JiNeng
         shanghai = (int)System.Math.Round(temp, 0, System.MidpointRounding.AwayFromZero);
         // The crit chance is the attacker's rate minus the target's resistance, scaled to a 0–100
         // range. For example, (0.3 − 0.1) × 100 = 20.
-        float APGJ_Odd = MyWuJiang.criticalStrikeRate - MB.chess.antiStrikeRate;
-        APGJ_Odd *= 100;
+        float criticalRate = MyWuJiang.criticalStrikeRate - MB.chess.antiStrikeRate;
+        criticalRate *= 100;
         // Random.Range(0, 100) with ints yields 0..99. A chance of 0 or below never crits, and a
         // chance of 100 or more always crits.
-        if (Random.Range(0, 100) < APGJ_Odd)//暴击
+        if (Random.Range(0, 100) < criticalRate)//暴击
         {
             // The critical multiplier applies to the unrounded value. For example, 240 × 1.5 =
             // 360. Rounding is away from zero, so 240.5 becomes 241.
@@ -641,38 +641,38 @@ public class JiNeng_10 : JiNeng
     public bool haveDoubleJumpWhenZero(Map_Button MB)
     {
         Now_MB = MB;
-        bool temp = false;
+        bool canJump = false;
         // A jump needs an occupied neighbour, a free cell beyond it, and a neighbour not already
         // jumped in this route.
         if (MB.UP != null && MB.UP.HaveChess() && MB.UP.UP != null && !MB.UP.UP.HaveChess() && !doubleJumList.Contains(MB.UP.chess.guid))
         {
-            temp = true;
+            canJump = true;
             GameObject go = Instantiate(ResourcesMgr.Get_Prefab("Map/NoChess"), this.transform);
             go.transform.position = (MB.UP.UP.transform.position);
             NoChessList.Add(go);
         }
         if (MB.Down != null && MB.Down.HaveChess() && MB.Down.Down != null && !MB.Down.Down.HaveChess() && !doubleJumList.Contains(MB.Down.chess.guid))
         {
-            temp = true;
+            canJump = true;
             GameObject go = Instantiate(ResourcesMgr.Get_Prefab("Map/NoChess"), this.transform);
             go.transform.position = (MB.Down.Down.transform.position);
             NoChessList.Add(go);
         }
         if (MB.Left != null && MB.Left.HaveChess() && MB.Left.Left != null && !MB.Left.Left.HaveChess() && !doubleJumList.Contains(MB.Left.chess.guid))
         {
-            temp = true;
+            canJump = true;
             GameObject go = Instantiate(ResourcesMgr.Get_Prefab("Map/NoChess"), this.transform);
             go.transform.position = (MB.Left.Left.transform.position);
             NoChessList.Add(go);
         }
         if (MB.Right != null && MB.Right.HaveChess() && MB.Right.Right != null && !MB.Right.Right.HaveChess() && !doubleJumList.Contains(MB.Right.chess.guid))
         {
-            temp = true;
+            canJump = true;
             GameObject go = Instantiate(ResourcesMgr.Get_Prefab("Map/NoChess"), this.transform);
             go.transform.position = (MB.Right.Right.transform.position);
             NoChessList.Add(go);
         }
-        return temp;
+        return canJump;
     }
     /// <summary>
     /// This returns the point at the given fraction of the way from start to end. With the default

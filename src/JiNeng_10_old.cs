@@ -241,9 +241,9 @@ public class JiNeng_10_old : JiNeng
                 if (MB.UP.chess.isOpponent())
                 {
                     int shanghai = 0;
-                    var a = GetJiNengShangHai(out shanghai,MB.UP);
+                    var isCritical = GetJiNengShangHai(out shanghai,MB.UP);
                     MB.UP.chess.baseHp -= shanghai;
-                    Singleton<War_Data>.Instance.WP.TextEffect("-"+shanghai, MB.UP.transform.position,a,Color.red );
+                    Singleton<War_Data>.Instance.WP.TextEffect("-"+shanghai, MB.UP.transform.position,isCritical,Color.red );
                     // Death is checked through getHP after baseHp is lowered, so other HP
                     // modifiers count toward the kill.
                     if (MB.UP.chess.getHP() <= 0)
@@ -260,9 +260,9 @@ public class JiNeng_10_old : JiNeng
                     if (MB.UP.Left.chess.isOpponent())
                     {
                         int shanghai = 0;
-                        var a = GetJiNengShangHai(out shanghai,MB.UP.Left);
+                        var isCritical = GetJiNengShangHai(out shanghai,MB.UP.Left);
                         MB.UP.Left.chess.baseHp -=shanghai;
-                        Singleton<War_Data>.Instance.WP.TextEffect("-"+shanghai, MB.UP.Left.transform.position,a,Color.red );
+                        Singleton<War_Data>.Instance.WP.TextEffect("-"+shanghai, MB.UP.Left.transform.position,isCritical,Color.red );
                         if (MB.UP.Left.chess.getHP() <= 0)
                         {
                             MB.UP.Left.chess.Die();
@@ -278,9 +278,9 @@ public class JiNeng_10_old : JiNeng
                     if (MB.UP.Right.chess.isOpponent())
                     {
                         int shanghai = 0;
-                        var a = GetJiNengShangHai(out shanghai,MB.UP.Right);
+                        var isCritical = GetJiNengShangHai(out shanghai,MB.UP.Right);
                         MB.UP.Right.chess.baseHp -= shanghai;
-                        Singleton<War_Data>.Instance.WP.TextEffect("-"+shanghai, MB.UP.Right.transform.position,a,Color.red );
+                        Singleton<War_Data>.Instance.WP.TextEffect("-"+shanghai, MB.UP.Right.transform.position,isCritical,Color.red );
                         if (MB.UP.Right.chess.getHP() <= 0)
                         {
                             MB.UP.Right.chess.Die();
@@ -297,9 +297,9 @@ public class JiNeng_10_old : JiNeng
                 if (MB.Down.chess.isOpponent())
                 {
                     int shanghai = 0;
-                    var a = GetJiNengShangHai(out shanghai,MB.Down);
+                    var isCritical = GetJiNengShangHai(out shanghai,MB.Down);
                     MB.Down.chess.baseHp -= shanghai;
-                    Singleton<War_Data>.Instance.WP.TextEffect("-"+shanghai, MB.Down.transform.position,a,Color.red );
+                    Singleton<War_Data>.Instance.WP.TextEffect("-"+shanghai, MB.Down.transform.position,isCritical,Color.red );
                     if (MB.Down.chess.getHP() <= 0)
                     {
                         MB.Down.chess.Die();
@@ -314,9 +314,9 @@ public class JiNeng_10_old : JiNeng
                     if (MB.Down.Left.chess.isOpponent())
                     {
                         int shanghai = 0;
-                        var a = GetJiNengShangHai(out shanghai,MB.Down.Left);
+                        var isCritical = GetJiNengShangHai(out shanghai,MB.Down.Left);
                         MB.Down.Left.chess.baseHp -= shanghai;
-                        Singleton<War_Data>.Instance.WP.TextEffect("-"+shanghai, MB.Down.Left.transform.position,a,Color.red );
+                        Singleton<War_Data>.Instance.WP.TextEffect("-"+shanghai, MB.Down.Left.transform.position,isCritical,Color.red );
                         if (MB.Down.Left.chess.getHP() <= 0)
                         {
                             MB.Down.Left.chess.Die();
@@ -332,9 +332,9 @@ public class JiNeng_10_old : JiNeng
                     if (MB.Down.Right.chess.isOpponent())
                     {
                         int shanghai = 0;
-                        var a = GetJiNengShangHai(out shanghai,MB.Down.Right);
+                        var isCritical = GetJiNengShangHai(out shanghai,MB.Down.Right);
                         MB.Down.Right.chess.baseHp -= shanghai;
-                        Singleton<War_Data>.Instance.WP.TextEffect("-"+shanghai, MB.Down.Right.transform.position,a,Color.red );
+                        Singleton<War_Data>.Instance.WP.TextEffect("-"+shanghai, MB.Down.Right.transform.position,isCritical,Color.red );
                         if (MB.Down.Right.chess.getHP() <= 0)
                         {
                             MB.Down.Right.chess.Die();
@@ -351,9 +351,9 @@ public class JiNeng_10_old : JiNeng
                 if (MB.Left.chess.isOpponent())
                 {
                     int shanghai = 0;
-                    var a = GetJiNengShangHai(out shanghai,MB.Left);
+                    var isCritical = GetJiNengShangHai(out shanghai,MB.Left);
                     MB.Left.chess.baseHp -= shanghai;
-                    Singleton<War_Data>.Instance.WP.TextEffect("-"+shanghai, MB.Left.transform.position,a,Color.red );
+                    Singleton<War_Data>.Instance.WP.TextEffect("-"+shanghai, MB.Left.transform.position,isCritical,Color.red );
                     if (MB.Left.chess.getHP() <= 0)
                     {
                         MB.Left.chess.Die();
@@ -369,9 +369,9 @@ public class JiNeng_10_old : JiNeng
                 if (MB.Right.chess.isOpponent())
                 {
                     int shanghai = 0;
-                    var a =GetJiNengShangHai(out shanghai,MB.Right);
+                    var isCritical =GetJiNengShangHai(out shanghai,MB.Right);
                     MB.Right.chess.baseHp -= shanghai;
-                    Singleton<War_Data>.Instance.WP.TextEffect("-"+shanghai, MB.Right.transform.position,a,Color.red );
+                    Singleton<War_Data>.Instance.WP.TextEffect("-"+shanghai, MB.Right.transform.position,isCritical,Color.red );
                     if (MB.Right.chess.getHP() <= 0)
                     {
                         MB.Right.chess.Die();

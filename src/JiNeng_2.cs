@@ -59,12 +59,12 @@ public class JiNeng_2 : JiNeng
                 MyWuJiang.MB.Right.chess.transform.SetAsLastSibling();
             }
         }
-        string[] a = myJNC.Value.Split('|');
+        string[] values = myJNC.Value.Split('|');
         // Value is read as "attack%|squares|bonus%": the last character of the first and third
         // parts is dropped and the rest divided by 100, so "150%" gives 1.5.
-        jinengAttack = float.Parse(a[0].Substring(0, a[0].Length - 1)) / 100;
-        tuiGezi = int.Parse(a[1] + "");
-        jinengAttackAdd = float.Parse(a[2].Substring(0, a[2].Length - 1)) / 100;
+        jinengAttack = float.Parse(values[0].Substring(0, values[0].Length - 1)) / 100;
+        tuiGezi = int.Parse(values[1] + "");
+        jinengAttackAdd = float.Parse(values[2].Substring(0, values[2].Length - 1)) / 100;
     }
     /// <summary>
     /// While the skill is launching, the portrait background effect fades from the 1 set in
@@ -94,10 +94,10 @@ public class JiNeng_2 : JiNeng
     public override bool RobotCanUse()
     {
         // The same parsing as in UseJiNeng, because the robot path skips UseJiNeng.
-        string[] a = myJNC.Value.Split('|');
-        jinengAttack = float.Parse(a[0].Substring(0, a[0].Length - 1)) / 100;
-        tuiGezi = int.Parse(a[1] + "");
-        jinengAttackAdd = float.Parse(a[2].Substring(0, a[2].Length - 1)) / 100;
+        string[] values = myJNC.Value.Split('|');
+        jinengAttack = float.Parse(values[0].Substring(0, values[0].Length - 1)) / 100;
+        tuiGezi = int.Parse(values[1] + "");
+        jinengAttackAdd = float.Parse(values[2].Substring(0, values[2].Length - 1)) / 100;
         //武将上方棋子
         if (MyWuJiang.MB.UP != null)
         {
@@ -162,9 +162,9 @@ public class JiNeng_2 : JiNeng
         // The critical chance is the difference of the two rates, turned into a percent. A rate of
         // 0.3 against 0.1 gives 20, and Range(0, 100) returns 0..99, so the hit is critical 20
         // times in 100. A zero or negative difference never crits.
-        float a = MyWuJiang.criticalStrikeRate - MB.chess.antiStrikeRate;
-        a *= 100;
-        if (UnityEngine.Random.Range(0, 100) < a)
+        float criticalRate = MyWuJiang.criticalStrikeRate - MB.chess.antiStrikeRate;
+        criticalRate *= 100;
+        if (UnityEngine.Random.Range(0, 100) < criticalRate)
         {
             // The multiplier applies to the unrounded value, so rounding happens only once.
             fShanghai *= MyWuJiang.criticalHurtRate;

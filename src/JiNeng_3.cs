@@ -46,40 +46,40 @@ public class JiNeng_3 : JiNeng
         isRoboting = true;
         Singleton<War_Data>.Instance.WP.JiNengBG.SetActive(true);
         Singleton<War_Data>.Instance.WP.JiNengBG_AllSelect.SetActive(false);
-        List<Chess> temp = Singleton<War_Data>.Instance.ChessList.FindAll((a) => a.isOpponent());
-        Map_Button Oppo = null;
+        List<Chess> opponents = Singleton<War_Data>.Instance.ChessList.FindAll((a) => a.isOpponent());
+        Map_Button landingCell = null;
         bool Find = true;
         // Loops until some randomly picked opponent has an empty orthogonal neighbour; RobotCanUse
         // has checked that one has.
         while (Find)
         {
-            Chess chess = temp[Random.Range(0, temp.Count)];
+            Chess chess = opponents[Random.Range(0, opponents.Count)];
 
             if (chess.MB.UP != null && !chess.MB.UP.HaveChess())
             {
-                Oppo = chess.MB.UP;
+                landingCell = chess.MB.UP;
                 Find = false;
             }
             // These checks are not else-ifs, so when several sides are free, the last match wins.
             // The priority is Right, then Left, then Down, then Up.
             if (chess.MB.Down != null && !chess.MB.Down.HaveChess())
             {
-                Oppo = chess.MB.Down;
+                landingCell = chess.MB.Down;
                 Find = false;
             }
             if (chess.MB.Left != null && !chess.MB.Left.HaveChess())
             {
-                Oppo = chess.MB.Left;
+                landingCell = chess.MB.Left;
                 Find = false;
             }
             if (chess.MB.Right != null && !chess.MB.Right.HaveChess())
             {
-                Oppo = chess.MB.Right;
+                landingCell = chess.MB.Right;
                 Find = false;
             }
 
         }
-        onJiNengTouch(Oppo);
+        onJiNengTouch(landingCell);
     }
 
     public override bool RobotCanUse()
@@ -234,12 +234,12 @@ public class JiNeng_3 : JiNeng
                 // hit rolls its own damage and crit, so one dash can kill several enemies.
                 if (MB.UP != null && MB.UP.HaveChess() && MB.UP.chess.isOpponent())
                 {
-                    int AnimalAttribute;
-                    bool isCritical = GetJiNengShangHai(out AnimalAttribute, MB.UP);
+                    int shanghai;
+                    bool isCritical = GetJiNengShangHai(out shanghai, MB.UP);
                     // HP is lowered before the death check; Die is called on any value at or below
                     // zero, including overkill.
-                    MB.UP.chess.baseHp -= AnimalAttribute;
-                    Singleton<War_Data>.Instance.WP.TextEffect("-" + AnimalAttribute, MB.UP.transform.position, isCritical, Color.red);
+                    MB.UP.chess.baseHp -= shanghai;
+                    Singleton<War_Data>.Instance.WP.TextEffect("-" + shanghai, MB.UP.transform.position, isCritical, Color.red);
                     if (MB.UP.chess.getHP() <= 0)
                     {
                         MB.UP.chess.Die(0);
@@ -252,10 +252,10 @@ public class JiNeng_3 : JiNeng
 
                 if (MB.LeftUP != null && MB.LeftUP.HaveChess() && MB.LeftUP.chess.isOpponent())
                 {
-                    int AnimalAttribute;
-                    bool isCritical = GetJiNengShangHai(out AnimalAttribute, MB.LeftUP);
-                    MB.LeftUP.chess.baseHp -= AnimalAttribute;
-                    Singleton<War_Data>.Instance.WP.TextEffect("-" + AnimalAttribute, MB.LeftUP.transform.position, isCritical, Color.red);
+                    int shanghai;
+                    bool isCritical = GetJiNengShangHai(out shanghai, MB.LeftUP);
+                    MB.LeftUP.chess.baseHp -= shanghai;
+                    Singleton<War_Data>.Instance.WP.TextEffect("-" + shanghai, MB.LeftUP.transform.position, isCritical, Color.red);
                     if (MB.LeftUP.chess.getHP() <= 0)
                     {
                         MB.LeftUP.chess.Die(0);
@@ -268,10 +268,10 @@ public class JiNeng_3 : JiNeng
 
                 if (MB.RightUP != null && MB.RightUP.HaveChess() && MB.RightUP.chess.isOpponent())
                 {
-                    int AnimalAttribute;
-                    bool isCritical = GetJiNengShangHai(out AnimalAttribute, MB.RightUP);
-                    MB.RightUP.chess.baseHp -= AnimalAttribute;
-                    Singleton<War_Data>.Instance.WP.TextEffect("-" + AnimalAttribute, MB.RightUP.transform.position, isCritical, Color.red);
+                    int shanghai;
+                    bool isCritical = GetJiNengShangHai(out shanghai, MB.RightUP);
+                    MB.RightUP.chess.baseHp -= shanghai;
+                    Singleton<War_Data>.Instance.WP.TextEffect("-" + shanghai, MB.RightUP.transform.position, isCritical, Color.red);
                     if (MB.RightUP.chess.getHP() <= 0)
                     {
                         MB.RightUP.chess.Die(0);
@@ -284,10 +284,10 @@ public class JiNeng_3 : JiNeng
 
                 if (MB.Down != null && MB.Down.HaveChess() && MB.Down.chess.isOpponent())
                 {
-                    int AnimalAttribute;
-                    bool isCritical = GetJiNengShangHai(out AnimalAttribute, MB.Down);
-                    MB.Down.chess.baseHp -= AnimalAttribute;
-                    Singleton<War_Data>.Instance.WP.TextEffect("-" + AnimalAttribute, MB.Down.transform.position, isCritical, Color.red);
+                    int shanghai;
+                    bool isCritical = GetJiNengShangHai(out shanghai, MB.Down);
+                    MB.Down.chess.baseHp -= shanghai;
+                    Singleton<War_Data>.Instance.WP.TextEffect("-" + shanghai, MB.Down.transform.position, isCritical, Color.red);
                     if (MB.Down.chess.getHP() <= 0)
                     {
                         MB.Down.chess.Die(0);
@@ -300,10 +300,10 @@ public class JiNeng_3 : JiNeng
 
                 if (MB.LeftDown != null && MB.LeftDown.HaveChess() && MB.LeftDown.chess.isOpponent())
                 {
-                    int AnimalAttribute;
-                    bool isCritical = GetJiNengShangHai(out AnimalAttribute, MB.LeftDown);
-                    MB.LeftDown.chess.baseHp -= AnimalAttribute;
-                    Singleton<War_Data>.Instance.WP.TextEffect("-" + AnimalAttribute, MB.LeftDown.transform.position, isCritical, Color.red);
+                    int shanghai;
+                    bool isCritical = GetJiNengShangHai(out shanghai, MB.LeftDown);
+                    MB.LeftDown.chess.baseHp -= shanghai;
+                    Singleton<War_Data>.Instance.WP.TextEffect("-" + shanghai, MB.LeftDown.transform.position, isCritical, Color.red);
                     if (MB.LeftDown.chess.getHP() <= 0)
                     {
                         MB.LeftDown.chess.Die(0);
@@ -316,10 +316,10 @@ public class JiNeng_3 : JiNeng
 
                 if (MB.RightDown != null && MB.RightDown.HaveChess() && MB.RightDown.chess.isOpponent())
                 {
-                    int AnimalAttribute;
-                    bool isCritical = GetJiNengShangHai(out AnimalAttribute, MB.RightDown);
-                    MB.RightDown.chess.baseHp -= AnimalAttribute;
-                    Singleton<War_Data>.Instance.WP.TextEffect("-" + AnimalAttribute, MB.RightDown.transform.position, isCritical, Color.red);
+                    int shanghai;
+                    bool isCritical = GetJiNengShangHai(out shanghai, MB.RightDown);
+                    MB.RightDown.chess.baseHp -= shanghai;
+                    Singleton<War_Data>.Instance.WP.TextEffect("-" + shanghai, MB.RightDown.transform.position, isCritical, Color.red);
                     if (MB.RightDown.chess.getHP() <= 0)
                     {
                         MB.RightDown.chess.Die(0);
@@ -332,10 +332,10 @@ public class JiNeng_3 : JiNeng
 
                 if (MB.Left != null && MB.Left.HaveChess() && MB.Left.chess.isOpponent())
                 {
-                    int AnimalAttribute;
-                    bool isCritical = GetJiNengShangHai(out AnimalAttribute, MB.Left);
-                    MB.Left.chess.baseHp -= AnimalAttribute;
-                    Singleton<War_Data>.Instance.WP.TextEffect("-" + AnimalAttribute, MB.Left.transform.position, isCritical, Color.red);
+                    int shanghai;
+                    bool isCritical = GetJiNengShangHai(out shanghai, MB.Left);
+                    MB.Left.chess.baseHp -= shanghai;
+                    Singleton<War_Data>.Instance.WP.TextEffect("-" + shanghai, MB.Left.transform.position, isCritical, Color.red);
 
                     if (MB.Left.chess.getHP() <= 0)
                     {
@@ -347,10 +347,10 @@ public class JiNeng_3 : JiNeng
                 }
                 if (MB.Right != null && MB.Right.HaveChess() && MB.Right.chess.isOpponent())
                 {
-                    int AnimalAttribute;
-                    bool isCritical = GetJiNengShangHai(out AnimalAttribute, MB.Right);
-                    MB.Right.chess.baseHp -= AnimalAttribute;
-                    Singleton<War_Data>.Instance.WP.TextEffect("-" + AnimalAttribute, MB.Right.transform.position, isCritical, Color.red);
+                    int shanghai;
+                    bool isCritical = GetJiNengShangHai(out shanghai, MB.Right);
+                    MB.Right.chess.baseHp -= shanghai;
+                    Singleton<War_Data>.Instance.WP.TextEffect("-" + shanghai, MB.Right.transform.position, isCritical, Color.red);
 
                     if (MB.Right.chess.getHP() <= 0)
                     {
