@@ -43,9 +43,9 @@ public class JiNeng_11 : JiNeng
                 Singleton<War_Data>.Instance.WP.LiHuiName.transform.DOScale(1, 0.3f).SetEase(Ease.InQuart)
                     .OnComplete(delegate
                     {
-                        var temp = GameObject.Instantiate(ResourcesMgr.Get_Prefab("EffectOther/JiNengName"));
-                        temp.transform.position = new Vector3(Singleton<War_Data>.Instance.WP.LiHuiName.transform.position.x,Singleton<War_Data>.Instance.WP.LiHuiName.transform.position.y-2,0);
-                        GameObject.Destroy(temp,1);
+                        var nameEffect = GameObject.Instantiate(ResourcesMgr.Get_Prefab("EffectOther/JiNengName"));
+                        nameEffect.transform.position = new Vector3(Singleton<War_Data>.Instance.WP.LiHuiName.transform.position.x,Singleton<War_Data>.Instance.WP.LiHuiName.transform.position.y-2,0);
+                        GameObject.Destroy(nameEffect,1);
 
                         Singleton<War_Data>.Instance.WP.LiHui.transform.DOScale(0, 0.2f).SetDelay(0.7f)
                             .OnComplete(delegate

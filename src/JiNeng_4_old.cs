@@ -29,17 +29,17 @@ public class JiNeng_4_old : JiNeng
         {
             if (Singleton<War_Data>.Instance.Map_ButtonList[i].gameObject.activeSelf && !Singleton<War_Data>.Instance.Map_ButtonList[i].HaveChess())
             {
-                bool isStub = false;
+                bool canLand = false;
                 //上
                 if (MyWuJiang.MB.UP != null && Singleton<War_Data>.Instance.Map_ButtonList[i] == MyWuJiang.MB.UP.UP && MyWuJiang.MB.UP.HaveChess())
                 {
-                    isStub = true;
+                    canLand = true;
                 }
                 else if (MyWuJiang.MB.UP != null && MyWuJiang.MB.UP.UP != null && Singleton<War_Data>.Instance.Map_ButtonList[i] == MyWuJiang.MB.UP.UP.UP)
                 {
                     if (MyWuJiang.MB.UP.HaveChess() || MyWuJiang.MB.UP.UP.HaveChess())
                     {
-                        isStub = true;
+                        canLand = true;
                     }
                 }
 
@@ -47,13 +47,13 @@ public class JiNeng_4_old : JiNeng
                 //下
                 if (MyWuJiang.MB.Down != null && Singleton<War_Data>.Instance.Map_ButtonList[i] == MyWuJiang.MB.Down.Down && MyWuJiang.MB.Down.HaveChess())
                 {
-                    isStub = true;
+                    canLand = true;
                 }
                 else if (MyWuJiang.MB.Down != null && MyWuJiang.MB.Down.Down != null && Singleton<War_Data>.Instance.Map_ButtonList[i] == MyWuJiang.MB.Down.Down.Down)
                 {
                     if (MyWuJiang.MB.Down.HaveChess() || MyWuJiang.MB.Down.Down.HaveChess())
                     {
-                        isStub = true;
+                        canLand = true;
                     }
                 }
 
@@ -61,13 +61,13 @@ public class JiNeng_4_old : JiNeng
                 //左
                 if (MyWuJiang.MB.Left != null && Singleton<War_Data>.Instance.Map_ButtonList[i] == MyWuJiang.MB.Left.Left && MyWuJiang.MB.Left.HaveChess())
                 {
-                    isStub = true;
+                    canLand = true;
                 }
                 else if (MyWuJiang.MB.Left != null && MyWuJiang.MB.Left.Left != null && Singleton<War_Data>.Instance.Map_ButtonList[i] == MyWuJiang.MB.Left.Left.Left)
                 {
                     if (MyWuJiang.MB.Left.HaveChess() || MyWuJiang.MB.Left.Left.HaveChess())
                     {
-                        isStub = true;
+                        canLand = true;
                     }
                 }
 
@@ -75,16 +75,16 @@ public class JiNeng_4_old : JiNeng
                 //右
                 if (MyWuJiang.MB.Right != null && Singleton<War_Data>.Instance.Map_ButtonList[i] == MyWuJiang.MB.Right.Right && MyWuJiang.MB.Right.HaveChess())
                 {
-                    isStub = true;
+                    canLand = true;
                 }
                 else if (MyWuJiang.MB.Right != null && MyWuJiang.MB.Right.Right != null && Singleton<War_Data>.Instance.Map_ButtonList[i] == MyWuJiang.MB.Right.Right.Right)
                 {
                     if (MyWuJiang.MB.Right.HaveChess() || MyWuJiang.MB.Right.Right.HaveChess())
                     {
-                        isStub = true;
+                        canLand = true;
                     }
                 }
-                if (isStub)
+                if (canLand)
                 {
                     // Markers are created as children of this skill object and kept in NoChessList
                     // so they can be destroyed once a target is picked.
@@ -125,17 +125,17 @@ public class JiNeng_4_old : JiNeng
         {
             if (Singleton<War_Data>.Instance.Map_ButtonList[i].gameObject.activeSelf && !Singleton<War_Data>.Instance.Map_ButtonList[i].HaveChess())
             {
-                bool isStub = false;
+                bool canLand = false;
                 //上
                 if (MyWuJiang.MB.UP != null && Singleton<War_Data>.Instance.Map_ButtonList[i] == MyWuJiang.MB.UP.UP && MyWuJiang.MB.UP.HaveChess())
                 {
-                    isStub = true;
+                    canLand = true;
                 }
                 else if (MyWuJiang.MB.UP != null && MyWuJiang.MB.UP.UP != null && Singleton<War_Data>.Instance.Map_ButtonList[i] == MyWuJiang.MB.UP.UP.UP)
                 {
                     if (MyWuJiang.MB.UP.HaveChess() || MyWuJiang.MB.UP.UP.HaveChess())
                     {
-                        isStub = true;
+                        canLand = true;
                     }
                 }
 
@@ -143,13 +143,13 @@ public class JiNeng_4_old : JiNeng
                 //下
                 if (MyWuJiang.MB.Down != null && Singleton<War_Data>.Instance.Map_ButtonList[i] == MyWuJiang.MB.Down.Down && MyWuJiang.MB.Down.HaveChess())
                 {
-                    isStub = true;
+                    canLand = true;
                 }
                 else if (MyWuJiang.MB.Down != null && MyWuJiang.MB.Down.Down != null && Singleton<War_Data>.Instance.Map_ButtonList[i] == MyWuJiang.MB.Down.Down.Down)
                 {
                     if (MyWuJiang.MB.Down.HaveChess() || MyWuJiang.MB.Down.Down.HaveChess())
                     {
-                        isStub = true;
+                        canLand = true;
                     }
                 }
 
@@ -157,13 +157,13 @@ public class JiNeng_4_old : JiNeng
                 //左
                 if (MyWuJiang.MB.Left != null && Singleton<War_Data>.Instance.Map_ButtonList[i] == MyWuJiang.MB.Left.Left && MyWuJiang.MB.Left.HaveChess())
                 {
-                    isStub = true;
+                    canLand = true;
                 }
                 else if (MyWuJiang.MB.Left != null && MyWuJiang.MB.Left.Left != null && Singleton<War_Data>.Instance.Map_ButtonList[i] == MyWuJiang.MB.Left.Left.Left)
                 {
                     if (MyWuJiang.MB.Left.HaveChess() || MyWuJiang.MB.Left.Left.HaveChess())
                     {
-                        isStub = true;
+                        canLand = true;
                     }
                 }
 
@@ -171,16 +171,16 @@ public class JiNeng_4_old : JiNeng
                 //右
                 if (MyWuJiang.MB.Right != null && Singleton<War_Data>.Instance.Map_ButtonList[i] == MyWuJiang.MB.Right.Right && MyWuJiang.MB.Right.HaveChess())
                 {
-                    isStub = true;
+                    canLand = true;
                 }
                 else if (MyWuJiang.MB.Right != null && MyWuJiang.MB.Right.Right != null && Singleton<War_Data>.Instance.Map_ButtonList[i] == MyWuJiang.MB.Right.Right.Right)
                 {
                     if (MyWuJiang.MB.Right.HaveChess() || MyWuJiang.MB.Right.Right.HaveChess())
                     {
-                        isStub = true;
+                        canLand = true;
                     }
                 }
-                if (isStub)
+                if (canLand)
                 {
                     // Candidates are appended to MBList, and RobotUseJiNeng picks from this list.
                     MBList.Add(Singleton<War_Data>.Instance.Map_ButtonList[i]);

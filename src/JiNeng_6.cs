@@ -44,8 +44,8 @@ public class JiNeng_6 : JiNeng
 
         // Only squares with Id above zero take part. One list holds occupied squares and the other
         // holds empty ones.
-        List<Map_Button> hash = Singleton<War_Data>.Instance.Map_ButtonList.FindAll(a => a.Id > 0 && a.HaveChess());
-        List<Map_Button> noHash = Singleton<War_Data>.Instance.Map_ButtonList.FindAll(a => a.Id > 0 && !a.HaveChess());
+        List<Map_Button> occupiedCells = Singleton<War_Data>.Instance.Map_ButtonList.FindAll(a => a.Id > 0 && a.HaveChess());
+        List<Map_Button> emptyCells = Singleton<War_Data>.Instance.Map_ButtonList.FindAll(a => a.Id > 0 && !a.HaveChess());
 
         // Each retry loop only ends when an unused piece or square is left. If canMoveIndex is
         // larger than the number of pieces or empty squares, the loop spins forever. An empty list
@@ -53,19 +53,19 @@ public class JiNeng_6 : JiNeng
         while (canMoveIndex > 0)
         {
             canMoveIndex--;
-            Chess c = hash[Random.Range(0, hash.Count)].chess;
-            while (MoveHow.Contains(c))
+            Chess piece = occupiedCells[Random.Range(0, occupiedCells.Count)].chess;
+            while (MoveHow.Contains(piece))
             {
-                c = hash[Random.Range(0, hash.Count)].chess;
+                piece = occupiedCells[Random.Range(0, occupiedCells.Count)].chess;
             }
-            MoveHow.Add(c);
+            MoveHow.Add(piece);
 
-            Map_Button c1 = noHash[Random.Range(0, noHash.Count)];
-            while (MoveTo.Contains(c1))
+            Map_Button cell = emptyCells[Random.Range(0, emptyCells.Count)];
+            while (MoveTo.Contains(cell))
             {
-                c1 = noHash[Random.Range(0, noHash.Count)];
+                cell = emptyCells[Random.Range(0, emptyCells.Count)];
             }
-            MoveTo.Add(c1);
+            MoveTo.Add(cell);
         }
         // The random picks never go through onJiNengTouch, so the pairs are complete before the
         // launch.
@@ -187,10 +187,10 @@ public class JiNeng_6 : JiNeng
                             Singleton<War_Data>.Instance.WP.JiNengBG.transform.SetAsLastSibling();
                             // Raises only the pieces not yet chosen, so they can be clicked over
                             // the background.
-                            List<Chess> noHash = Singleton<War_Data>.Instance.ChessList.FindAll(a => !MoveHow.Contains(a));
-                            for (int i = 0; i < noHash.Count; i++)
+                            List<Chess> unchosen = Singleton<War_Data>.Instance.ChessList.FindAll(a => !MoveHow.Contains(a));
+                            for (int i = 0; i < unchosen.Count; i++)
                             {
-                                noHash[i].transform.SetAsLastSibling();
+                                unchosen[i].transform.SetAsLastSibling();
                             }
                         }
                     }
@@ -236,9 +236,9 @@ public class JiNeng_6 : JiNeng
             Singleton<War_Data>.Instance.WP.LiHuiName.gameObject.SetActive(true);
             Singleton<War_Data>.Instance.WP.LiHuiName.transform.localScale = new Vector3(2, 2, 2);
             Singleton<War_Data>.Instance.WP.LiHuiName.transform.DOScale(1, 0.3f).SetEase(Ease.InQuart).OnComplete(() => {
-                GameObject effectEchoeyName = GameObject.Instantiate(ResourcesMgr.Get_Prefab("EffectOther/JiNengName"));
-                effectEchoeyName.transform.position = new Vector3(Singleton<War_Data>.Instance.WP.LiHuiName.transform.position.x, Singleton<War_Data>.Instance.WP.LiHuiName.transform.position.y - 2f, 0);
-                Destroy(effectEchoeyName, 1f);
+                GameObject nameEffect = GameObject.Instantiate(ResourcesMgr.Get_Prefab("EffectOther/JiNengName"));
+                nameEffect.transform.position = new Vector3(Singleton<War_Data>.Instance.WP.LiHuiName.transform.position.x, Singleton<War_Data>.Instance.WP.LiHuiName.transform.position.y - 2f, 0);
+                Destroy(nameEffect, 1f);
                 Singleton<War_Data>.Instance.WP.LiHui.transform.DOScale(0, 0.2f).SetDelay(0.7f).OnComplete(() => {
                     Singleton<War_Data>.Instance.WP.LiHuiNameBG.fillAmount = 0;
                     Singleton<War_Data>.Instance.WP.LiHuiName.gameObject.SetActive(false);

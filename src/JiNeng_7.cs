@@ -25,10 +25,10 @@ public class JiNeng_7 : JiNeng
         Singleton<War_Data>.Instance.WP.JiNengBG_AllSelect.SetActive(true);
         Singleton<War_Data>.Instance.WP.JiNengBG_Text.text = myJNC.Guide;
         Singleton<War_Data>.Instance.WP.JiNengBG.transform.SetAsLastSibling();
-        List<Chess> hash = Singleton<War_Data>.Instance.ChessList.FindAll(a => !a.isOpponent());
-        for (int i = 0; i < hash.Count; i++)
+        List<Chess> friends = Singleton<War_Data>.Instance.ChessList.FindAll(a => !a.isOpponent());
+        for (int i = 0; i < friends.Count; i++)
         {
-            hash[i].transform.SetAsLastSibling();
+            friends[i].transform.SetAsLastSibling();
         }
         // The value ends with one character that is dropped, and the rest is read as a percent.
         // For example, "30%" gives 30 / 100 = 0.3.
@@ -47,14 +47,14 @@ public class JiNeng_7 : JiNeng
         Singleton<War_Data>.Instance.WP.JiNengBG.SetActive(true);
         Singleton<War_Data>.Instance.WP.JiNengBG_AllSelect.SetActive(false);
 
-        List<Chess> hash = Singleton<War_Data>.Instance.ChessList.FindAll(a => !a.isOpponent());
+        List<Chess> friends = Singleton<War_Data>.Instance.ChessList.FindAll(a => !a.isOpponent());
         // Chooses the friendly piece missing the most HP. Ties go to the earliest one. An empty
-        // list throws at hash[0].
-        float addHP =  hash[0].baseHpMax - hash[0].baseHp;
+        // list throws at friends[0].
+        float addHP =  friends[0].baseHpMax - friends[0].baseHp;
         int index = 0;
-        for (int i = 1; i < hash.Count; i++)
+        for (int i = 1; i < friends.Count; i++)
         {
-            float newaddHP = hash[i].baseHpMax - hash[i].baseHp;
+            float newaddHP = friends[i].baseHpMax - friends[i].baseHp;
             if (newaddHP > addHP)
             {
                 addHP = newaddHP;
@@ -62,7 +62,7 @@ public class JiNeng_7 : JiNeng
             }
         }
         // The computer reuses the player's click path, so the same checks and costs apply.
-        onJiNengTouch(hash[index].MB);
+        onJiNengTouch(friends[index].MB);
         
     }
     public override bool RobotCanUse()
@@ -126,9 +126,9 @@ public class JiNeng_7 : JiNeng
                     Singleton<War_Data>.Instance.WP.LiHuiName.gameObject.SetActive(true);
                     Singleton<War_Data>.Instance.WP.LiHuiName.transform.localScale = new Vector3(2, 2, 2);
                     Singleton<War_Data>.Instance.WP.LiHuiName.transform.DOScale(1, 0.3f).SetEase(Ease.InQuart).OnComplete(() => {
-                        GameObject effectEchoeyName = GameObject.Instantiate(ResourcesMgr.Get_Prefab("EffectOther/JiNengName"));
-                        effectEchoeyName.transform.position = new Vector3(Singleton<War_Data>.Instance.WP.LiHuiName.transform.position.x, Singleton<War_Data>.Instance.WP.LiHuiName.transform.position.y - 2, 0);
-                        Destroy(effectEchoeyName,1);
+                        GameObject nameEffect = GameObject.Instantiate(ResourcesMgr.Get_Prefab("EffectOther/JiNengName"));
+                        nameEffect.transform.position = new Vector3(Singleton<War_Data>.Instance.WP.LiHuiName.transform.position.x, Singleton<War_Data>.Instance.WP.LiHuiName.transform.position.y - 2, 0);
+                        Destroy(nameEffect,1);
                         Singleton<War_Data>.Instance.WP.LiHui.transform.DOScale(0, 0.2f).SetDelay(0.7f).OnComplete(() => {
                             Singleton<War_Data>.Instance.WP.LiHuiNameBG.fillAmount = 0;
                             Singleton<War_Data>.Instance.WP.LiHuiName.gameObject.SetActive(false);
