@@ -235,7 +235,7 @@ public class JiNeng_1 : JiNeng
                 if (attackIndex <= 0)
                 {
                     //如果剩余血量比率小于换位值的话
-                    if (MB.chess.baseHp / (float)MB.chess.baseHpMax <= jiaohuan)
+                    if (MB.chess.baseHp / MB.chess.baseHpMax <= jiaohuan)
                     {
                         Debug.Log("换位了");
                         MB.chess.transform.DOScale(0, 0.5f).SetDelay(0.2f);

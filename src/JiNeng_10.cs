@@ -180,9 +180,9 @@ public class JiNeng_10 : JiNeng
     {
         // Raw damage is base attack × skill multiplier × (1 − target reduction). For example, 200
         // × 1.5 × (1 − 0.2) = 240.
-        float temp = (MyWuJiang.baseAttack * jinengAttack * (1- MB.chess.finalInjuryFree));
+        float damage = (MyWuJiang.baseAttack * jinengAttack * (1- MB.chess.finalInjuryFree));
         
-        shanghai = (int)System.Math.Round(temp, 0, System.MidpointRounding.AwayFromZero);
+        shanghai = (int)System.Math.Round(damage, 0, System.MidpointRounding.AwayFromZero);
         // The crit chance is the attacker's rate minus the target's resistance, scaled to a 0–100
         // range. For example, (0.3 − 0.1) × 100 = 20.
         float criticalRate = MyWuJiang.criticalStrikeRate - MB.chess.antiStrikeRate;
@@ -193,8 +193,8 @@ public class JiNeng_10 : JiNeng
         {
             // The critical multiplier applies to the unrounded value. For example, 240 × 1.5 =
             // 360. Rounding is away from zero, so 240.5 becomes 241.
-            temp *= MyWuJiang.criticalHurtRate;
-            shanghai = (int)System.Math.Round(temp, 0, System.MidpointRounding.AwayFromZero);
+            damage *= MyWuJiang.criticalHurtRate;
+            shanghai = (int)System.Math.Round(damage, 0, System.MidpointRounding.AwayFromZero);
             return true;
         }
         else

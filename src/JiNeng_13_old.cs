@@ -74,12 +74,12 @@ public class JiNeng_13_old : JiNeng
 
         // Crit chance is the attacker's rate minus the target's anti-strike rate, scaled to
         // percent; a zero or negative result never crits, and 1.0 or more always crits.
-        float f = MyWuJiang.criticalStrikeRate - MB.chess.antiStrikeRate;
-        f =  f * 100;
+        float criticalRate = MyWuJiang.criticalStrikeRate - MB.chess.antiStrikeRate;
+        criticalRate =  criticalRate * 100;
 
         // Random.Range(int, int) excludes its upper bound, so it returns 0..99 and a chance of 0.3
         // crits on 30 of 100 rolls.
-        if (UnityEngine.Random.Range(0, 100) < f)
+        if (UnityEngine.Random.Range(0, 100) < criticalRate)
         {
             // The crit multiplier is applied to the unrounded value, so rounding happens once. For
             // example, 120 with a 1.5 multiplier gives 180.

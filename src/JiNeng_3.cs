@@ -105,8 +105,7 @@ public class JiNeng_3 : JiNeng
         // of 0 or less never crits, and 100 or more always crits.
         float critProbility = MyWuJiang.criticalStrikeRate - MB.chess.antiStrikeRate;
         critProbility *= 100.0f;
-        int index = Random.Range(0, 100);
-        if (index < critProbility)
+        if (Random.Range(0, 100) < critProbility)
         {
             // The crit multiplies the unrounded value, so rounding happens only once on the final
             // number.
