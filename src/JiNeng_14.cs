@@ -37,11 +37,11 @@ public class JiNeng_14 : JiNeng
 		{
 			list[i].transform.SetAsLastSibling();
 		}
-		string[] array = myJNC.Value.Split('|');
+		string[] values = myJNC.Value.Split('|');
 		// Value is "jia%|jumps|jian%"; the trailing character is cut before parsing, so "120%"
 		// gives jia 1.2.
-		jia = float.Parse(array[0].Substring(0, array[0].Length - 1)) / 100f;
-		jian = float.Parse(array[2].Substring(0, array[2].Length - 1)) / 100f;
+		jia = float.Parse(values[0].Substring(0, values[0].Length - 1)) / 100f;
+		jian = float.Parse(values[2].Substring(0, values[2].Length - 1)) / 100f;
 		// Player use sets no jump limit from Value; 100 makes the chain stop only when it runs out
 		// of adjacent unhit enemies.
 		maxAttackIndex = 100;
@@ -68,13 +68,13 @@ public class JiNeng_14 : JiNeng
 
 	public override bool RobotCanUse()
 	{
-		string[] array = myJNC.Value.Split('|');
-		jia = float.Parse(array[0].Substring(0, array[0].Length - 1)) / 100f;
-		jian = float.Parse(array[2].Substring(0, array[2].Length - 1)) / 100f;
+		string[] values = myJNC.Value.Split('|');
+		jia = float.Parse(values[0].Substring(0, values[0].Length - 1)) / 100f;
+		jian = float.Parse(values[2].Substring(0, values[2].Length - 1)) / 100f;
 		// Robot use takes the jump count from Value plus one, since the first hit also decrements
 		// maxAttackIndex.
-		maxAttackIndex = int.Parse(array[1]) + 1;
-		maxAttackIndexBase = int.Parse(array[1]) + 1;
+		maxAttackIndex = int.Parse(values[1]) + 1;
+		maxAttackIndexBase = int.Parse(values[1]) + 1;
 		if (Singleton<War_Data>.Instance.ChessList.FindAll((Chess a) => a.isOpponent() && !a.isSoldier).Count > 0)
 		{
 			return true;

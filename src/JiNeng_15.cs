@@ -37,10 +37,10 @@ public class JiNeng_15 : JiNeng
 		{
 			list[i].transform.SetAsLastSibling();
 		}
-		string[] array = myJNC.Value.Split('|');
+		string[] values = myJNC.Value.Split('|');
 		// Value is "life|count".
-		canCreateIndex = int.Parse(array[1]);
-		BuffLife = int.Parse(array[0]);
+		canCreateIndex = int.Parse(values[1]);
+		BuffLife = int.Parse(values[0]);
 	}
 
 	private void Update()
@@ -76,9 +76,9 @@ public class JiNeng_15 : JiNeng
 
 	public override bool RobotCanUse()
 	{
-		string[] array = myJNC.Value.Split('|');
-		canCreateIndex = int.Parse(array[1]);
-		BuffLife = int.Parse(array[0]);
+		string[] values = myJNC.Value.Split('|');
+		canCreateIndex = int.Parse(values[1]);
+		BuffLife = int.Parse(values[0]);
 		// Counts the enemy pieces the selection loop above draws from.
 		if (Singleton<War_Data>.Instance.ChessList.FindAll((Chess a) => a.isOpponent()).Count >= canCreateIndex)
 		{

@@ -48,9 +48,9 @@ public class JiNeng_15_old : JiNeng
 
         // Parsed after the markers are placed; int.Parse throws on a malformed value, leaving the
         // markers and background shown.
-        string[] vs = myJNC.Value.Split('|');
-        canCreateIndex = int.Parse(vs[0]);
-        BuffLife = int.Parse(vs[1]);
+        string[] values = myJNC.Value.Split('|');
+        canCreateIndex = int.Parse(values[0]);
+        BuffLife = int.Parse(values[1]);
     }
 
     public override void RobotUseJiNeng()
@@ -89,9 +89,9 @@ public class JiNeng_15_old : JiNeng
     /// </summary>
     public override bool RobotCanUse()
     {
-        string[] vs = myJNC.Value.Split('|');
-        canCreateIndex = int.Parse(vs[0]);
-        BuffLife = int.Parse(vs[1]);
+        string[] values = myJNC.Value.Split('|');
+        canCreateIndex = int.Parse(values[0]);
+        BuffLife = int.Parse(values[1]);
 
         // Counts the same candidate cells RobotUseJiNeng picks from.
         if (Singleton<War_Data>.Instance.Map_ButtonList.FindAll(a => a.Id > 0 && a.chess == null && a.BuffList.Count <= 0).Count >= canCreateIndex)

@@ -42,11 +42,11 @@ public class JiNeng_16_old : JiNeng
             }
         }
 
-        // The order is reversed from JiNeng_15_old: vs[1] is the tile count, and vs[0] is the life
+        // The order is reversed from JiNeng_15_old: values[1] is the tile count, and values[0] is the life
         // with one trailing character removed, so "3x|2" gives life 3 and count 2.
-        string[] vs = myJNC.Value.Split('|');
-        canCreateIndex = int.Parse(vs[1]);
-        BuffLife = int.Parse(vs[0].Substring(0, vs[0].Length - 1));
+        string[] values = myJNC.Value.Split('|');
+        canCreateIndex = int.Parse(values[1]);
+        BuffLife = int.Parse(values[0].Substring(0, values[0].Length - 1));
     }
 
     public override void RobotUseJiNeng()
@@ -81,9 +81,9 @@ public class JiNeng_16_old : JiNeng
     /// </summary>
     public override bool RobotCanUse()
     {
-        string[] vs = myJNC.Value.Split('|');
-        canCreateIndex = int.Parse(vs[1]);
-        BuffLife = int.Parse(vs[0].Substring(0, vs[0].Length - 1));
+        string[] values = myJNC.Value.Split('|');
+        canCreateIndex = int.Parse(values[1]);
+        BuffLife = int.Parse(values[0].Substring(0, values[0].Length - 1));
 
         if (Singleton<War_Data>.Instance.Map_ButtonList.FindAll(a => a.Id > 0 && a.chess == null && a.BuffList.Count <= 0).Count >= canCreateIndex)
         {

@@ -21,11 +21,11 @@ public class JiNeng_16_old2 : JiNeng
 	public override void UseJiNeng()
 	{
 
-		string[] temp = myJNC.Value.Split('|');
+		string[] values = myJNC.Value.Split('|');
         // The first config field ends in one character that is dropped before parsing, so "30%"
         // becomes 0.3; a field without that suffix loses a digit.
-        shanghai = float.Parse(temp[0].Substring(0, temp[0].Length - 1)) / 100;
-        BuffLife = int.Parse(temp[1]);
+        shanghai = float.Parse(values[0].Substring(0, values[0].Length - 1)) / 100;
+        BuffLife = int.Parse(values[1]);
 
         jiNengState = JiNengState.Launch;
 

@@ -32,12 +32,12 @@ public class JiNeng_19 : JiNeng
         Singleton<War_Data>.Instance.WP.NowJineng.transform.SetAsLastSibling();
 
         // Value is "range|percent"; range is the number of tiles checked in each direction.
-        string[] s = myJNC.Value.Split('|');
-        fanwei = int.Parse(s[0]);
+        string[] values = myJNC.Value.Split('|');
+        fanwei = int.Parse(values[0]);
         // The second value must end in one extra character, which is cut off before parsing. For
         // example "150%" gives 150 / 100 = 1.5 as the damage multiplier. Value must contain a '|'
-        // or s[1] does not exist.
-        jia = (float.Parse(s[1].Substring(0, s[1].Length - 1)) / 100f);
+        // or values[1] does not exist.
+        jia = (float.Parse(values[1].Substring(0, values[1].Length - 1)) / 100f);
         int index;
 
 
@@ -124,9 +124,9 @@ public class JiNeng_19 : JiNeng
 
     public override bool RobotCanUse()
     {
-        string[] s = myJNC.Value.Split('|');
-        fanwei = int.Parse(s[0]);
-        jia = (float.Parse(s[1].Substring(0, s[1].Length - 1)) / 100f);
+        string[] values = myJNC.Value.Split('|');
+        fanwei = int.Parse(values[0]);
+        jia = (float.Parse(values[1].Substring(0, values[1].Length - 1)) / 100f);
         int index;
 
 

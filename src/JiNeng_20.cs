@@ -16,13 +16,13 @@ public class JiNeng_20 : JiNeng
         // starts that fade at the same time as the portrait appears.
         jiNengState = JiNengState.Launch;
 
-        string[] strList = myJNC.Value.Split('|');
+        string[] values = myJNC.Value.Split('|');
         // Each part of the value is a number followed by one trailing character that is cut off
         // before parsing, then divided by 100. For example, "120%|50%" gives shanghai1 = 1.2 and
         // shanghai2 = 0.5. A part with no trailing character, or a missing second part, throws
         // here, before anger or cooldown is spent.
-        shanghai1 = float.Parse(strList[0].Substring(0, strList[0].Length - 1)) / 100;
-        shanghai2 = float.Parse(strList[1].Substring(0, strList[1].Length - 1)) / 100;
+        shanghai1 = float.Parse(values[0].Substring(0, values[0].Length - 1)) / 100;
+        shanghai2 = float.Parse(values[1].Substring(0, values[1].Length - 1)) / 100;
 
 
 

@@ -4,14 +4,14 @@ public class JiNeng_20_old : JiNeng
 {
 	public override void UseJiNeng()
 	{
-		string[] array = this.myJNC.Value.Split(new char[]
+		string[] values = this.myJNC.Value.Split(new char[]
 		{
 			'|'
 		});
 		// The first field drops its last character before parsing, so "150%|3" gives 150; Parse
 		// throws on an empty or non-numeric field.
-		this.shanghai = float.Parse(array[0].Substring(0, array[0].Length - 1));
-		this.BuffLife = int.Parse(array[1]);
+		this.shanghai = float.Parse(values[0].Substring(0, values[0].Length - 1));
+		this.BuffLife = int.Parse(values[1]);
 		// A percent of base attack: 150 with attack 80 gives 120 damage.
 		this.shanghai = this.MyWuJiang.baseAttack * (this.shanghai / 100f);
 		this.baoji = this.MyWuJiang.criticalStrikeRate;

@@ -26,13 +26,13 @@ public class JiNeng_21 : JiNeng
         // Value is read as "range|count|percent%", for example "3|1|150%". The last character of
         // the third field is dropped before parsing, so it must always end with a single suffix
         // character such as '%'.
-        string[] range = myJNC.Value.Split('|');
+        string[] values = myJNC.Value.Split('|');
         // The configured range counts the unit's own cell, so one is subtracted. With "3|..." the
         // scan reaches 2 cells out in each direction, and a range of 1 leaves no reachable cell.
-        fanwei = int.Parse(range[0]) - 1;
-        attacknum = int.Parse(range[1]);
+        fanwei = int.Parse(values[0]) - 1;
+        attacknum = int.Parse(values[1]);
         // "150%" becomes 1.5, the multiplier on base attack in GetJiNengShangHai.
-        attackjia = float.Parse(range[2].Substring(0, range[2].Length - 1)) / 100f;
+        attackjia = float.Parse(values[2].Substring(0, values[2].Length - 1)) / 100f;
 
         int index = fanwei;
         Map_Button MB = MyWuJiang.MB.UP;
@@ -126,12 +126,12 @@ public class JiNeng_21 : JiNeng
     //不同的技能需要修改此方法，
     public override bool RobotCanUse()
     {
-        string[] range = myJNC.Value.Split('|');
-        fanwei = int.Parse(range[0]) - 1;
-        attacknum = int.Parse(range[1]);
+        string[] values = myJNC.Value.Split('|');
+        fanwei = int.Parse(values[0]) - 1;
+        attacknum = int.Parse(values[1]);
         // The Value fields are parsed again here, so attackjia is set on the robot path, which
         // does not go through UseJiNeng.
-        attackjia = float.Parse(range[2].Substring(0, range[2].Length - 1)) / 100f;
+        attackjia = float.Parse(values[2].Substring(0, values[2].Length - 1)) / 100f;
         int index = fanwei;
         Map_Button MB = MyWuJiang.MB.UP;
         while (MB != null && index > 0)

@@ -20,12 +20,12 @@ public class JiNeng_22 : JiNeng
 
     public override void UseJiNeng()
     {
-        string[] myvalue = myJNC.Value.Split('|');
+        string[] values = myJNC.Value.Split('|');
         // The first value field ends in one suffix character that is dropped before parsing, so
         // "150%" gives 150.
-        shanghai = float.Parse(myvalue[0].Substring(0, myvalue[0].Length - 1));
+        shanghai = float.Parse(values[0].Substring(0, values[0].Length - 1));
         BuffLife = 1;
-        moveLife = int.Parse(myvalue[1]);
+        moveLife = int.Parse(values[1]);
         // Turns the percentage into flat damage from base attack, e.g. baseAttack 200 and "150%"
         // give 300.
         shanghai = MyWuJiang.baseAttack * (shanghai / 100);

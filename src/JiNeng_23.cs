@@ -59,15 +59,15 @@ public class JiNeng_23 : JiNeng
         {
             chessList[i].transform.SetAsLastSibling();
         }
-        string[] chArray = myJNC.Value.Split(new char[] { '|' });
+        string[] values = myJNC.Value.Split(new char[] { '|' });
         // Value layout: strike count | damage percent with a suffix | falloff percent with a
         // suffix.
-        canAttackIndex = int.Parse(chArray[0]);
+        canAttackIndex = int.Parse(values[0]);
         canAttackIndexMax = canAttackIndex;
         // For example, "120%" gives 1.2 and "30%" gives 0.3 after the suffix character is removed.
-        shanghai = float.Parse(chArray[1].Substring(0, chArray[1].Length - 1));
+        shanghai = float.Parse(values[1].Substring(0, values[1].Length - 1));
         shanghai = shanghai / 100;
-        shuaijian = float.Parse(chArray[2].Substring(0, chArray[2].Length - 1));
+        shuaijian = float.Parse(values[2].Substring(0, values[2].Length - 1));
         shuaijian = shuaijian / 100;
         baoji = MyWuJiang.criticalStrikeRate;
         baojibili = MyWuJiang.criticalHurtRate;
@@ -93,12 +93,12 @@ public class JiNeng_23 : JiNeng
     /// </summary>
     public override bool RobotCanUse()
     {
-        string[] chArray = myJNC.Value.Split(new char[] { '|' });
-        canAttackIndex = int.Parse(chArray[0]);
+        string[] values = myJNC.Value.Split(new char[] { '|' });
+        canAttackIndex = int.Parse(values[0]);
         canAttackIndexMax = canAttackIndex;
-        shanghai = float.Parse(chArray[1].Substring(0, chArray[1].Length - 1));
+        shanghai = float.Parse(values[1].Substring(0, values[1].Length - 1));
         shanghai = shanghai / 100;
-        shuaijian = float.Parse(chArray[2].Substring(0, chArray[2].Length - 1));
+        shuaijian = float.Parse(values[2].Substring(0, values[2].Length - 1));
         shuaijian = shuaijian / 100;
         baoji = MyWuJiang.criticalStrikeRate;
         baojibili = MyWuJiang.criticalHurtRate;

@@ -23,13 +23,13 @@ public class JiNeng_25 : JiNeng
         Singleton<War_Data>.Instance.Now_Player.ReduceAnger(this.myJNC.Power);
         this.MyWuJiang.AddCd(int.Parse(this.myJNC.CD));
         Singleton<War_Data>.Instance.WP.JiNengBG.transform.SetAsLastSibling();
-        var s = myJNC.Value.Split('|');
+        var values = myJNC.Value.Split('|');
 
         // Each part of Value is expected to end in one trailing character, stripped before
         // parsing; "150%" becomes 1.5. A part shorter than one character or without a second part
         // throws here.
-        jinengAttack = float.Parse(s[0].Substring(0, s[0].Length - 1)) / 100f;
-        jinengAttackBack = float.Parse(s[1].Substring(0, s[1].Length - 1)) / 100f;
+        jinengAttack = float.Parse(values[0].Substring(0, values[0].Length - 1)) / 100f;
+        jinengAttackBack = float.Parse(values[1].Substring(0, values[1].Length - 1)) / 100f;
         Singleton<War_Data>.Instance.WP.LiHui.SetAsLastSibling();
         Singleton<War_Data>.Instance.WP.LiHuiImage.sprite =
             ResourcesMgr.GetInstance().getLiHuiBigSpriteByAb(MyWuJiang.Icon);
@@ -177,7 +177,7 @@ public class JiNeng_25 : JiNeng
                 Vector3 pos = MyWuJiang.transform.position + new Vector3(0, 0, -1);
                 eff.transform.DOJump(pos, 5, 1, 2).SetEase(Ease.InQuad).OnComplete(() =>
                 {
-                    var buff = myJNC.Value.Split('|');
+                    var values = myJNC.Value.Split('|');
                     // Heal is the total damage times the return ratio; 600 dealt at 0.25 returns
                     // 150.
                     AllAttack = (int) Math.Round(AllAttack * jinengAttackBack, 0, MidpointRounding.AwayFromZero);
