@@ -32,10 +32,10 @@ public class JiNeng_14 : JiNeng
 		Singleton<War_Data>.Instance.WP.JiNengBG_AllSelect.SetActive(value: true);
 		Singleton<War_Data>.Instance.WP.JiNengBG_Text.text = myJNC.Guide;
 		Singleton<War_Data>.Instance.WP.JiNengBG.transform.SetAsLastSibling();
-		List<Chess> list = Singleton<War_Data>.Instance.ChessList.FindAll((Chess a) => a.isOpponent());
-		for (int i = 0; i < list.Count; i++)
+		List<Chess> enemies = Singleton<War_Data>.Instance.ChessList.FindAll((Chess a) => a.isOpponent());
+		for (int i = 0; i < enemies.Count; i++)
 		{
-			list[i].transform.SetAsLastSibling();
+			enemies[i].transform.SetAsLastSibling();
 		}
 		string[] values = myJNC.Value.Split('|');
 		// Value is "jia%|jumps|jian%"; the trailing character is cut before parsing, so "120%"
@@ -61,9 +61,9 @@ public class JiNeng_14 : JiNeng
 		isRoboting = true;
 		Singleton<War_Data>.Instance.WP.JiNengBG.SetActive(value: true);
 		Singleton<War_Data>.Instance.WP.JiNengBG_AllSelect.SetActive(value: false);
-		List<Chess> list = Singleton<War_Data>.Instance.ChessList.FindAll((Chess a) => a.isOpponent() && !a.isSoldier);
-		int index = Random.Range(0, list.Count);
-		onJiNengTouch(list[index].MB);
+		List<Chess> enemies = Singleton<War_Data>.Instance.ChessList.FindAll((Chess a) => a.isOpponent() && !a.isSoldier);
+		int index = Random.Range(0, enemies.Count);
+		onJiNengTouch(enemies[index].MB);
 	}
 
 	public override bool RobotCanUse()
@@ -88,19 +88,19 @@ public class JiNeng_14 : JiNeng
 	{
 		// Multiplier falls linearly by jump depth: jia 1.2, jian 0.1, third target (JianIndex 2)
 		// gives 1.0x baseAttack before injury reduction.
-		float num = MyWuJiang.baseAttack * (jia - jian * (float)JianIndex) * (1f - MB.chess.finalInjuryFree);
+		float damage = MyWuJiang.baseAttack * (jia - jian * (float)JianIndex) * (1f - MB.chess.finalInjuryFree);
 		// Rounded away from zero so 12.5 becomes 13; the non-critical value is overwritten if a
 		// crit lands.
-		shanghai = (int)System.Math.Round(num, 0, System.MidpointRounding.AwayFromZero);
-		float num2 = MyWuJiang.criticalStrikeRate - MB.chess.antiStrikeRate;
+		shanghai = (int)System.Math.Round(damage, 0, System.MidpointRounding.AwayFromZero);
+		float critChance = MyWuJiang.criticalStrikeRate - MB.chess.antiStrikeRate;
 		// Rates are fractions; 0.25 crit minus 0.05 anti gives 20, so Random.Range(0,100) below 20
 		// crits one time in five. Zero or negative never crits.
-		num2 *= 100f;
-		if (Random.Range(0, 100) < num2)
+		critChance *= 100f;
+		if (Random.Range(0, 100) < critChance)
 		{
 			// Crit multiplies the unrounded damage, so rounding happens once.
-			num *= MyWuJiang.criticalHurtRate;
-			shanghai = (int)System.Math.Round(num, 0, System.MidpointRounding.AwayFromZero);
+			damage *= MyWuJiang.criticalHurtRate;
+			shanghai = (int)System.Math.Round(damage, 0, System.MidpointRounding.AwayFromZero);
 			return true;
 		}
 		return false;
@@ -239,7 +239,7 @@ public class JiNeng_14 : JiNeng
 	private Vector3 GetBetweenPoint(Vector3 start, Vector3 end, float percent = 0.5f)
 	{
 		Vector3 normalized = (end - start).normalized;
-		float num = Vector3.Distance(start, end);
-		return normalized * (num * percent) + start;
+		float distance = Vector3.Distance(start, end);
+		return normalized * (distance * percent) + start;
 	}
 }

@@ -32,10 +32,10 @@ public class JiNeng_15 : JiNeng
 		Singleton<War_Data>.Instance.WP.JiNengBG_AllSelect.SetActive(value: true);
 		Singleton<War_Data>.Instance.WP.JiNengBG_Text.text = myJNC.Guide;
 		Singleton<War_Data>.Instance.WP.JiNengBG.transform.SetAsLastSibling();
-		List<Chess> list = Singleton<War_Data>.Instance.ChessList.FindAll((Chess a) => a.isOpponent());
-		for (int i = 0; i < list.Count; i++)
+		List<Chess> enemies = Singleton<War_Data>.Instance.ChessList.FindAll((Chess a) => a.isOpponent());
+		for (int i = 0; i < enemies.Count; i++)
 		{
-			list[i].transform.SetAsLastSibling();
+			enemies[i].transform.SetAsLastSibling();
 		}
 		string[] values = myJNC.Value.Split('|');
 		// Value is "life|count".
@@ -54,23 +54,23 @@ public class JiNeng_15 : JiNeng
 	public override void RobotUseJiNeng()
 	{
 		isRoboting = true;
-		List<Chess> list = Singleton<War_Data>.Instance.ChessList.FindAll((Chess a) => a.isOpponent());
-		List<int> list2 = new List<int>();
-		int item = Random.Range(0, list.Count);
-		list2.Add(item);
+		List<Chess> enemies = Singleton<War_Data>.Instance.ChessList.FindAll((Chess a) => a.isOpponent());
+		List<int> picked = new List<int>();
+		int first = Random.Range(0, enemies.Count);
+		picked.Add(first);
 		// RobotCanUse has checked that at least canCreateIndex opponents stand on the board.
-		while (list2.Count < canCreateIndex)
+		while (picked.Count < canCreateIndex)
 		{
-			int num = Random.Range(0, list.Count);
-			while (list2.Contains(num))
+			int pick = Random.Range(0, enemies.Count);
+			while (picked.Contains(pick))
 			{
-				num = Random.Range(0, list.Count);
+				pick = Random.Range(0, enemies.Count);
 			}
-			list2.Add(num);
+			picked.Add(pick);
 		}
-		for (int i = 0; i < list2.Count; i++)
+		for (int i = 0; i < picked.Count; i++)
 		{
-			onJiNengTouch(list[list2[i]].MB);
+			onJiNengTouch(enemies[picked[i]].MB);
 		}
 	}
 
@@ -199,7 +199,7 @@ public class JiNeng_15 : JiNeng
 	private Vector3 GetBetweenPoint(Vector3 start, Vector3 end, float percent = 0.5f)
 	{
 		Vector3 normalized = (end - start).normalized;
-		float num = Vector3.Distance(start, end);
-		return normalized * (num * percent) + start;
+		float distance = Vector3.Distance(start, end);
+		return normalized * (distance * percent) + start;
 	}
 }

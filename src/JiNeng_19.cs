@@ -417,12 +417,12 @@ public class JiNeng_19 : JiNeng
                     if (NowMB.HaveChess() && NowMB.chess.isOpponent())
                     {
                         int shanghai = 0;
-                        bool flag = GetJiNengShangHai(out shanghai, NowMB);
+                        bool isCritical = GetJiNengShangHai(out shanghai, NowMB);
 
                         GameObject pu = Instantiate(ResourcesMgr.Get_Prefab("EffectOther/JiNeng19_2"));
                         pu.transform.position = new Vector3(NowMB.chess.transform.position.x, NowMB.chess.transform.position.y, 0);
                         Destroy(pu, 1);
-                        Singleton<War_Data>.Instance.WP.TextEffect("-" + shanghai, NowMB.transform.position, flag, Color.red);
+                        Singleton<War_Data>.Instance.WP.TextEffect("-" + shanghai, NowMB.transform.position, isCritical, Color.red);
                         NowMB.chess.baseHp -= shanghai;
                         // Death is checked through getHP() after baseHp is lowered, and each enemy
                         // hit rolls its own crit.
@@ -446,12 +446,12 @@ public class JiNeng_19 : JiNeng
                     if (NowMB.HaveChess() && NowMB.chess.isOpponent())
                     {
                         int shanghai = 0;
-                        bool flag = GetJiNengShangHai(out shanghai, NowMB);
+                        bool isCritical = GetJiNengShangHai(out shanghai, NowMB);
 
                         GameObject pu = Instantiate(ResourcesMgr.Get_Prefab("EffectOther/JiNeng19_2"));
                         pu.transform.position = new Vector3(NowMB.chess.transform.position.x, NowMB.chess.transform.position.y, 0);
                         Destroy(pu, 1);
-                        Singleton<War_Data>.Instance.WP.TextEffect("-" + shanghai, NowMB.transform.position, flag, Color.red);
+                        Singleton<War_Data>.Instance.WP.TextEffect("-" + shanghai, NowMB.transform.position, isCritical, Color.red);
                         NowMB.chess.baseHp -= shanghai;
                         if (NowMB.chess.getHP() <= 0)
                         {
@@ -476,12 +476,12 @@ public class JiNeng_19 : JiNeng
                     if (NowMB.HaveChess() && NowMB.chess.isOpponent())
                     {
                         int shanghai = 0;
-                        bool flag = GetJiNengShangHai(out shanghai, NowMB);
+                        bool isCritical = GetJiNengShangHai(out shanghai, NowMB);
 
                         GameObject pu = Instantiate(ResourcesMgr.Get_Prefab("EffectOther/JiNeng19_2"));
                         pu.transform.position = new Vector3(NowMB.chess.transform.position.x, NowMB.chess.transform.position.y, 0);
                         Destroy(pu, 1);
-                        Singleton<War_Data>.Instance.WP.TextEffect("-" + shanghai, NowMB.transform.position, flag, Color.red);
+                        Singleton<War_Data>.Instance.WP.TextEffect("-" + shanghai, NowMB.transform.position, isCritical, Color.red);
                         NowMB.chess.baseHp -= shanghai;
                         if (NowMB.chess.getHP() <= 0)
                         {
@@ -503,11 +503,11 @@ public class JiNeng_19 : JiNeng
                     if (NowMB.HaveChess() && NowMB.chess.isOpponent())
                     {
                         int shanghai = 0;
-                        bool flag = GetJiNengShangHai(out shanghai, NowMB);
+                        bool isCritical = GetJiNengShangHai(out shanghai, NowMB);
                         GameObject pu = Instantiate(ResourcesMgr.Get_Prefab("EffectOther/JiNeng19_2"));
                         pu.transform.position = new Vector3(NowMB.chess.transform.position.x, NowMB.chess.transform.position.y, 0);
                         Destroy(pu, 1);
-                        Singleton<War_Data>.Instance.WP.TextEffect("-" + shanghai, NowMB.transform.position, flag, Color.red);
+                        Singleton<War_Data>.Instance.WP.TextEffect("-" + shanghai, NowMB.transform.position, isCritical, Color.red);
                         NowMB.chess.baseHp -= shanghai;
                         if (NowMB.chess.getHP() <= 0)
                         {

@@ -17,7 +17,7 @@ public class JiNeng_20_old : JiNeng
 		this.baoji = this.MyWuJiang.criticalStrikeRate;
 		this.baojibili = this.MyWuJiang.criticalHurtRate;
 		// The buff reads this order: damage, crit rate, crit damage, lifetime.
-		string text = string.Concat(new object[]
+		string value = string.Concat(new object[]
 		{
 			this.shanghai,
 			"|",
@@ -27,10 +27,10 @@ public class JiNeng_20_old : JiNeng
 			"|",
 			this.BuffLife
 		});
-		Buff item = MapBuffFactory.PKCreateChess(this.MyWuJiang, 1, this.myJNC.Info, text);
-		if (item != null)
+		Buff buff = MapBuffFactory.PKCreateChess(this.MyWuJiang, 1, this.myJNC.Info, value);
+		if (buff != null)
 		{
-			this.MyWuJiang.BuffList.Add(item);
+			this.MyWuJiang.BuffList.Add(buff);
 		}
 		Singleton<War_Data>.Instance.Now_Player.ReduceAnger(this.myJNC.Power);
 		this.MyWuJiang.AddCd(int.Parse(this.myJNC.CD));
