@@ -51,7 +51,7 @@ public class JiNeng_18 : JiNeng
         if (jiNengState == JiNengState.Launch)
         {
             // effectFactor goes down by 1 every second while the state is Launch, so it reaches 0
-            // about 1 second after line 122 sets it to 1. Nothing here clamps it, so it keeps
+            // about 1 second after onJiNengTouch sets it to 1. Nothing here clamps it, so it keeps
             // going below 0 for as long as the state stays Launch.
             War_Data.Instance.WP.LiHuiBG.effectFactor -= 1f * Time.deltaTime;
         }
@@ -62,11 +62,11 @@ public class JiNeng_18 : JiNeng
         War_Data.Instance.WP.JiNengBG.SetActive(true);
         War_Data.Instance.WP.JiNengBG_AllSelect.SetActive(false);
         // Any non-soldier opponent may be picked; RobotCanUse has checked that one stands.
-        List<Chess> nearbyEnemies = War_Data.Instance.ChessList.FindAll(a => a.isOpponent() && !a.isSoldier);
+        List<Chess> enemies = War_Data.Instance.ChessList.FindAll(a => a.isOpponent() && !a.isSoldier);
 
         // The AI aims at the cell of a randomly chosen enemy general, so that enemy is always at
         // the centre of the 3×3 strike.
-        onJiNengTouch(nearbyEnemies[Random.Range(0, nearbyEnemies.Count)].MB);
+        onJiNengTouch(enemies[Random.Range(0, enemies.Count)].MB);
 
     }
     public override bool RobotCanUse()

@@ -322,10 +322,10 @@ public class JiNeng_19 : JiNeng
                     // Angle180To360 turns into 270. This angle rotates the dash effect in
                     // ShowTime.
                     Vector2 v = (Vector2)MB.transform.position - (Vector2)MyWuJiang.transform.position;
-                    float f = PointToAngle(MyWuJiang.transform.position, MB.transform.position);
-                    f = Angle180To360(f);
-                    Debug.Log("-------" + f);
-                    StartCoroutine(ShowTime(f, MB));
+                    float angle = PointToAngle(MyWuJiang.transform.position, MB.transform.position);
+                    angle = Angle180To360(angle);
+                    Debug.Log("-------" + angle);
+                    StartCoroutine(ShowTime(angle, MB));
                     // The 1 second delay keeps the dash in step with ShowTime, which waits 0.5 +
                     // 0.7 seconds before spawning the effect and dealing damage. Board ownership
                     // (MB.chess and MyWuJiang.MB) only changes when this tween completes, after

@@ -103,7 +103,7 @@ public class JiNeng_20 : JiNeng
                                     // completes does it move on the board: the destination takes
                                     // the piece, the source is cleared, and the piece's own MB is
                                     // updated. Until then, the piece is still recorded on the
-                                    // adjacent square, which is why lines 98 and 99 can still
+                                    // adjacent square, which is why the damage lines below can still
                                     // reach it through MB.UP.
                                     MyWuJiang.MB.UP.chess.transform.DOMove(MyWuJiang.MB.UP.UP.transform.position, 0.6f).SetEase(Ease.OutBack).OnComplete(delegate ()
                                     {
@@ -451,8 +451,8 @@ public class JiNeng_20 : JiNeng
         // difference of zero or less never crits, and 1.0 or more always crits.
         float baojiselect = MyWuJiang.criticalStrikeRate - MB.chess.antiStrikeRate;
         baojiselect *= 100;
-        int isbaoji = UnityEngine.Random.Range(0, 100);
-        if (isbaoji < baojiselect)
+        int roll = UnityEngine.Random.Range(0, 100);
+        if (roll < baojiselect)
         {
 
             // The multiplier is applied to the unrounded total of whichever branch was chosen

@@ -312,9 +312,9 @@ public class JiNeng_23 : JiNeng
                 obj.transform.DOMove(AttackchessList[a].transform.position, 0.2f).SetEase(Ease.Linear).OnComplete(delegate ()
                   {
                       Destroy(obj);
-                      var test = GameObject.Instantiate(ResourcesMgr.Get_Prefab("EffectOther/JiNeng23_2"));
-                      test.transform.position = AttackchessList[a].transform.position - new Vector3(0, 0, 1);
-                      Destroy(test, 1.0f);
+                      var hitEffect = GameObject.Instantiate(ResourcesMgr.Get_Prefab("EffectOther/JiNeng23_2"));
+                      hitEffect.transform.position = AttackchessList[a].transform.position - new Vector3(0, 0, 1);
+                      Destroy(hitEffect, 1.0f);
                       int shanghai = 0;
                       bool isBaoJi = GetJiNengShangHai(out shanghai, AttackchessList[a].MB);
                       AttackchessList[a].baseHp -= shanghai;

@@ -23,10 +23,10 @@ public class JiNeng_24 : JiNeng
         Singleton<War_Data>.Instance.WP.JiNengBG_Text.text = myJNC.Guide;
         Singleton<War_Data>.Instance.WP.JiNengBG.transform.SetAsLastSibling();
 
-        List<Chess> cl = Singleton<War_Data>.Instance.ChessList.FindAll(a => a.isOpponent());
-        for (int i = 0; i < cl.Count; i++)
+        List<Chess> enemies = Singleton<War_Data>.Instance.ChessList.FindAll(a => a.isOpponent());
+        for (int i = 0; i < enemies.Count; i++)
         {
-            cl[i].transform.SetAsLastSibling();
+            enemies[i].transform.SetAsLastSibling();
         }
 
         var values = myJNC.Value.Split('|');
@@ -53,10 +53,10 @@ public class JiNeng_24 : JiNeng
         Singleton<War_Data>.Instance.WP.JiNengBG.SetActive(true);
         Singleton<War_Data>.Instance.WP.JiNengBG_AllSelect.SetActive(false);
 
-        // Random.Range with int bounds excludes the upper bound. If no opponent piece exists, cl
+        // Random.Range with int bounds excludes the upper bound. If no opponent piece exists, enemies
         // is empty and the indexing throws.
-        List<Chess> cl = Singleton<War_Data>.Instance.ChessList.FindAll(a => a.isOpponent());
-        onJiNengTouch(cl[UnityEngine.Random.Range(0, cl.Count)].MB);
+        List<Chess> enemies = Singleton<War_Data>.Instance.ChessList.FindAll(a => a.isOpponent());
+        onJiNengTouch(enemies[UnityEngine.Random.Range(0, enemies.Count)].MB);
     }
 
     public override bool RobotCanUse()

@@ -270,11 +270,11 @@ public class JiNeng_24_old : JiNeng
             if (c.chess.isOpponent())
             {
                 int hurt = 0;
-                bool issmall= GetJiNengShangHai(out hurt, c);
+                bool isCritical= GetJiNengShangHai(out hurt, c);
                 // Damage is taken from baseHp, but death is judged by getHP.
                 c.chess.baseHp -= hurt;
                 // The crit result is passed along so the text can show it.
-                Singleton<War_Data>.Instance.WP.TextEffect("-" + hurt, c.transform.position, issmall, UnityEngine.Color.red);
+                Singleton<War_Data>.Instance.WP.TextEffect("-" + hurt, c.transform.position, isCritical, UnityEngine.Color.red);
                 // Zero HP also counts as death.
                 if (c.chess.getHP() <= 0)
                 {

@@ -98,12 +98,12 @@ public class JiNeng_25 : JiNeng
 
         // Crit chance is the hero's rate minus the target's anti-strike rate, as a percentage;
         // zero or negative never crits, 1 or more always does.
-        float a = this.MyWuJiang.criticalStrikeRate - MB.chess.antiStrikeRate;
-        a *= 100;
-        int r = UnityEngine.Random.Range(0, 100);
-        // Random.Range with int bounds excludes 100, so r runs 0 to 99 and a chance of 30 hits on
+        float critChance = this.MyWuJiang.criticalStrikeRate - MB.chess.antiStrikeRate;
+        critChance *= 100;
+        int roll = UnityEngine.Random.Range(0, 100);
+        // Random.Range with int bounds excludes 100, so roll runs 0 to 99 and a chance of 30 hits on
         // 30 of 100 rolls.
-        if (r <a )
+        if (roll <critChance )
         {
             // The crit multiplier applies to the unrounded value, so rounding happens once; 240
             // with a 1.5 multiplier gives 360.
@@ -149,16 +149,16 @@ public class JiNeng_25 : JiNeng
         MyWuJiang.transform.SetAsLastSibling();
         for (int i = 0; i < chessOpponentList.Count; i++)
         {
-            int s;
+            int damage;
             // The returned flag marks a critical strike and only changes how the damage text is
             // shown.
-            var bj = GetJiNengShangHai(out s, chessOpponentList[i].MB);
-            Singleton<War_Data>.Instance.WP.TextEffect("-" + s, chessOpponentList[i].MB.transform.position, bj,
+            var isCritical = GetJiNengShangHai(out damage, chessOpponentList[i].MB);
+            Singleton<War_Data>.Instance.WP.TextEffect("-" + damage, chessOpponentList[i].MB.transform.position, isCritical,
                 Color.red);
-            chessOpponentList[i].baseHp -= s;
+            chessOpponentList[i].baseHp -= damage;
             // AllAttack sums damage after crits, including any overkill beyond a target's
             // remaining health.
-            AllAttack += s;
+            AllAttack += damage;
             if (chessOpponentList[i].getHP() <=0)
             {
                 chessOpponentList[i].Die();
