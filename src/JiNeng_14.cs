@@ -62,8 +62,7 @@ public class JiNeng_14 : JiNeng
 		Singleton<War_Data>.Instance.WP.JiNengBG.SetActive(value: true);
 		Singleton<War_Data>.Instance.WP.JiNengBG_AllSelect.SetActive(value: false);
 		List<Chess> enemies = Singleton<War_Data>.Instance.ChessList.FindAll((Chess a) => a.isOpponent() && !a.isSoldier);
-		int index = Random.Range(0, enemies.Count);
-		onJiNengTouch(enemies[index].MB);
+		onJiNengTouch(enemies[Random.Range(0, enemies.Count)].MB);
 	}
 
 	public override bool RobotCanUse()

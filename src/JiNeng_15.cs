@@ -56,8 +56,7 @@ public class JiNeng_15 : JiNeng
 		isRoboting = true;
 		List<Chess> enemies = Singleton<War_Data>.Instance.ChessList.FindAll((Chess a) => a.isOpponent());
 		List<int> picked = new List<int>();
-		int first = Random.Range(0, enemies.Count);
-		picked.Add(first);
+		picked.Add(Random.Range(0, enemies.Count));
 		// RobotCanUse has checked that at least canCreateIndex opponents stand on the board.
 		while (picked.Count < canCreateIndex)
 		{
@@ -104,7 +103,7 @@ public class JiNeng_15 : JiNeng
 	private void onGiveUp()
 	{
 		// Giving up is ignored once the skill has launched.
-		if (jiNengState != default(JiNengState))
+		if (jiNengState != JiNengState.None)
 		{
 			return;
 		}
@@ -122,7 +121,7 @@ public class JiNeng_15 : JiNeng
 		Debug.Log("发动！！！！");
 		// Once launched, further touches are ignored, so the selection cannot grow during the
 		// animation.
-		if (jiNengState != default(JiNengState))
+		if (jiNengState != JiNengState.None)
 		{
 			return;
 		}
@@ -171,9 +170,8 @@ public class JiNeng_15 : JiNeng
 							MusicManager.instance.playEffect("daqiao");
 							for (int j = 0; j < SelectList.Count; j++)
 							{
-								string value = BuffLife.ToString();
 								// A null buff is skipped, but the piece is still reordered.
-								Buff buff = MapBuffFactory.PKCreateChess(SelectList[j].chess, 3, myJNC.Info, value);
+								Buff buff = MapBuffFactory.PKCreateChess(SelectList[j].chess, 3, myJNC.Info, BuffLife.ToString());
 								if (buff != null)
 								{
 									SelectList[j].chess.BuffList.Add(buff);

@@ -61,8 +61,7 @@ public class JiNeng_15_old : JiNeng
         List<Map_Button> CanTocuhMBList = Singleton<War_Data>.Instance.Map_ButtonList.FindAll(a => a.Id > 0 && a.chess == null && a.BuffList.Count <= 0);
 
         List<int> index = new List<int>();
-        int temp = Random.Range(0, CanTocuhMBList.Count);
-        index.Add(temp);
+        index.Add(Random.Range(0, CanTocuhMBList.Count));
         // Draws distinct indices by retrying; if canCreateIndex exceeds the candidate count this
         // loop never ends, so RobotCanUse must pass first.
         while (index.Count < canCreateIndex)
@@ -171,9 +170,8 @@ public class JiNeng_15_old : JiNeng
             }
             NoChessList.Clear();
 
-            string temp = BuffLife.ToString();
             // A null buff is skipped, so the count still drops even when no tile was created.
-            Buff buff = MapBuffFactory.PKCreateMB(MB, 2, myJNC.Info, temp);
+            Buff buff = MapBuffFactory.PKCreateMB(MB, 2, myJNC.Info, BuffLife.ToString());
             if (buff != null)
             {
                 MB.BuffList.Add(buff);

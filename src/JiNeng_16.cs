@@ -231,9 +231,8 @@ public class JiNeng_16 : JiNeng
         // criticalStrikeRate is a 0..1 fraction scaled to percent; a roll 0..99 below it crits, so
         // 0.25 crits on 25 of 100 rolls.
         rate *= 100;
-        int roll = UnityEngine.Random.Range(0, 100);
 
-        if (roll < rate)
+        if (UnityEngine.Random.Range(0, 100) < rate)
         {
             // A crit multiplies the unrounded heal; for example 15.75 * 1.5 = 23.625 gives 24.
             hp *= MyWuJiang.criticalHurtRate;

@@ -55,8 +55,7 @@ public class JiNeng_16_old : JiNeng
         List<Map_Button> CanTocuhMBList = Singleton<War_Data>.Instance.Map_ButtonList.FindAll(a => a.Id > 0 && a.chess == null && a.BuffList.Count <= 0);
 
         List<int> index = new List<int>();
-        int temp = Random.Range(0, CanTocuhMBList.Count);
-        index.Add(temp);
+        index.Add(Random.Range(0, CanTocuhMBList.Count));
         // Retries until indices are distinct; this needs canCreateIndex no larger than the
         // candidate count, or the loop never ends.
         while (index.Count < canCreateIndex)
@@ -158,9 +157,8 @@ public class JiNeng_16_old : JiNeng
             }
             NoChessList.Clear();
 
-            string temp = BuffLife.ToString();
             // Buff type 3 differs from the type 2 used in JiNeng_15_old.
-            Buff buff = MapBuffFactory.PKCreateMB(MB, 3, myJNC.Info, temp);
+            Buff buff = MapBuffFactory.PKCreateMB(MB, 3, myJNC.Info, BuffLife.ToString());
             if (buff != null)
             {
                 MB.BuffList.Add(buff);

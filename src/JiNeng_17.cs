@@ -235,8 +235,7 @@ public class JiNeng_17 : JiNeng
 								{
 									// Each tile effect gets the same life value parsed at cast
 									// start.
-									string Value = BuffLife.ToString();
-									Buff B = MapBuffFactory.PKCreateMB(MBList[i], 4, myJNC.Info, Value);
+									Buff B = MapBuffFactory.PKCreateMB(MBList[i], 4, myJNC.Info, BuffLife.ToString());
 									if (B != null)
 									{
 										MBList[i].BuffList.Add(B);

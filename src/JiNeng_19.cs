@@ -353,8 +353,7 @@ public class JiNeng_19 : JiNeng
         Vector2 p = new Vector2();
         p.x = p2.x - p1.x;
         p.y = p2.y - p1.y;
-        float a = Mathf.Atan2(p.y, p.x) * 180f / Mathf.PI;
-        return a;
+        return Mathf.Atan2(p.y, p.x) * 180f / Mathf.PI;
     }
 
     public float Angle180To360(float angle)

@@ -451,8 +451,7 @@ public class JiNeng_20 : JiNeng
         // difference of zero or less never crits, and 1.0 or more always crits.
         float baojiselect = MyWuJiang.criticalStrikeRate - MB.chess.antiStrikeRate;
         baojiselect *= 100;
-        int roll = UnityEngine.Random.Range(0, 100);
-        if (roll < baojiselect)
+        if (UnityEngine.Random.Range(0, 100) < baojiselect)
         {
 
             // The multiplier is applied to the unrounded total of whichever branch was chosen

@@ -343,7 +343,6 @@ public class JiNeng_24_old : JiNeng
     {
         Vector3 dir = (end - start).normalized;
         float distance = Vector3.Distance(start, end);
-        Vector3 retu = dir * (distance * percent) + start;
-        return retu;
+        return dir * (distance * percent) + start;
     }
 }

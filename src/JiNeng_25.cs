@@ -174,8 +174,7 @@ public class JiNeng_25 : JiNeng
             if (i == 0)
             {
                 MusicManager.instance.playEffect("dongzhuo" );
-                Vector3 pos = MyWuJiang.transform.position + new Vector3(0, 0, -1);
-                eff.transform.DOJump(pos, 5, 1, 2).SetEase(Ease.InQuad).OnComplete(() =>
+                eff.transform.DOJump(MyWuJiang.transform.position + new Vector3(0, 0, -1), 5, 1, 2).SetEase(Ease.InQuad).OnComplete(() =>
                 {
                     var values = myJNC.Value.Split('|');
                     // Heal is the total damage times the return ratio; 600 dealt at 0.25 returns
