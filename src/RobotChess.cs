@@ -472,7 +472,7 @@ public class RobotChess
 
     private bool SurchMoveNum(Map_Button MB_to, Map_Button fatherMB, WayData wayData)
     {
-        bool returnb = false;
+        bool isDeadEnd = false;
         // Extends a walk by one empty cell toward MB_to; a cell already in HasCome or already
         // recorded in moveList for this piece this turn is never re-entered, which keeps the
         // recursion finite.
@@ -505,26 +505,26 @@ public class RobotChess
                         wayData.HasCome.Add(fatherMB);
                         WayData washouData_up = (WayData)wayData.Clone();
                         WayDataList.Add(washouData_up);
-                        var a = this.SurchMoveNum(MB_to, fatherMB.UP, washouData_up);
+                        var upDeadEnd = this.SurchMoveNum(MB_to, fatherMB.UP, washouData_up);
                         WayData washouData_down = (WayData)wayData.Clone();
                         WayDataList.Add(washouData_down);
-                        var b = this.SurchMoveNum(MB_to, fatherMB.Down, washouData_down);
+                        var downDeadEnd = this.SurchMoveNum(MB_to, fatherMB.Down, washouData_down);
                         WayData washouData_left = (WayData)wayData.Clone();
                         WayDataList.Add(washouData_left);
-                        var c = this.SurchMoveNum(MB_to, fatherMB.Left, washouData_left);
+                        var leftDeadEnd = this.SurchMoveNum(MB_to, fatherMB.Left, washouData_left);
                         WayData washouData_right = (WayData)wayData.Clone();
                         WayDataList.Add(washouData_right);
-                        var d = this.SurchMoveNum(MB_to, fatherMB.Right, washouData_right);
+                        var rightDeadEnd = this.SurchMoveNum(MB_to, fatherMB.Right, washouData_right);
                         // This branch's own record is dropped unless all four child searches
                         // reported a dead end; the clones added for live branches carry the route
                         // forward instead.
-                        if (!(a && b && c && d))
+                        if (!(upDeadEnd && downDeadEnd && leftDeadEnd && rightDeadEnd))
                         {
                             WayDataList.Remove(wayData);
                         }
                         // Always returns false after expanding, so a caller never sees a branch
                         // that grew further as a dead end.
-                        return returnb;
+                        return isDeadEnd;
                     }
                 }
             }
@@ -566,10 +566,10 @@ public class RobotChess
         {
             // Any other stop (blocked, revisited, cap reached, or target hit with zero steps)
             // discards this record and signals a dead end to the caller.
-            returnb = true;
+            isDeadEnd = true;
             WayDataList.Remove(wayData);
         }
-        return returnb;
+        return isDeadEnd;
     }
 }
 

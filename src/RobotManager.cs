@@ -58,20 +58,20 @@ public class RobotManager : MonoBehaviour
 
         for (int i = 0; i < RobotChessList.Count; i++)
         {
-            RobotChess a = RobotChessList[i];
+            RobotChess robot = RobotChessList[i];
 
-            for (int j = 0; j < a.WayDataList.Count; j++)
+            for (int j = 0; j < robot.WayDataList.Count; j++)
             {
-                int lastIndex = a.WayDataList[j].WayList.Count - 1;
-                if (lastIndex >= 0 && Singleton<War_Data>.Instance.MapAttackList.Contains(a.WayDataList[j].WayList[lastIndex]) && a.WayDataList[j].actionType != ActionType.Attack)
+                int lastIndex = robot.WayDataList[j].WayList.Count - 1;
+                if (lastIndex >= 0 && Singleton<War_Data>.Instance.MapAttackList.Contains(robot.WayDataList[j].WayList[lastIndex]) && robot.WayDataList[j].actionType != ActionType.Attack)
                 {
-                    a.WayDataList.RemoveAt(j);
+                    robot.WayDataList.RemoveAt(j);
                     j--;
                 }
             }
 
             //重新排序，权重大的在前面
-            a.WayDataList = a.WayDataList.OrderByDescending(b => b.weight).ThenByDescending(c => c.actionType).ThenByDescending(c => c.FindTarget).ToList();
+            robot.WayDataList = robot.WayDataList.OrderByDescending(b => b.weight).ThenByDescending(c => c.actionType).ThenByDescending(c => c.FindTarget).ToList();
 
         }
 
@@ -154,18 +154,18 @@ public class RobotManager : MonoBehaviour
         {
             if (Now_RobotChess.WayDataList.Count > 1)
             {
-                string s = "";
+                string path = "";
                 for (int i = 0; i < Now_RobotChess.WayDataList[0].WayList.Count; i++)
                 {
-                    s += "-" + Now_RobotChess.WayDataList[0].WayList[i].Id;
+                    path += "-" + Now_RobotChess.WayDataList[0].WayList[i].Id;
                 }
-                Debug.Log(Now_RobotChess.myChess.NPC_Name.text + "   " + Now_RobotChess.WayDataList[0].actionType + "   " + s + "    " + Now_RobotChess.WayDataList[0].weight);
-                s = "";
+                Debug.Log(Now_RobotChess.myChess.NPC_Name.text + "   " + Now_RobotChess.WayDataList[0].actionType + "   " + path + "    " + Now_RobotChess.WayDataList[0].weight);
+                path = "";
                 for (int i = 0; i < Now_RobotChess.WayDataList[1].WayList.Count; i++)
                 {
-                    s += "-" + Now_RobotChess.WayDataList[1].WayList[i].Id;
+                    path += "-" + Now_RobotChess.WayDataList[1].WayList[i].Id;
                 }
-                Debug.Log(Now_RobotChess.myChess.NPC_Name.text + "   " + Now_RobotChess.WayDataList[1].actionType + "   " + s + "    " + Now_RobotChess.WayDataList[1].weight);
+                Debug.Log(Now_RobotChess.myChess.NPC_Name.text + "   " + Now_RobotChess.WayDataList[1].actionType + "   " + path + "    " + Now_RobotChess.WayDataList[1].weight);
             }
 
             Debug.Log("走完");
