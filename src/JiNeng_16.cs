@@ -75,108 +75,108 @@ public class JiNeng_16 : JiNeng
                     effect.transform.DOScale(3.2f, 0.8f).OnComplete(() =>
                     {
                         //生命
-                        int temp = 0;
+                        int addhp = 0;
                         // Each target rolls its own critical independently.
-                        bool istouxi = GetJiNengShangHai(out temp);
-                        MyWuJiang.baseHp += temp;
+                        bool istouxi = GetJiNengShangHai(out addhp);
+                        MyWuJiang.baseHp += addhp;
                         // Heal is capped at baseHpMax; an already full piece gains nothing, but
                         // the popup still shows the full amount.
                         if (MyWuJiang.baseHp > MyWuJiang.baseHpMax)
                         {
                             MyWuJiang.baseHp = MyWuJiang.baseHpMax;
                         }
-                        Singleton<War_Data>.Instance.WP.TextEffect("+" + temp, MyWuJiang.transform.position, istouxi, Color.green);
+                        Singleton<War_Data>.Instance.WP.TextEffect("+" + addhp, MyWuJiang.transform.position, istouxi, Color.green);
 
                         // Only cells holding a piece that is not an opponent are healed; a null
                         // neighbour means the edge of the board.
                         if (MyWuJiang.MB.UP != null && MyWuJiang.MB.UP.HaveChess() && !MyWuJiang.MB.UP.chess.isOpponent())
                         {
-                            int temp1 = 0;
-                            bool istouxi1 = GetJiNengShangHai(out temp1);
-                            MyWuJiang.MB.UP.chess.baseHp += temp1;
+                            int addhp1 = 0;
+                            bool istouxi1 = GetJiNengShangHai(out addhp1);
+                            MyWuJiang.MB.UP.chess.baseHp += addhp1;
                             if (MyWuJiang.MB.UP.chess.baseHp > MyWuJiang.MB.UP.chess.baseHpMax)
                             {
                                 MyWuJiang.MB.UP.chess.baseHp = MyWuJiang.MB.UP.chess.baseHpMax;
                             }
-                            Singleton<War_Data>.Instance.WP.TextEffect("+" + temp1, MyWuJiang.MB.UP.transform.position, istouxi1, Color.green);
+                            Singleton<War_Data>.Instance.WP.TextEffect("+" + addhp1, MyWuJiang.MB.UP.transform.position, istouxi1, Color.green);
                         }
 
                         if (MyWuJiang.MB.Down != null && MyWuJiang.MB.Down.HaveChess() && !MyWuJiang.MB.Down.chess.isOpponent())
                         {
-                            int temp1 = 0;
-                            bool istouxi1 = GetJiNengShangHai(out temp1);
-                            MyWuJiang.MB.Down.chess.baseHp += temp1;
+                            int addhp1 = 0;
+                            bool istouxi1 = GetJiNengShangHai(out addhp1);
+                            MyWuJiang.MB.Down.chess.baseHp += addhp1;
                             if (MyWuJiang.MB.Down.chess.baseHp > MyWuJiang.MB.Down.chess.baseHpMax)
                             {
                                 MyWuJiang.MB.Down.chess.baseHp = MyWuJiang.MB.Down.chess.baseHpMax;
                             }
-                            Singleton<War_Data>.Instance.WP.TextEffect("+" + temp1, MyWuJiang.MB.Down.transform.position, istouxi1, Color.green);
+                            Singleton<War_Data>.Instance.WP.TextEffect("+" + addhp1, MyWuJiang.MB.Down.transform.position, istouxi1, Color.green);
                         }
                         if (MyWuJiang.MB.Left != null && MyWuJiang.MB.Left.HaveChess() && !MyWuJiang.MB.Left.chess.isOpponent())
                         {
-                            int temp1 = 0;
-                            bool istouxi1 = GetJiNengShangHai(out temp1);
-                            MyWuJiang.MB.Left.chess.baseHp += temp1;
+                            int addhp1 = 0;
+                            bool istouxi1 = GetJiNengShangHai(out addhp1);
+                            MyWuJiang.MB.Left.chess.baseHp += addhp1;
                             if (MyWuJiang.MB.Left.chess.baseHp > MyWuJiang.MB.Left.chess.baseHpMax)
                             {
                                 MyWuJiang.MB.Left.chess.baseHp = MyWuJiang.MB.Left.chess.baseHpMax;
                             }
-                            Singleton<War_Data>.Instance.WP.TextEffect("+" + temp1, MyWuJiang.MB.Left.transform.position, istouxi1, Color.green);
+                            Singleton<War_Data>.Instance.WP.TextEffect("+" + addhp1, MyWuJiang.MB.Left.transform.position, istouxi1, Color.green);
                         }
                         if (MyWuJiang.MB.Right != null && MyWuJiang.MB.Right.HaveChess() && !MyWuJiang.MB.Right.chess.isOpponent())
                         {
-                            int temp1 = 0;
-                            bool istouxi1 = GetJiNengShangHai(out temp1);
-                            MyWuJiang.MB.Right.chess.baseHp += temp1;
+                            int addhp1 = 0;
+                            bool istouxi1 = GetJiNengShangHai(out addhp1);
+                            MyWuJiang.MB.Right.chess.baseHp += addhp1;
                             if (MyWuJiang.MB.Right.chess.baseHp > MyWuJiang.MB.Right.chess.baseHpMax)
                             {
                                 MyWuJiang.MB.Right.chess.baseHp = MyWuJiang.MB.Right.chess.baseHpMax;
                             }
-                            Singleton<War_Data>.Instance.WP.TextEffect("+" + temp1, MyWuJiang.MB.Right.transform.position, istouxi1, Color.green);
+                            Singleton<War_Data>.Instance.WP.TextEffect("+" + addhp1, MyWuJiang.MB.Right.transform.position, istouxi1, Color.green);
                         }
                         if (MyWuJiang.MB.LeftUP != null && MyWuJiang.MB.LeftUP.HaveChess() && !MyWuJiang.MB.LeftUP.chess.isOpponent())
                         {
-                            int temp1 = 0;
-                            bool istouxi1 = GetJiNengShangHai(out temp1);
-                            MyWuJiang.MB.LeftUP.chess.baseHp += temp1;
+                            int addhp1 = 0;
+                            bool istouxi1 = GetJiNengShangHai(out addhp1);
+                            MyWuJiang.MB.LeftUP.chess.baseHp += addhp1;
                             if (MyWuJiang.MB.LeftUP.chess.baseHp > MyWuJiang.MB.LeftUP.chess.baseHpMax)
                             {
                                 MyWuJiang.MB.LeftUP.chess.baseHp = MyWuJiang.MB.LeftUP.chess.baseHpMax;
                             }
-                            Singleton<War_Data>.Instance.WP.TextEffect("+" + temp1, MyWuJiang.MB.LeftUP.transform.position, istouxi1, Color.green);
+                            Singleton<War_Data>.Instance.WP.TextEffect("+" + addhp1, MyWuJiang.MB.LeftUP.transform.position, istouxi1, Color.green);
                         }
                         if (MyWuJiang.MB.LeftDown != null && MyWuJiang.MB.LeftDown.HaveChess() && !MyWuJiang.MB.LeftDown.chess.isOpponent())
                         {
-                            int temp1 = 0;
-                            bool istouxi1 = GetJiNengShangHai(out temp1);
-                            MyWuJiang.MB.LeftDown.chess.baseHp += temp1;
+                            int addhp1 = 0;
+                            bool istouxi1 = GetJiNengShangHai(out addhp1);
+                            MyWuJiang.MB.LeftDown.chess.baseHp += addhp1;
                             if (MyWuJiang.MB.LeftDown.chess.baseHp > MyWuJiang.MB.LeftDown.chess.baseHpMax)
                             {
                                 MyWuJiang.MB.LeftDown.chess.baseHp = MyWuJiang.MB.LeftDown.chess.baseHpMax;
                             }
-                            Singleton<War_Data>.Instance.WP.TextEffect("+" + temp1, MyWuJiang.MB.LeftDown.transform.position, istouxi1, Color.green);
+                            Singleton<War_Data>.Instance.WP.TextEffect("+" + addhp1, MyWuJiang.MB.LeftDown.transform.position, istouxi1, Color.green);
                         }
                         if (MyWuJiang.MB.RightUP != null && MyWuJiang.MB.RightUP.HaveChess() && !MyWuJiang.MB.RightUP.chess.isOpponent())
                         {
-                            int temp1 = 0;
-                            bool istouxi1 = GetJiNengShangHai(out temp1);
-                            MyWuJiang.MB.RightUP.chess.baseHp += temp1;
+                            int addhp1 = 0;
+                            bool istouxi1 = GetJiNengShangHai(out addhp1);
+                            MyWuJiang.MB.RightUP.chess.baseHp += addhp1;
                             if (MyWuJiang.MB.RightUP.chess.baseHp > MyWuJiang.MB.RightUP.chess.baseHpMax)
                             {
                                 MyWuJiang.MB.RightUP.chess.baseHp = MyWuJiang.MB.RightUP.chess.baseHpMax;
                             }
-                            Singleton<War_Data>.Instance.WP.TextEffect("+" + temp1, MyWuJiang.MB.RightUP.transform.position, istouxi1, Color.green);
+                            Singleton<War_Data>.Instance.WP.TextEffect("+" + addhp1, MyWuJiang.MB.RightUP.transform.position, istouxi1, Color.green);
                         }
                         if (MyWuJiang.MB.RightDown != null && MyWuJiang.MB.RightDown.HaveChess() && !MyWuJiang.MB.RightDown.chess.isOpponent())
                         {
-                            int temp1 = 0;
-                            bool istouxi1 = GetJiNengShangHai(out temp1);
-                            MyWuJiang.MB.RightDown.chess.baseHp += temp1;
+                            int addhp1 = 0;
+                            bool istouxi1 = GetJiNengShangHai(out addhp1);
+                            MyWuJiang.MB.RightDown.chess.baseHp += addhp1;
                             if (MyWuJiang.MB.RightDown.chess.baseHp > MyWuJiang.MB.RightDown.chess.baseHpMax)
                             {
                                 MyWuJiang.MB.RightDown.chess.baseHp = MyWuJiang.MB.RightDown.chess.baseHpMax;
                             }
-                            Singleton<War_Data>.Instance.WP.TextEffect("+" + temp1, MyWuJiang.MB.RightDown.transform.position, istouxi1, Color.green);
+                            Singleton<War_Data>.Instance.WP.TextEffect("+" + addhp1, MyWuJiang.MB.RightDown.transform.position, istouxi1, Color.green);
                         }
 
 
