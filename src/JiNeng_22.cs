@@ -58,9 +58,9 @@ public class JiNeng_22 : JiNeng
              Singleton<War_Data>.Instance.WP.LiHuiName.transform.DOScale(1, 0.3f).SetEase(Ease.InQuart).OnComplete(
                  delegate ()
                  {
-                     var y = GameObject.Instantiate(ResourcesMgr.Get_Prefab("EffectOther/JiNengName"));
-                     y.transform.position = new Vector3(Singleton<War_Data>.Instance.WP.LiHuiName.transform.position.x, Singleton<War_Data>.Instance.WP.LiHuiName.transform.position.y - 2.0f, 0);
-                     GameObject.Destroy(y, 1.0f);
+                     var nameEffect = GameObject.Instantiate(ResourcesMgr.Get_Prefab("EffectOther/JiNengName"));
+                     nameEffect.transform.position = new Vector3(Singleton<War_Data>.Instance.WP.LiHuiName.transform.position.x, Singleton<War_Data>.Instance.WP.LiHuiName.transform.position.y - 2.0f, 0);
+                     GameObject.Destroy(nameEffect, 1.0f);
 
                      // The portrait shrinks away after 0.7s, which leaves the name effect time to
                      // play before the buffs land.

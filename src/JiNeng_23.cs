@@ -211,7 +211,7 @@ public class JiNeng_23 : JiNeng
             if (canAttackIndex > 0)
             {
                 canAttackIndex -= 1;
-                GameObject g = Instantiate(ResourcesMgr.Get_Prefab("EffectPrefabs/Jian"), MB.chess.transform);
+                GameObject mark = Instantiate(ResourcesMgr.Get_Prefab("EffectPrefabs/Jian"), MB.chess.transform);
                 // The count of earlier marks on this piece picks the icon slot (-20, 0 or 20 in
                 // y), so that stacked marks don't overlap.
                 int index = AttackchessList.FindAll(delegate (Chess a)
@@ -220,17 +220,17 @@ public class JiNeng_23 : JiNeng
                 }).Count;
                 if (index == 0)
                 {
-                    g.transform.localPosition = new Vector3(0, -20, 0);
+                    mark.transform.localPosition = new Vector3(0, -20, 0);
                 }
                 else if (index == 1)
                 {
-                    g.transform.localPosition = new Vector3(0, 0, 0);
+                    mark.transform.localPosition = new Vector3(0, 0, 0);
                 }
                 else
                 {
-                    g.transform.localPosition = new Vector3(0, 20, 0);
+                    mark.transform.localPosition = new Vector3(0, 20, 0);
                 }
-                jianList.Add(g);
+                jianList.Add(mark);
                 AttackchessList.Add(MB.chess);
 
                 // Anger and cooldown are only spent once the last mark is placed.
@@ -259,9 +259,9 @@ public class JiNeng_23 : JiNeng
                         Singleton<War_Data>.Instance.WP.LiHuiName.transform.DOScale(1, 0.3f).SetEase(Ease.InQuart).OnComplete(
                             delegate ()
                             {
-                                var y = GameObject.Instantiate(ResourcesMgr.Get_Prefab("EffectOther/JiNengName"));
-                                y.transform.position = new Vector3(Singleton<War_Data>.Instance.WP.LiHuiName.transform.position.x, Singleton<War_Data>.Instance.WP.LiHuiName.transform.position.y - 2.0f, 0);
-                                GameObject.Destroy(y, 1.0f);
+                                var nameEffect = GameObject.Instantiate(ResourcesMgr.Get_Prefab("EffectOther/JiNengName"));
+                                nameEffect.transform.position = new Vector3(Singleton<War_Data>.Instance.WP.LiHuiName.transform.position.x, Singleton<War_Data>.Instance.WP.LiHuiName.transform.position.y - 2.0f, 0);
+                                GameObject.Destroy(nameEffect, 1.0f);
 
                                 Singleton<War_Data>.Instance.WP.LiHui.transform.DOScale(0, 0.2f).SetDelay(0.7f).OnComplete(delegate ()
                                 {

@@ -78,26 +78,26 @@ public class JiNeng_24 : JiNeng
         // distance is measured between the old and new cells.
         int index2 = Singleton<War_Data>.Instance.Map_ButtonList.IndexOf(chess.MB);
         //面对9*9 及7*7地图的特殊各种比较
-        int count1 = 0, count2 = 0;
+        int rowGap = 0, colGap = 0;
         // Map_Type 2 reads the button list as a 9-wide grid and every other type as 7-wide. The
         // row and column are index / width and index % width.
         if (Singleton<War_Data>.Instance.Map_Type == 2)
         {
-            count1 = Math.Abs(index1 / 9 - index2 / 9);
-            count2 = Math.Abs(index1 % 9 - index2 % 9);
-            Debug.Log("相差" + count1 + count2);
+            rowGap = Math.Abs(index1 / 9 - index2 / 9);
+            colGap = Math.Abs(index1 % 9 - index2 % 9);
+            Debug.Log("相差" + rowGap + colGap);
         }
         else
         {
-            count1 = Math.Abs(index1 / 7 - index2 / 7);
-            count2 = Math.Abs(index1 % 7 - index2 % 7);
-            Debug.Log("相差" + count1 + "==" + count2);
+            rowGap = Math.Abs(index1 / 7 - index2 / 7);
+            colGap = Math.Abs(index1 % 7 - index2 % 7);
+            Debug.Log("相差" + rowGap + "==" + colGap);
         }
 
         // Distance is the row gap plus the column gap on the grid. With base 100, coefficient 0.3,
         // add 0.1, a gap of 2 rows and 1 column, and injury-free 0.2: 100 * (0.3 + 0.1 * 3) * 0.8
         // = 48.
-        float hurt = MyWuJiang.baseAttack * (jinengAttack + jinengAttackadd * (count1 + count2)) * (1 - chess.finalInjuryFree);
+        float hurt = MyWuJiang.baseAttack * (jinengAttack + jinengAttackadd * (rowGap + colGap)) * (1 - chess.finalInjuryFree);
 
         shanghai = (int)Math.Round(hurt, 0, MidpointRounding.AwayFromZero);
 
