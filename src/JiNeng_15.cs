@@ -32,15 +32,15 @@ public class JiNeng_15 : JiNeng
 		Singleton<War_Data>.Instance.WP.JiNengBG_AllSelect.SetActive(value: true);
 		Singleton<War_Data>.Instance.WP.JiNengBG_Text.text = myJNC.Guide;
 		Singleton<War_Data>.Instance.WP.JiNengBG.transform.SetAsLastSibling();
-		List<Chess> list = Singleton<War_Data>.Instance.ChessList.FindAll((Chess a) => a.isOpponent());
-		for (int i = 0; i < list.Count; i++)
+		List<Chess> enemies = Singleton<War_Data>.Instance.ChessList.FindAll((Chess a) => a.isOpponent());
+		for (int i = 0; i < enemies.Count; i++)
 		{
-			list[i].transform.SetAsLastSibling();
+			enemies[i].transform.SetAsLastSibling();
 		}
-		string[] array = myJNC.Value.Split('|');
+		string[] values = myJNC.Value.Split('|');
 		// Value is "life|count".
-		canCreateIndex = int.Parse(array[1]);
-		BuffLife = int.Parse(array[0]);
+		canCreateIndex = int.Parse(values[1]);
+		BuffLife = int.Parse(values[0]);
 	}
 
 	private void Update()
@@ -54,31 +54,30 @@ public class JiNeng_15 : JiNeng
 	public override void RobotUseJiNeng()
 	{
 		isRoboting = true;
-		List<Chess> list = Singleton<War_Data>.Instance.ChessList.FindAll((Chess a) => a.isOpponent());
-		List<int> list2 = new List<int>();
-		int item = Random.Range(0, list.Count);
-		list2.Add(item);
+		List<Chess> enemies = Singleton<War_Data>.Instance.ChessList.FindAll((Chess a) => a.isOpponent());
+		List<int> picked = new List<int>();
+		picked.Add(Random.Range(0, enemies.Count));
 		// RobotCanUse has checked that at least canCreateIndex opponents stand on the board.
-		while (list2.Count < canCreateIndex)
+		while (picked.Count < canCreateIndex)
 		{
-			int num = Random.Range(0, list.Count);
-			while (list2.Contains(num))
+			int pick = Random.Range(0, enemies.Count);
+			while (picked.Contains(pick))
 			{
-				num = Random.Range(0, list.Count);
+				pick = Random.Range(0, enemies.Count);
 			}
-			list2.Add(num);
+			picked.Add(pick);
 		}
-		for (int i = 0; i < list2.Count; i++)
+		for (int i = 0; i < picked.Count; i++)
 		{
-			onJiNengTouch(list[list2[i]].MB);
+			onJiNengTouch(enemies[picked[i]].MB);
 		}
 	}
 
 	public override bool RobotCanUse()
 	{
-		string[] array = myJNC.Value.Split('|');
-		canCreateIndex = int.Parse(array[1]);
-		BuffLife = int.Parse(array[0]);
+		string[] values = myJNC.Value.Split('|');
+		canCreateIndex = int.Parse(values[1]);
+		BuffLife = int.Parse(values[0]);
 		// Counts the enemy pieces the selection loop above draws from.
 		if (Singleton<War_Data>.Instance.ChessList.FindAll((Chess a) => a.isOpponent()).Count >= canCreateIndex)
 		{
@@ -104,7 +103,7 @@ public class JiNeng_15 : JiNeng
 	private void onGiveUp()
 	{
 		// Giving up is ignored once the skill has launched.
-		if (jiNengState != default(JiNengState))
+		if (jiNengState != JiNengState.None)
 		{
 			return;
 		}
@@ -122,7 +121,7 @@ public class JiNeng_15 : JiNeng
 		Debug.Log("发动！！！！");
 		// Once launched, further touches are ignored, so the selection cannot grow during the
 		// animation.
-		if (jiNengState != default(JiNengState))
+		if (jiNengState != JiNengState.None)
 		{
 			return;
 		}
@@ -171,9 +170,8 @@ public class JiNeng_15 : JiNeng
 							MusicManager.instance.playEffect("daqiao");
 							for (int j = 0; j < SelectList.Count; j++)
 							{
-								string value = BuffLife.ToString();
 								// A null buff is skipped, but the piece is still reordered.
-								Buff buff = MapBuffFactory.PKCreateChess(SelectList[j].chess, 3, myJNC.Info, value);
+								Buff buff = MapBuffFactory.PKCreateChess(SelectList[j].chess, 3, myJNC.Info, BuffLife.ToString());
 								if (buff != null)
 								{
 									SelectList[j].chess.BuffList.Add(buff);
@@ -199,7 +197,7 @@ public class JiNeng_15 : JiNeng
 	private Vector3 GetBetweenPoint(Vector3 start, Vector3 end, float percent = 0.5f)
 	{
 		Vector3 normalized = (end - start).normalized;
-		float num = Vector3.Distance(start, end);
-		return normalized * (num * percent) + start;
+		float distance = Vector3.Distance(start, end);
+		return normalized * (distance * percent) + start;
 	}
 }

@@ -32,12 +32,12 @@ public class JiNeng_19 : JiNeng
         Singleton<War_Data>.Instance.WP.NowJineng.transform.SetAsLastSibling();
 
         // Value is "range|percent"; range is the number of tiles checked in each direction.
-        string[] s = myJNC.Value.Split('|');
-        fanwei = int.Parse(s[0]);
+        string[] values = myJNC.Value.Split('|');
+        fanwei = int.Parse(values[0]);
         // The second value must end in one extra character, which is cut off before parsing. For
         // example "150%" gives 150 / 100 = 1.5 as the damage multiplier. Value must contain a '|'
-        // or s[1] does not exist.
-        jia = (float.Parse(s[1].Substring(0, s[1].Length - 1)) / 100f);
+        // or values[1] does not exist.
+        jia = (float.Parse(values[1].Substring(0, values[1].Length - 1)) / 100f);
         int index;
 
 
@@ -124,9 +124,9 @@ public class JiNeng_19 : JiNeng
 
     public override bool RobotCanUse()
     {
-        string[] s = myJNC.Value.Split('|');
-        fanwei = int.Parse(s[0]);
-        jia = (float.Parse(s[1].Substring(0, s[1].Length - 1)) / 100f);
+        string[] values = myJNC.Value.Split('|');
+        fanwei = int.Parse(values[0]);
+        jia = (float.Parse(values[1].Substring(0, values[1].Length - 1)) / 100f);
         int index;
 
 
@@ -322,10 +322,10 @@ public class JiNeng_19 : JiNeng
                     // Angle180To360 turns into 270. This angle rotates the dash effect in
                     // ShowTime.
                     Vector2 v = (Vector2)MB.transform.position - (Vector2)MyWuJiang.transform.position;
-                    float f = PointToAngle(MyWuJiang.transform.position, MB.transform.position);
-                    f = Angle180To360(f);
-                    Debug.Log("-------" + f);
-                    StartCoroutine(ShowTime(f, MB));
+                    float angle = PointToAngle(MyWuJiang.transform.position, MB.transform.position);
+                    angle = Angle180To360(angle);
+                    Debug.Log("-------" + angle);
+                    StartCoroutine(ShowTime(angle, MB));
                     // The 1 second delay keeps the dash in step with ShowTime, which waits 0.5 +
                     // 0.7 seconds before spawning the effect and dealing damage. Board ownership
                     // (MB.chess and MyWuJiang.MB) only changes when this tween completes, after
@@ -353,8 +353,7 @@ public class JiNeng_19 : JiNeng
         Vector2 p = new Vector2();
         p.x = p2.x - p1.x;
         p.y = p2.y - p1.y;
-        float a = Mathf.Atan2(p.y, p.x) * 180f / Mathf.PI;
-        return a;
+        return Mathf.Atan2(p.y, p.x) * 180f / Mathf.PI;
     }
 
     public float Angle180To360(float angle)
@@ -417,12 +416,12 @@ public class JiNeng_19 : JiNeng
                     if (NowMB.HaveChess() && NowMB.chess.isOpponent())
                     {
                         int shanghai = 0;
-                        bool flag = GetJiNengShangHai(out shanghai, NowMB);
+                        bool isCritical = GetJiNengShangHai(out shanghai, NowMB);
 
                         GameObject pu = Instantiate(ResourcesMgr.Get_Prefab("EffectOther/JiNeng19_2"));
                         pu.transform.position = new Vector3(NowMB.chess.transform.position.x, NowMB.chess.transform.position.y, 0);
                         Destroy(pu, 1);
-                        Singleton<War_Data>.Instance.WP.TextEffect("-" + shanghai, NowMB.transform.position, flag, Color.red);
+                        Singleton<War_Data>.Instance.WP.TextEffect("-" + shanghai, NowMB.transform.position, isCritical, Color.red);
                         NowMB.chess.baseHp -= shanghai;
                         // Death is checked through getHP() after baseHp is lowered, and each enemy
                         // hit rolls its own crit.
@@ -446,12 +445,12 @@ public class JiNeng_19 : JiNeng
                     if (NowMB.HaveChess() && NowMB.chess.isOpponent())
                     {
                         int shanghai = 0;
-                        bool flag = GetJiNengShangHai(out shanghai, NowMB);
+                        bool isCritical = GetJiNengShangHai(out shanghai, NowMB);
 
                         GameObject pu = Instantiate(ResourcesMgr.Get_Prefab("EffectOther/JiNeng19_2"));
                         pu.transform.position = new Vector3(NowMB.chess.transform.position.x, NowMB.chess.transform.position.y, 0);
                         Destroy(pu, 1);
-                        Singleton<War_Data>.Instance.WP.TextEffect("-" + shanghai, NowMB.transform.position, flag, Color.red);
+                        Singleton<War_Data>.Instance.WP.TextEffect("-" + shanghai, NowMB.transform.position, isCritical, Color.red);
                         NowMB.chess.baseHp -= shanghai;
                         if (NowMB.chess.getHP() <= 0)
                         {
@@ -476,12 +475,12 @@ public class JiNeng_19 : JiNeng
                     if (NowMB.HaveChess() && NowMB.chess.isOpponent())
                     {
                         int shanghai = 0;
-                        bool flag = GetJiNengShangHai(out shanghai, NowMB);
+                        bool isCritical = GetJiNengShangHai(out shanghai, NowMB);
 
                         GameObject pu = Instantiate(ResourcesMgr.Get_Prefab("EffectOther/JiNeng19_2"));
                         pu.transform.position = new Vector3(NowMB.chess.transform.position.x, NowMB.chess.transform.position.y, 0);
                         Destroy(pu, 1);
-                        Singleton<War_Data>.Instance.WP.TextEffect("-" + shanghai, NowMB.transform.position, flag, Color.red);
+                        Singleton<War_Data>.Instance.WP.TextEffect("-" + shanghai, NowMB.transform.position, isCritical, Color.red);
                         NowMB.chess.baseHp -= shanghai;
                         if (NowMB.chess.getHP() <= 0)
                         {
@@ -503,11 +502,11 @@ public class JiNeng_19 : JiNeng
                     if (NowMB.HaveChess() && NowMB.chess.isOpponent())
                     {
                         int shanghai = 0;
-                        bool flag = GetJiNengShangHai(out shanghai, NowMB);
+                        bool isCritical = GetJiNengShangHai(out shanghai, NowMB);
                         GameObject pu = Instantiate(ResourcesMgr.Get_Prefab("EffectOther/JiNeng19_2"));
                         pu.transform.position = new Vector3(NowMB.chess.transform.position.x, NowMB.chess.transform.position.y, 0);
                         Destroy(pu, 1);
-                        Singleton<War_Data>.Instance.WP.TextEffect("-" + shanghai, NowMB.transform.position, flag, Color.red);
+                        Singleton<War_Data>.Instance.WP.TextEffect("-" + shanghai, NowMB.transform.position, isCritical, Color.red);
                         NowMB.chess.baseHp -= shanghai;
                         if (NowMB.chess.getHP() <= 0)
                         {

@@ -16,13 +16,13 @@ public class JiNeng_20 : JiNeng
         // starts that fade at the same time as the portrait appears.
         jiNengState = JiNengState.Launch;
 
-        string[] strList = myJNC.Value.Split('|');
+        string[] values = myJNC.Value.Split('|');
         // Each part of the value is a number followed by one trailing character that is cut off
         // before parsing, then divided by 100. For example, "120%|50%" gives shanghai1 = 1.2 and
         // shanghai2 = 0.5. A part with no trailing character, or a missing second part, throws
         // here, before anger or cooldown is spent.
-        shanghai1 = float.Parse(strList[0].Substring(0, strList[0].Length - 1)) / 100;
-        shanghai2 = float.Parse(strList[1].Substring(0, strList[1].Length - 1)) / 100;
+        shanghai1 = float.Parse(values[0].Substring(0, values[0].Length - 1)) / 100;
+        shanghai2 = float.Parse(values[1].Substring(0, values[1].Length - 1)) / 100;
 
 
 
@@ -103,7 +103,7 @@ public class JiNeng_20 : JiNeng
                                     // completes does it move on the board: the destination takes
                                     // the piece, the source is cleared, and the piece's own MB is
                                     // updated. Until then, the piece is still recorded on the
-                                    // adjacent square, which is why lines 98 and 99 can still
+                                    // adjacent square, which is why the damage lines below can still
                                     // reach it through MB.UP.
                                     MyWuJiang.MB.UP.chess.transform.DOMove(MyWuJiang.MB.UP.UP.transform.position, 0.6f).SetEase(Ease.OutBack).OnComplete(delegate ()
                                     {
@@ -451,8 +451,7 @@ public class JiNeng_20 : JiNeng
         // difference of zero or less never crits, and 1.0 or more always crits.
         float baojiselect = MyWuJiang.criticalStrikeRate - MB.chess.antiStrikeRate;
         baojiselect *= 100;
-        int isbaoji = UnityEngine.Random.Range(0, 100);
-        if (isbaoji < baojiselect)
+        if (UnityEngine.Random.Range(0, 100) < baojiselect)
         {
 
             // The multiplier is applied to the unrounded total of whichever branch was chosen

@@ -20,12 +20,12 @@ public class JiNeng_22 : JiNeng
 
     public override void UseJiNeng()
     {
-        string[] myvalue = myJNC.Value.Split('|');
+        string[] values = myJNC.Value.Split('|');
         // The first value field ends in one suffix character that is dropped before parsing, so
         // "150%" gives 150.
-        shanghai = float.Parse(myvalue[0].Substring(0, myvalue[0].Length - 1));
+        shanghai = float.Parse(values[0].Substring(0, values[0].Length - 1));
         BuffLife = 1;
-        moveLife = int.Parse(myvalue[1]);
+        moveLife = int.Parse(values[1]);
         // Turns the percentage into flat damage from base attack, e.g. baseAttack 200 and "150%"
         // give 300.
         shanghai = MyWuJiang.baseAttack * (shanghai / 100);
@@ -58,9 +58,9 @@ public class JiNeng_22 : JiNeng
              Singleton<War_Data>.Instance.WP.LiHuiName.transform.DOScale(1, 0.3f).SetEase(Ease.InQuart).OnComplete(
                  delegate ()
                  {
-                     var y = GameObject.Instantiate(ResourcesMgr.Get_Prefab("EffectOther/JiNengName"));
-                     y.transform.position = new Vector3(Singleton<War_Data>.Instance.WP.LiHuiName.transform.position.x, Singleton<War_Data>.Instance.WP.LiHuiName.transform.position.y - 2.0f, 0);
-                     GameObject.Destroy(y, 1.0f);
+                     var nameEffect = GameObject.Instantiate(ResourcesMgr.Get_Prefab("EffectOther/JiNengName"));
+                     nameEffect.transform.position = new Vector3(Singleton<War_Data>.Instance.WP.LiHuiName.transform.position.x, Singleton<War_Data>.Instance.WP.LiHuiName.transform.position.y - 2.0f, 0);
+                     GameObject.Destroy(nameEffect, 1.0f);
 
                      // The portrait shrinks away after 0.7s, which leaves the name effect time to
                      // play before the buffs land.

@@ -59,15 +59,15 @@ public class JiNeng_23 : JiNeng
         {
             chessList[i].transform.SetAsLastSibling();
         }
-        string[] chArray = myJNC.Value.Split(new char[] { '|' });
+        string[] values = myJNC.Value.Split(new char[] { '|' });
         // Value layout: strike count | damage percent with a suffix | falloff percent with a
         // suffix.
-        canAttackIndex = int.Parse(chArray[0]);
+        canAttackIndex = int.Parse(values[0]);
         canAttackIndexMax = canAttackIndex;
         // For example, "120%" gives 1.2 and "30%" gives 0.3 after the suffix character is removed.
-        shanghai = float.Parse(chArray[1].Substring(0, chArray[1].Length - 1));
+        shanghai = float.Parse(values[1].Substring(0, values[1].Length - 1));
         shanghai = shanghai / 100;
-        shuaijian = float.Parse(chArray[2].Substring(0, chArray[2].Length - 1));
+        shuaijian = float.Parse(values[2].Substring(0, values[2].Length - 1));
         shuaijian = shuaijian / 100;
         baoji = MyWuJiang.criticalStrikeRate;
         baojibili = MyWuJiang.criticalHurtRate;
@@ -93,12 +93,12 @@ public class JiNeng_23 : JiNeng
     /// </summary>
     public override bool RobotCanUse()
     {
-        string[] chArray = myJNC.Value.Split(new char[] { '|' });
-        canAttackIndex = int.Parse(chArray[0]);
+        string[] values = myJNC.Value.Split(new char[] { '|' });
+        canAttackIndex = int.Parse(values[0]);
         canAttackIndexMax = canAttackIndex;
-        shanghai = float.Parse(chArray[1].Substring(0, chArray[1].Length - 1));
+        shanghai = float.Parse(values[1].Substring(0, values[1].Length - 1));
         shanghai = shanghai / 100;
-        shuaijian = float.Parse(chArray[2].Substring(0, chArray[2].Length - 1));
+        shuaijian = float.Parse(values[2].Substring(0, values[2].Length - 1));
         shuaijian = shuaijian / 100;
         baoji = MyWuJiang.criticalStrikeRate;
         baojibili = MyWuJiang.criticalHurtRate;
@@ -211,7 +211,7 @@ public class JiNeng_23 : JiNeng
             if (canAttackIndex > 0)
             {
                 canAttackIndex -= 1;
-                GameObject g = Instantiate(ResourcesMgr.Get_Prefab("EffectPrefabs/Jian"), MB.chess.transform);
+                GameObject mark = Instantiate(ResourcesMgr.Get_Prefab("EffectPrefabs/Jian"), MB.chess.transform);
                 // The count of earlier marks on this piece picks the icon slot (-20, 0 or 20 in
                 // y), so that stacked marks don't overlap.
                 int index = AttackchessList.FindAll(delegate (Chess a)
@@ -220,17 +220,17 @@ public class JiNeng_23 : JiNeng
                 }).Count;
                 if (index == 0)
                 {
-                    g.transform.localPosition = new Vector3(0, -20, 0);
+                    mark.transform.localPosition = new Vector3(0, -20, 0);
                 }
                 else if (index == 1)
                 {
-                    g.transform.localPosition = new Vector3(0, 0, 0);
+                    mark.transform.localPosition = new Vector3(0, 0, 0);
                 }
                 else
                 {
-                    g.transform.localPosition = new Vector3(0, 20, 0);
+                    mark.transform.localPosition = new Vector3(0, 20, 0);
                 }
-                jianList.Add(g);
+                jianList.Add(mark);
                 AttackchessList.Add(MB.chess);
 
                 // Anger and cooldown are only spent once the last mark is placed.
@@ -259,9 +259,9 @@ public class JiNeng_23 : JiNeng
                         Singleton<War_Data>.Instance.WP.LiHuiName.transform.DOScale(1, 0.3f).SetEase(Ease.InQuart).OnComplete(
                             delegate ()
                             {
-                                var y = GameObject.Instantiate(ResourcesMgr.Get_Prefab("EffectOther/JiNengName"));
-                                y.transform.position = new Vector3(Singleton<War_Data>.Instance.WP.LiHuiName.transform.position.x, Singleton<War_Data>.Instance.WP.LiHuiName.transform.position.y - 2.0f, 0);
-                                GameObject.Destroy(y, 1.0f);
+                                var nameEffect = GameObject.Instantiate(ResourcesMgr.Get_Prefab("EffectOther/JiNengName"));
+                                nameEffect.transform.position = new Vector3(Singleton<War_Data>.Instance.WP.LiHuiName.transform.position.x, Singleton<War_Data>.Instance.WP.LiHuiName.transform.position.y - 2.0f, 0);
+                                GameObject.Destroy(nameEffect, 1.0f);
 
                                 Singleton<War_Data>.Instance.WP.LiHui.transform.DOScale(0, 0.2f).SetDelay(0.7f).OnComplete(delegate ()
                                 {
@@ -312,9 +312,9 @@ public class JiNeng_23 : JiNeng
                 obj.transform.DOMove(AttackchessList[a].transform.position, 0.2f).SetEase(Ease.Linear).OnComplete(delegate ()
                   {
                       Destroy(obj);
-                      var test = GameObject.Instantiate(ResourcesMgr.Get_Prefab("EffectOther/JiNeng23_2"));
-                      test.transform.position = AttackchessList[a].transform.position - new Vector3(0, 0, 1);
-                      Destroy(test, 1.0f);
+                      var hitEffect = GameObject.Instantiate(ResourcesMgr.Get_Prefab("EffectOther/JiNeng23_2"));
+                      hitEffect.transform.position = AttackchessList[a].transform.position - new Vector3(0, 0, 1);
+                      Destroy(hitEffect, 1.0f);
                       int shanghai = 0;
                       bool isBaoJi = GetJiNengShangHai(out shanghai, AttackchessList[a].MB);
                       AttackchessList[a].baseHp -= shanghai;
