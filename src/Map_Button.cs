@@ -98,16 +98,16 @@ public class Map_Button : MonoBehaviour, IPointerClickHandler, IEventSystemHandl
 					}
 					else
 					{
-						bool flag = false;
+						bool isImmovable = false;
 						for (int i = 0; i < this.chess.BuffList.Count; i++)
 						{
 							if (this.chess.BuffList[i].GetType() == typeof(Buff_Type_0) || this.chess.BuffList[i].GetType() == typeof(Buff_Type_2) || this.chess.BuffList[i].GetType() == typeof(Buff_Type_3))
 							{
-								flag = true;
+								isImmovable = true;
 								break;
 							}
 						}
-						if (flag)
+						if (isImmovable)
 						{
 							Singleton<War_Data>.Instance.WP.onUseSilkBag(this);
 						}
@@ -211,19 +211,19 @@ public class Map_Button : MonoBehaviour, IPointerClickHandler, IEventSystemHandl
 				{
 					'|'
 				})[1];
-				string[] array = configData.Describe2.Split(new char[]
+				string[] describe = configData.Describe2.Split(new char[]
 				{
 					'|'
 				});
-				if (array.Length > 1)
+				if (describe.Length > 1)
 				{
-					Singleton<War_Data>.Instance.WP.ChessDataTitle.text = array[0];
-					Singleton<War_Data>.Instance.WP.ChessDataInfo.text = array[1];
+					Singleton<War_Data>.Instance.WP.ChessDataTitle.text = describe[0];
+					Singleton<War_Data>.Instance.WP.ChessDataInfo.text = describe[1];
 				}
 				else
 				{
 					Singleton<War_Data>.Instance.WP.ChessDataTitle.text = "";
-					Singleton<War_Data>.Instance.WP.ChessDataInfo.text = array[0];
+					Singleton<War_Data>.Instance.WP.ChessDataInfo.text = describe[0];
 				}
 				if (!string.IsNullOrEmpty(configData.Icon))
 				{
@@ -395,10 +395,10 @@ public class Map_Button : MonoBehaviour, IPointerClickHandler, IEventSystemHandl
 		}
 		else
 		{
-			List<int> list = new List<int>();
-			list.Add(Singleton<War_Data>.Instance.Now_Player.Last_MapButton.Id);
-			list.Add(Singleton<War_Data>.Instance.Now_Player.Now_MapButton.Id);
-			Singleton<War_Data>.Instance.Now_Player.moveList.Add(Singleton<War_Data>.Instance.Now_Player.Last_MapButton.chess.guid, list);
+			List<int> cells = new List<int>();
+			cells.Add(Singleton<War_Data>.Instance.Now_Player.Last_MapButton.Id);
+			cells.Add(Singleton<War_Data>.Instance.Now_Player.Now_MapButton.Id);
+			Singleton<War_Data>.Instance.Now_Player.moveList.Add(Singleton<War_Data>.Instance.Now_Player.Last_MapButton.chess.guid, cells);
 		}
 		AnimationData animationData = new AnimationData();
 		animationData.AT = AnimationType.Move_Jump;
@@ -455,17 +455,17 @@ public class Map_Button : MonoBehaviour, IPointerClickHandler, IEventSystemHandl
 		}
 		for (int i = 0; i < Singleton<War_Data>.Instance.ChessList.Count; i++)
 		{
-			int j = 0;
+			int lifeChange = 0;
 			List<Buff> buffList = Singleton<War_Data>.Instance.ChessList[i].BuffList;
-			int num = 0;
-			while (num < buffList.Count)
+			int buffIndex = 0;
+			while (buffIndex < buffList.Count)
 			{
-				j += buffList[num].UpdataSelf(true);
-				num++;
+				lifeChange += buffList[buffIndex].UpdataSelf(true);
+				buffIndex++;
 			}
 			// Adding the buffs' UpdataSelf results to i skips that many following entries in
 			// ChessList; a negative sum steps back and revisits entries.
-			i += j;
+			i += lifeChange;
 		}
 		int k = 0;
 		while (k < Singleton<War_Data>.Instance.GlobalBuff.Count)
@@ -481,89 +481,89 @@ public class Map_Button : MonoBehaviour, IPointerClickHandler, IEventSystemHandl
 			this.BuffList[l].InChess();
 			l++;
 		}
-		for (int m = 0; m < Singleton<War_Data>.Instance.ChessList.Count; m++)
+		for (int i = 0; i < Singleton<War_Data>.Instance.ChessList.Count; i++)
 		{
-			int n = 0;
-			List<Buff> buffList2 = Singleton<War_Data>.Instance.ChessList[m].BuffList;
-			int num2 = 0;
-			while (num2 < buffList2.Count)
+			int lifeChange = 0;
+			List<Buff> buffList = Singleton<War_Data>.Instance.ChessList[i].BuffList;
+			int buffIndex = 0;
+			while (buffIndex < buffList.Count)
 			{
-				n += buffList2[num2].UpdataSelf(true);
-				num2++;
+				lifeChange += buffList[buffIndex].UpdataSelf(true);
+				buffIndex++;
 			}
 			// Second buff pass after this cell's InChess calls, so effects applied on entering the
 			// cell are seen by every piece; the index shift rule matches the first pass.
-			m += n;
+			i += lifeChange;
 		}
 		// The three challenge slots show progress as "(done/target)" for conditions 1, 3 and 4.
 		// Condition 2 shows only finished or unfinished. Finished 3 and 4 keep their counts.
-		for (int num3 = 0; num3 < 3; num3++)
+		for (int i = 0; i < 3; i++)
 		{
-			if (num3 < Singleton<War_Data>.Instance.StoryConditionList.Count)
+			if (i < Singleton<War_Data>.Instance.StoryConditionList.Count)
 			{
-				if (Singleton<War_Data>.Instance.StoryConditionList[num3].GetFinish())
+				if (Singleton<War_Data>.Instance.StoryConditionList[i].GetFinish())
 				{
-					if (Singleton<War_Data>.Instance.StoryConditionList[num3].id == 3)
+					if (Singleton<War_Data>.Instance.StoryConditionList[i].id == 3)
 					{
-						Singleton<War_Data>.Instance.WP.TiaoZhanInfoText[num3].transform.GetChild(0).GetComponent<Text>().text = string.Concat(new object[]
+						Singleton<War_Data>.Instance.WP.TiaoZhanInfoText[i].transform.GetChild(0).GetComponent<Text>().text = string.Concat(new object[]
 						{
 							"（",
-							(Singleton<War_Data>.Instance.StoryConditionList[num3] as StoryCondition_3).GetIndex(),
+							(Singleton<War_Data>.Instance.StoryConditionList[i] as StoryCondition_3).GetIndex(),
 							"/",
-							(Singleton<War_Data>.Instance.StoryConditionList[num3] as StoryCondition_3).moveIndex,
+							(Singleton<War_Data>.Instance.StoryConditionList[i] as StoryCondition_3).moveIndex,
 							"）"
 						});
 					}
-					else if (Singleton<War_Data>.Instance.StoryConditionList[num3].id == 4)
+					else if (Singleton<War_Data>.Instance.StoryConditionList[i].id == 4)
 					{
-						Singleton<War_Data>.Instance.WP.TiaoZhanInfoText[num3].transform.GetChild(0).GetComponent<Text>().text = string.Concat(new object[]
+						Singleton<War_Data>.Instance.WP.TiaoZhanInfoText[i].transform.GetChild(0).GetComponent<Text>().text = string.Concat(new object[]
 						{
 							"（",
-							(Singleton<War_Data>.Instance.StoryConditionList[num3] as StoryCondition_4).GetIndex(),
+							(Singleton<War_Data>.Instance.StoryConditionList[i] as StoryCondition_4).GetIndex(),
 							"/",
-							(Singleton<War_Data>.Instance.StoryConditionList[num3] as StoryCondition_4).moveIndex,
+							(Singleton<War_Data>.Instance.StoryConditionList[i] as StoryCondition_4).moveIndex,
 							"）"
 						});
 					}
 					else
 					{
-						Singleton<War_Data>.Instance.WP.TiaoZhanInfoText[num3].transform.GetChild(0).GetComponent<Text>().text = "已完成";
+						Singleton<War_Data>.Instance.WP.TiaoZhanInfoText[i].transform.GetChild(0).GetComponent<Text>().text = "已完成";
 					}
 				}
 				else
 				{
-					switch (Singleton<War_Data>.Instance.StoryConditionList[num3].id)
+					switch (Singleton<War_Data>.Instance.StoryConditionList[i].id)
 					{
 					case 1:
-						Singleton<War_Data>.Instance.WP.TiaoZhanInfoText[num3].transform.GetChild(0).GetComponent<Text>().text = string.Concat(new object[]
+						Singleton<War_Data>.Instance.WP.TiaoZhanInfoText[i].transform.GetChild(0).GetComponent<Text>().text = string.Concat(new object[]
 						{
 							"（",
-							(Singleton<War_Data>.Instance.StoryConditionList[num3] as StoryCondition_1).GetIndex(),
+							(Singleton<War_Data>.Instance.StoryConditionList[i] as StoryCondition_1).GetIndex(),
 							"/",
-							(Singleton<War_Data>.Instance.StoryConditionList[num3] as StoryCondition_1).killNum,
+							(Singleton<War_Data>.Instance.StoryConditionList[i] as StoryCondition_1).killNum,
 							"）"
 						});
 						break;
 					case 2:
-						Singleton<War_Data>.Instance.WP.TiaoZhanInfoText[num3].transform.GetChild(0).GetComponent<Text>().text = "未完成";
+						Singleton<War_Data>.Instance.WP.TiaoZhanInfoText[i].transform.GetChild(0).GetComponent<Text>().text = "未完成";
 						break;
 					case 3:
-						Singleton<War_Data>.Instance.WP.TiaoZhanInfoText[num3].transform.GetChild(0).GetComponent<Text>().text = string.Concat(new object[]
+						Singleton<War_Data>.Instance.WP.TiaoZhanInfoText[i].transform.GetChild(0).GetComponent<Text>().text = string.Concat(new object[]
 						{
 							"（",
-							(Singleton<War_Data>.Instance.StoryConditionList[num3] as StoryCondition_3).GetIndex(),
+							(Singleton<War_Data>.Instance.StoryConditionList[i] as StoryCondition_3).GetIndex(),
 							"/",
-							(Singleton<War_Data>.Instance.StoryConditionList[num3] as StoryCondition_3).moveIndex,
+							(Singleton<War_Data>.Instance.StoryConditionList[i] as StoryCondition_3).moveIndex,
 							"）"
 						});
 						break;
 					case 4:
-						Singleton<War_Data>.Instance.WP.TiaoZhanInfoText[num3].transform.GetChild(0).GetComponent<Text>().text = string.Concat(new object[]
+						Singleton<War_Data>.Instance.WP.TiaoZhanInfoText[i].transform.GetChild(0).GetComponent<Text>().text = string.Concat(new object[]
 						{
 							"（",
-							(Singleton<War_Data>.Instance.StoryConditionList[num3] as StoryCondition_4).GetIndex(),
+							(Singleton<War_Data>.Instance.StoryConditionList[i] as StoryCondition_4).GetIndex(),
 							"/",
-							(Singleton<War_Data>.Instance.StoryConditionList[num3] as StoryCondition_4).moveIndex,
+							(Singleton<War_Data>.Instance.StoryConditionList[i] as StoryCondition_4).moveIndex,
 							"）"
 						});
 						break;
@@ -622,33 +622,33 @@ public class Map_Button : MonoBehaviour, IPointerClickHandler, IEventSystemHandl
 			UIManager.instance.ShowTips("無法重複跳躍該棋子", 0f, 0f, 0f, true);
 			return;
 		}
-		bool flag = true;
+		bool canJump = true;
 		for (int canJumpIndex = 0; canJumpIndex < Singleton<War_Data>.Instance.Now_Player.Last_MapButton.chess.BuffList.Count; canJumpIndex++)
 		{
-			flag = Singleton<War_Data>.Instance.Now_Player.Last_MapButton.chess.BuffList[canJumpIndex].CanJumpChess(BeAttack);
-			if (!flag)
+			canJump = Singleton<War_Data>.Instance.Now_Player.Last_MapButton.chess.BuffList[canJumpIndex].CanJumpChess(BeAttack);
+			if (!canJump)
 			{
-				this.UpDateLastBuff(flag);
+				this.UpDateLastBuff(canJump);
 				Singleton<War_Data>.Instance.WP.StartCoroutine(Singleton<War_Data>.Instance.WP.ShowAni());
 				return;
 			}
 		}
-		int num = 0;
+		int beJumpResult = 0;
 		for (int beJumpIndex = 0; beJumpIndex < BeAttack.chess.BuffList.Count; beJumpIndex++)
 		{
 			// Only the first nonzero BeJumpATK result is kept; later buffs still run for their
-			// side effects but cannot change num. Any negative kept value cancels the jump.
-			if (num != 0)
+			// side effects but cannot change beJumpResult. Any negative kept value cancels the jump.
+			if (beJumpResult != 0)
 			{
 				BeAttack.chess.BuffList[beJumpIndex].BeJumpATK();
 			}
 			else
 			{
-				num = BeAttack.chess.BuffList[beJumpIndex].BeJumpATK();
+				beJumpResult = BeAttack.chess.BuffList[beJumpIndex].BeJumpATK();
 			}
 			// A negative result from a buff blocks the jump after earlier buffs in the list have
 			// already run.
-			if (num < 0)
+			if (beJumpResult < 0)
 			{
 				Debug.Log("IcanJump = false");
 				this.UpDateLastBuff(false);
@@ -677,9 +677,9 @@ public class Map_Button : MonoBehaviour, IPointerClickHandler, IEventSystemHandl
 				}
 				else
 				{
-					Dictionary<string, int> dictionary = new Dictionary<string, int>();
-					dictionary.Add(BeAttack.chess.guid, 1);
-					Singleton<War_Data>.Instance.Now_Player.QiXiAttackList.Add(Singleton<War_Data>.Instance.Now_Player.Last_MapButton.chess.guid, dictionary);
+					Dictionary<string, int> attacked = new Dictionary<string, int>();
+					attacked.Add(BeAttack.chess.guid, 1);
+					Singleton<War_Data>.Instance.Now_Player.QiXiAttackList.Add(Singleton<War_Data>.Instance.Now_Player.Last_MapButton.chess.guid, attacked);
 				}
 			}
 			else
@@ -697,9 +697,9 @@ public class Map_Button : MonoBehaviour, IPointerClickHandler, IEventSystemHandl
 				}
 				else
 				{
-					Dictionary<string, int> dictionary2 = new Dictionary<string, int>();
-					dictionary2.Add(BeAttack.chess.guid, 1);
-					Singleton<War_Data>.Instance.Now_Player.AttackList.Add(Singleton<War_Data>.Instance.Now_Player.Last_MapButton.chess.guid, dictionary2);
+					Dictionary<string, int> attacked = new Dictionary<string, int>();
+					attacked.Add(BeAttack.chess.guid, 1);
+					Singleton<War_Data>.Instance.Now_Player.AttackList.Add(Singleton<War_Data>.Instance.Now_Player.Last_MapButton.chess.guid, attacked);
 				}
 				// Jumping a piece of the same lord as the jumper gives JumpCampAnger; any other
 				// piece gives JumpAnger.
@@ -771,9 +771,9 @@ public class Map_Button : MonoBehaviour, IPointerClickHandler, IEventSystemHandl
 		{
 			Singleton<War_Data>.Instance.Now_Player.DoubleJumpChess.SetOver(true);
 		}
-		// num == 0 means no buff on the jumped piece intervened. In story mode any jumped piece is
+		// beJumpResult == 0 means no buff on the jumped piece intervened. In story mode any jumped piece is
 		// attacked; otherwise only pieces of another player are.
-		if (num == 0 && (Singleton<War_Data>.Instance.gameType == GameType.STORY || (Singleton<War_Data>.Instance.gameType != GameType.STORY && BeAttack.chess.myLord != Singleton<War_Data>.Instance.Now_Player)))
+		if (beJumpResult == 0 && (Singleton<War_Data>.Instance.gameType == GameType.STORY || (Singleton<War_Data>.Instance.gameType != GameType.STORY && BeAttack.chess.myLord != Singleton<War_Data>.Instance.Now_Player)))
 		{
 			Singleton<War_Data>.Instance.Now_Player.BeAttack_MapButton = BeAttack;
 			for (int i = 0; i < 3; i++)
@@ -854,7 +854,7 @@ public class Map_Button : MonoBehaviour, IPointerClickHandler, IEventSystemHandl
 			// Marks the queued animation so the attack is carried out with it.
 			animationData.CreateChessId = 1;
 		}
-		else if (num == 0 && Singleton<War_Data>.Instance.gameType != GameType.STORY && BeAttack.chess.myLord == Singleton<War_Data>.Instance.Now_Player && BeAttack.chess.isSoldier && BeAttack.chess.myJiNeng != null && BeAttack.chess.JiNengCDindex <= 0f)
+		else if (beJumpResult == 0 && Singleton<War_Data>.Instance.gameType != GameType.STORY && BeAttack.chess.myLord == Singleton<War_Data>.Instance.Now_Player && BeAttack.chess.isSoldier && BeAttack.chess.myJiNeng != null && BeAttack.chess.JiNengCDindex <= 0f)
 		{
 			this.ReleaseSoldierJiNeng(ref BeAttack.chess, ref Singleton<War_Data>.Instance.Now_Player.Now_MapButton.chess);
 		}
@@ -887,41 +887,41 @@ public class Map_Button : MonoBehaviour, IPointerClickHandler, IEventSystemHandl
 	{
 		if (xiaobing.myJiNeng.Type == 1001)
 		{
-			float num = float.Parse(xiaobing.myJiNeng.Value.Substring(0, xiaobing.myJiNeng.Value.Length - 1)) / 100f;
-			xiaobing.JiNengCDindex += (float)int.Parse(xiaobing.myJiNeng.CD);
-			beAdd.Linshi_gongji += num;
+			float rate = float.Parse(xiaobing.myJiNeng.Value.Substring(0, xiaobing.myJiNeng.Value.Length - 1)) / 100f;
+			xiaobing.JiNengCDindex += int.Parse(xiaobing.myJiNeng.CD);
+			beAdd.Linshi_gongji += rate;
 			Singleton<War_Data>.Instance.WP.TextEffectAdd("攻击+" + xiaobing.myJiNeng.Value, xiaobing.transform.position, 0, Color.red);
 		}
 		else if (xiaobing.myJiNeng.Type == 1002)
 		{
-			float num = float.Parse(xiaobing.myJiNeng.Value.Substring(0, xiaobing.myJiNeng.Value.Length - 1)) / 100f;
-			xiaobing.JiNengCDindex += (float)int.Parse(xiaobing.myJiNeng.CD);
-			beAdd.Linshi_mianshang += num;
+			float rate = float.Parse(xiaobing.myJiNeng.Value.Substring(0, xiaobing.myJiNeng.Value.Length - 1)) / 100f;
+			xiaobing.JiNengCDindex += int.Parse(xiaobing.myJiNeng.CD);
+			beAdd.Linshi_mianshang += rate;
 			Singleton<War_Data>.Instance.WP.TextEffectAdd("免伤+" + xiaobing.myJiNeng.Value, xiaobing.transform.position, 1, Color.red);
 		}
 		else if (xiaobing.myJiNeng.Type == 1003)
 		{
-			float num = float.Parse(xiaobing.myJiNeng.Value.Substring(0, xiaobing.myJiNeng.Value.Length - 1)) / 100f;
-			xiaobing.JiNengCDindex += (float)int.Parse(xiaobing.myJiNeng.CD);
-			beAdd.Linshi_baoji += num;
+			float rate = float.Parse(xiaobing.myJiNeng.Value.Substring(0, xiaobing.myJiNeng.Value.Length - 1)) / 100f;
+			xiaobing.JiNengCDindex += int.Parse(xiaobing.myJiNeng.CD);
+			beAdd.Linshi_baoji += rate;
 			Singleton<War_Data>.Instance.WP.TextEffectAdd("暴击率+" + xiaobing.myJiNeng.Value, xiaobing.transform.position, 2, Color.red);
 		}
 		else if (xiaobing.myJiNeng.Type == 1004)
 		{
 			Debug.Log(xiaobing.myJiNeng.Id);
-			float num = float.Parse(xiaobing.myJiNeng.Value.Substring(0, xiaobing.myJiNeng.Value.Length - 1)) / 100f;
-			Debug.Log(num);
+			float rate = float.Parse(xiaobing.myJiNeng.Value.Substring(0, xiaobing.myJiNeng.Value.Length - 1)) / 100f;
+			Debug.Log(rate);
 			Debug.Log(beAdd.baseHpMax);
-			xiaobing.JiNengCDindex += (float)int.Parse(xiaobing.myJiNeng.CD);
+			xiaobing.JiNengCDindex += int.Parse(xiaobing.myJiNeng.CD);
 			// Heals by a fraction of max HP, capped at max. The shown number is the uncapped
 			// amount, rounded half away from zero: 0.25 × 130 = 32.5 shows 33.
-			beAdd.baseHp += beAdd.baseHpMax * num;
+			beAdd.baseHp += beAdd.baseHpMax * rate;
 			if (beAdd.baseHp >= beAdd.baseHpMax)
 			{
 				beAdd.baseHp = beAdd.baseHpMax;
 			}
-			int num2 = (int)Math.Round((double)(beAdd.baseHpMax * num), 0, MidpointRounding.AwayFromZero);
-			Singleton<War_Data>.Instance.WP.TextEffectAdd("回血+" + num2, xiaobing.transform.position, 3, Color.red);
+			int healed = (int)Math.Round(beAdd.baseHpMax * rate, 0, MidpointRounding.AwayFromZero);
+			Singleton<War_Data>.Instance.WP.TextEffectAdd("回血+" + healed, xiaobing.transform.position, 3, Color.red);
 		}
 	}
 
@@ -933,17 +933,17 @@ public class Map_Button : MonoBehaviour, IPointerClickHandler, IEventSystemHandl
 	{
 		for (int i = 0; i < Singleton<War_Data>.Instance.ChessList.Count; i++)
 		{
-			int j = 0;
+			int lifeChange = 0;
 			List<Buff> buffList = Singleton<War_Data>.Instance.ChessList[i].BuffList;
-			int num = 0;
-			while (num < buffList.Count)
+			int buffIndex = 0;
+			while (buffIndex < buffList.Count)
 			{
-				j += buffList[num].UpdataSelf(isCanJump);
-				num++;
+				lifeChange += buffList[buffIndex].UpdataSelf(isCanJump);
+				buffIndex++;
 			}
 			// Same index adjustment as in Move: the summed UpdataSelf results shift i, so a
 			// nonzero sum skips or repeats entries in ChessList.
-			i += j;
+			i += lifeChange;
 		}
 		int k = 0;
 		while (k < Singleton<War_Data>.Instance.GlobalBuff.Count)
