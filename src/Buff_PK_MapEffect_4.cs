@@ -29,12 +29,12 @@ public class Buff_PK_MapEffect_4 : Buff
                         targetMbs[i].chess.MB = targetMbs[i];
                         MB.chess = null;
                         Singleton<War_Data>.Instance.Now_Player.Now_MapButton = targetMbs[i];
-                        AnimationData AT = new AnimationData();
-                        AT.AT = AnimationType.Transfer;
-                        AT.waitingtime = 0;
-                        AT.handleChess = targetMbs[i].chess;
-                        AT.handleTo = targetMbs[i].transform.position;
-                        Singleton<War_Data>.Instance.AnimationDataList.Add(AT);
+                        AnimationData ad = new AnimationData();
+                        ad.AT = AnimationType.Transfer;
+                        ad.waitingtime = 0;
+                        ad.handleChess = targetMbs[i].chess;
+                        ad.handleTo = targetMbs[i].transform.position;
+                        Singleton<War_Data>.Instance.AnimationDataList.Add(ad);
                     }
                     return;
                 }

@@ -29,9 +29,9 @@ public class Buff_Value_12 : Buff
                     return true;
                 }
             }
-            ChessConfig index = GameConfigDataBase.GetConfigData<ChessConfig>(killwho.ToString());
-            ChessConfig targetindex = GameConfigDataBase.GetConfigData<ChessConfig>(MiddleButton.chess.Id.ToString());
-            UIManager.instance.ShowTips("需要吞噬" + killMax + "隻【" + index.Name.Split('|')[0] + "】後才能吞噬【" + targetindex.Name.Split('|')[0] + "】", 0, 0, 0, true);
+            ChessConfig killwhoConfig = GameConfigDataBase.GetConfigData<ChessConfig>(killwho.ToString());
+            ChessConfig targetConfig = GameConfigDataBase.GetConfigData<ChessConfig>(MiddleButton.chess.Id.ToString());
+            UIManager.instance.ShowTips("需要吞噬" + killMax + "隻【" + killwhoConfig.Name.Split('|')[0] + "】後才能吞噬【" + targetConfig.Name.Split('|')[0] + "】", 0, 0, 0, true);
             return false;
         }
         return true;

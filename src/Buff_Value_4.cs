@@ -46,9 +46,9 @@ public class Buff_Value_4 : Buff
         string[] chessData=data.Split('&');
         for (int i = 0; i < chessData.Length; i++)
         {
-            string[] data2=chessData[i].Split('^');
-            int ChessId=int.Parse(data2[0]);
-            int ChessNum=int.Parse(data2[1]);
+            string[] pair=chessData[i].Split('^');
+            int ChessId=int.Parse(pair[0]);
+            int ChessNum=int.Parse(pair[1]);
             chessId.Add(ChessId);
             chessNum.Add(ChessNum);
         }

@@ -64,13 +64,13 @@ public class Condition_1: Condition
                                 ChessConfig tmpconfigc = GameConfigDataBase.GetConfigData<ChessConfig>(((Buff_Value_15)Singleton<War_Data>.Instance.ChessList[k].BuffList[c]).createId.ToString());
                                 if (!string.IsNullOrEmpty(tmpconfigc.Value))
                                 {
-                                    string[] tmpVALUES = tmpconfigc.Value.Split('|');
-                                    for (int d = 0; d < tmpVALUES.Length; d++)
+                                    string[] values = tmpconfigc.Value.Split('|');
+                                    for (int d = 0; d < values.Length; d++)
                                     {
-                                        string[] tmpvalues = tmpVALUES[d].Split(':');
-                                        if (tmpvalues[0] == "15")
+                                        string[] entry = values[d].Split(':');
+                                        if (entry[0] == "15")
                                         {
-                                            int endid = int.Parse(tmpvalues[1].Split('-')[1]);
+                                            int endid = int.Parse(entry[1].Split('-')[1]);
                                             if (Remaining_List.Contains(endid))
                                             {
                                                 canWin = true;

@@ -25,22 +25,22 @@ public class Player
 
     public int RandomSoldier;
     public int RandomSoldierCamp;
-    public void AddAnger(int index, Vector3 pos, bool isDefu = true)
+    public void AddAnger(int amount, Vector3 pos, bool isDefu = true)
     {
-        float q = 1f;
+        float rate = 1f;
         Chess chess = Singleton<War_Data>.Instance.ChessList.Find(a => !a.isOpponent());
         for (int i = 0; i < chess.BuffList.Count; i++)
         {
             if (chess.BuffList[i].GetType() == typeof(Buff_PK_ChessEffect_4))
             {
-                q = ((Buff_PK_ChessEffect_4)chess.BuffList[i]).ShanShai;
-                UnityEngine.Debug.Log("减少" + q);
+                rate = ((Buff_PK_ChessEffect_4)chess.BuffList[i]).ShanShai;
+                UnityEngine.Debug.Log("减少" + rate);
             }
         }
 
-        index = (int)(index * q);
+        amount = (int)(amount * rate);
 
-        Anger += index;
+        Anger += amount;
 
         if (Anger >= Singleton<War_Data>.Instance.MaxAnger)
         {
@@ -54,15 +54,15 @@ public class Player
         {
             if (Singleton<War_Data>.Instance.gameType != GameType.LIEZHUAN_PLAY || Singleton<War_Data>.Instance.Now_Player != Singleton<War_Data>.Instance.PlayerList[1])
             {
-                int effectCount = index / 5;
+                int effectCount = amount / 5;
                 Singleton<War_Data>.Instance.WP.CreateAddAngerEffect(effectCount, pos);
             }
         }
     }
 
-    public void ReduceAnger(int index)
+    public void ReduceAnger(int amount)
     {
-        Anger -= index;
+        Anger -= amount;
         if (Anger <= 0)
         {
             Anger = 0;
