@@ -58,8 +58,7 @@ public class Buff_PK_MapEffect_1 : Buff
         shanghai = (int)System.Math.Round(Shanghai, 0, MidpointRounding.AwayFromZero);
         float BJRate = BaoJi - MB.chess.antiStrikeRate;
         BJRate *= 100;
-        int Num = UnityEngine.Random.Range(0, 100);
-        if (Num < BJRate)
+        if (UnityEngine.Random.Range(0, 100) < BJRate)
         {
             Shanghai *= BaoJiBiLi;
             shanghai = (int)System.Math.Round(Shanghai, 0, MidpointRounding.AwayFromZero);

@@ -36,8 +36,7 @@ public class Buff_Value_13 : Buff
                 {
                     break;
                 }
-                Chess Ch=Singleton<War_Data>.Instance.WP.CreateOneChess(createId,Singleton<War_Data>.Instance.Map_ButtonList[NowIndex]);
-                ad.handleChessList.Add(Ch);
+                ad.handleChessList.Add(Singleton<War_Data>.Instance.WP.CreateOneChess(createId,Singleton<War_Data>.Instance.Map_ButtonList[NowIndex]));
                     
             }
 
