@@ -138,33 +138,33 @@ public class Buff_MapEffect_1 : Buff
     {
         // Candidates are the other tiles holding any buff; only the first teleport pad found is
         // used.
-        List<Map_Button> L = Singleton<War_Data>.Instance.Map_ButtonList.FindAll(a => a.BuffList.Count > 0 && a != MB);
-        for (int i = 0; i < L.Count; i++)
+        List<Map_Button> tiles = Singleton<War_Data>.Instance.Map_ButtonList.FindAll(a => a.BuffList.Count > 0 && a != MB);
+        for (int i = 0; i < tiles.Count; i++)
         {
-            for (int j = 0; j < L[i].BuffList.Count; j++)
+            for (int j = 0; j < tiles[i].BuffList.Count; j++)
             {
-                Debug.Log(L[i].BuffList[j].GetType());
-                if (L[i].BuffList[j].GetType() == typeof(Buff_MapEffect_1))
+                Debug.Log(tiles[i].BuffList[j].GetType());
+                if (tiles[i].BuffList[j].GetType() == typeof(Buff_MapEffect_1))
                 {
                     // If that pad is occupied the piece stays put; the return below skips every
                     // later pad.
-                    if (!L[i].HaveChess())
+                    if (!tiles[i].HaveChess())
                     {
                         Debug.Log("传送！！！");
                         // Both links, tile to piece and piece to tile, are moved, and the source
                         // tile is emptied.
-                        L[i].chess = MB.chess;
-                        L[i].chess.MB = L[i];
+                        tiles[i].chess = MB.chess;
+                        tiles[i].chess.MB = tiles[i];
                         MB.chess = null;
                         // Later checks in this turn read Now_MapButton, so it must point at the
                         // destination pad.
-                        Singleton<War_Data>.Instance.Now_Player.Now_MapButton = L[i];
+                        Singleton<War_Data>.Instance.Now_Player.Now_MapButton = tiles[i];
 
                         AnimationData ad = new AnimationData(); 
                         ad.AT = AnimationType.Transfer;
                         ad.waitingtime = 0;
-                        ad.handleChess = L[i].chess;
-                        ad.handleTo = L[i].transform.position;
+                        ad.handleChess = tiles[i].chess;
+                        ad.handleTo = tiles[i].transform.position;
                         Singleton<War_Data>.Instance.AnimationDataList.Add(ad);
                     }
                     return;
@@ -231,21 +231,21 @@ public class Buff_MapEffect_3 : Buff
     {
         Debug.Log("爆炸啦！！！");
         //更具開放格找Buff_4
-        List<Map_Button> L = Singleton<War_Data>.Instance.Map_ButtonList.FindAll(a => a.Id > 0);
+        List<Map_Button> tiles = Singleton<War_Data>.Instance.Map_ButtonList.FindAll(a => a.Id > 0);
         AnimationData ad = new AnimationData();
         ad.AT = AnimationType.Buff_MapEffect_3;
         ad.waitingtime = 1f;
-        for (int i = 0; i < L.Count; i++)
+        for (int i = 0; i < tiles.Count; i++)
         {
-            for (int j = 0; j < L[i].BuffList.Count; j++)
+            for (int j = 0; j < tiles[i].BuffList.Count; j++)
             {
-                if (L[i].BuffList[j].GetType() == typeof(Buff_MapEffect_4))
+                if (tiles[i].BuffList[j].GetType() == typeof(Buff_MapEffect_4))
                 {
                     // Empty target tiles are skipped and not animated; break counts a tile once
                     // even with two targets.
-                    if (!L[i].HaveChess()) break;
-                    L[i].chess.Die(1);
-                    ad.handleMBList.Add(L[i]);
+                    if (!tiles[i].HaveChess()) break;
+                    tiles[i].chess.Die(1);
+                    ad.handleMBList.Add(tiles[i]);
                     break;
                 }
             }
@@ -496,20 +496,20 @@ public class Buff_MapEffect_7 : Buff
     {
         Debug.Log("7爆炸啦！！！");
         //更具開放格找Buff_8
-        List<Map_Button> L = Singleton<War_Data>.Instance.Map_ButtonList.FindAll(a => a.Id > 0);
-        for (int i = 0; i < L.Count; i++)
+        List<Map_Button> tiles = Singleton<War_Data>.Instance.Map_ButtonList.FindAll(a => a.Id > 0);
+        for (int i = 0; i < tiles.Count; i++)
         {
-            for (int j = 0; j < L[i].BuffList.Count; j++)
+            for (int j = 0; j < tiles[i].BuffList.Count; j++)
             {
-                if (L[i].BuffList[j].GetType() == typeof(Buff_MapEffect_8))
+                if (tiles[i].BuffList[j].GetType() == typeof(Buff_MapEffect_8))
                 {
-                    if (L[i].HaveChess())
+                    if (tiles[i].HaveChess())
                     {
-                        L[i].chess.Die(1);
+                        tiles[i].chess.Die(1);
                     }
                     // The target buff is removed whether or not a piece stood on it, so each
                     // target fires once.
-                    Singleton<War_Data>.Instance.WP.DestroyOneMapBuff(L[i], L[i].BuffList[j]);
+                    Singleton<War_Data>.Instance.WP.DestroyOneMapBuff(tiles[i], tiles[i].BuffList[j]);
                     break;
                 }
             }
