@@ -136,12 +136,12 @@ public class Condition_1: Condition
             if (RequestList[i].Contains("*"))
             {
                 string[] thisrequirement = RequestList[i].Split('*');
-                Remaining_List.Add(int.Parse(thisrequirement[0].ToString()));
-                RemainingNum_List.Add(int.Parse(thisrequirement[1].ToString()));
+                Remaining_List.Add(int.Parse(thisrequirement[0]));
+                RemainingNum_List.Add(int.Parse(thisrequirement[1]));
             }
             else
             {
-                Remaining_List.Add(int.Parse(RequestList[i].ToString()));
+                Remaining_List.Add(int.Parse(RequestList[i]));
                 RemainingNum_List.Add(1);
             }
         }
@@ -247,10 +247,10 @@ public class Condition_3 : Condition
     {
         // The format is "who-killwho^killnum".
         string[] RequestList1 = data.Split('-');
-        who = int.Parse(RequestList1[0].ToString());
+        who = int.Parse(RequestList1[0]);
 
         string[] RequestList1KillNum = RequestList1[1].Split('^');
-        killwho = int.Parse(RequestList1KillNum[0].ToString());
-        killnum = int.Parse(RequestList1KillNum[1].ToString());
+        killwho = int.Parse(RequestList1KillNum[0]);
+        killnum = int.Parse(RequestList1KillNum[1]);
     }
 }
