@@ -128,7 +128,7 @@ public class OutputConfig : ConfigData
 
 /// <summary>
 /// One story level. Map_Type, Map, Chess, MapBuff, Step, ThreeStar, Talk and FinishTalk describe
-/// the board and are read by the battle screen (War_Panel.3.cs gives their formats).
+/// the board and are read by the battle screen (War_Panel.Story.cs gives their formats).
 /// </summary>
 public class SectionConfig : ConfigData
 {
