@@ -84,12 +84,12 @@ public class LevelUp_PopUp : BaseUI
         // loop value.
         for (int i = 0; i < 4; i++)
         {
-            Button go = transform.Find("Kuang/xingongneng/xingongnengList").GetChild(i).GetComponent<Button>();
+            Button button = transform.Find("Kuang/xingongneng/xingongnengList").GetChild(i).GetComponent<Button>();
             int Index = i;
-            go.onClick.AddListener(() => {
+            button.onClick.AddListener(() => {
                 onOpenButton(Index);
             });
-            xingongnengList.Add(go);
+            xingongnengList.Add(button);
         }
 
         BoxButton = UnityHelper.Find(transform, "BoxButton").GetComponent<Button>();
@@ -335,12 +335,12 @@ public class LevelUp_PopUp : BaseUI
                     // request leaves the previous list in place.
                     Singleton<War_Data>.Instance.ISoldierList.Clear();
                     JsonData jData = obj as JsonData;
-                    JsonData jdata1 = jData["data"]["userSoldierList"];
-                    Debug.Log(jdata1.ToJson());
-                    for (int i = 0; i < jdata1.Count; i++)
+                    JsonData soldierList = jData["data"]["userSoldierList"];
+                    Debug.Log(soldierList.ToJson());
+                    for (int i = 0; i < soldierList.Count; i++)
                     {
                         SoldierData S = new SoldierData();
-                        S.Init(jdata1[i]);
+                        S.Init(soldierList[i]);
                         Debug.Log("士兵" + S.Id + S.name);
                         Singleton<War_Data>.Instance.ISoldierList.Add(S);
 
@@ -467,50 +467,50 @@ public class LevelUp_PopUp : BaseUI
                 {
                     {
                         xingongnengList[i].gameObject.SetActive(true);                        
-                        int Index = int.Parse(data["openFuncList"][i]["funcId"].ToString());
+                        int funcId = int.Parse(data["openFuncList"][i]["funcId"].ToString());
 
                         // The icon sprite path is built from funcId, so each new function ID needs
                         // a matching "open" + ID sprite.
-                        xingongnengList[i].transform.GetChild(0).GetComponent<Image>().sprite = ResourcesMgr.Get_UI_NoAtlasSprite("UI_NEW/MainUI/open"+Index);
-                        xingongnengID.Add(Index);
+                        xingongnengList[i].transform.GetChild(0).GetComponent<Image>().sprite = ResourcesMgr.Get_UI_NoAtlasSprite("UI_NEW/MainUI/open"+funcId);
+                        xingongnengID.Add(funcId);
 
                         if (Jump.Tool.CommonUtil.hasKey(data["openFuncList"][i], "funcVar1"))
                         {
-                            string Index1 = data["openFuncList"][i]["funcVar1"].ToString();
-                            xingongnengValue.Add(Index1);
-                            if (Index == 1)
+                            string funcVar1 = data["openFuncList"][i]["funcVar1"].ToString();
+                            xingongnengValue.Add(funcVar1);
+                            if (funcId == 1)
                             {
                                 xingongnengList[i].transform.GetChild(1).gameObject.SetActive(true);
                                 string[] _paiwei = new string[8] { "第一人", "第二人", "第三人", "第四人", "第五人", "第六人", "第七人", "第八人" };
                                 // funcVar1 is 1-based, so 1 maps to the first entry; values
                                 // outside 1..8 throw when indexing the array.
-                                xingongnengList[i].transform.GetChild(1).GetChild(0).GetComponent<Text>().text = _paiwei[int.Parse(Index1) - 1];
+                                xingongnengList[i].transform.GetChild(1).GetChild(0).GetComponent<Text>().text = _paiwei[int.Parse(funcVar1) - 1];
                                 // Uses the same 1-based funcVar1 to clear the matching formation
                                 // slot in War_Data.
-                                Singleton<War_Data>.Instance.ShangZhenIndex[int.Parse(Index1) - 1] = 0;
+                                Singleton<War_Data>.Instance.ShangZhenIndex[int.Parse(funcVar1) - 1] = 0;
                             }
-                            else if (Index == 2)
+                            else if (funcId == 2)
                             {
                                 xingongnengList[i].transform.GetChild(1).gameObject.SetActive(true);
                                 string[] _paiwei = new string[6] { "群雄逐鹿", "赤壁鏖戰", "三足鼎立" , "南征北戰", "三國歸一", "三國歸一" };
                                 // funcVar1 is 1-based into a six-entry array; values above 6
                                 // throw.
-                                xingongnengList[i].transform.GetChild(1).GetChild(0).GetComponent<Text>().text = _paiwei[int.Parse(Index1) - 1];
+                                xingongnengList[i].transform.GetChild(1).GetChild(0).GetComponent<Text>().text = _paiwei[int.Parse(funcVar1) - 1];
                             }
-                            else if (Index == 7)
+                            else if (funcId == 7)
                             {
                                 xingongnengList[i].transform.GetChild(1).gameObject.SetActive(true);
                                 string[] _paiwei = new string[13] { "呂布傳", "孫權傳", "關羽傳", "司馬傳", "董卓傳", "周瑜傳", "諸葛傳", "劉備傳", "貂蟬傳", "曹操傳", "曹操傳", "曹操傳", "曹操傳" };
                                 // funcVar1 is 1-based into a thirteen-entry array.
-                                xingongnengList[i].transform.GetChild(1).GetChild(0).GetComponent<Text>().text = _paiwei[int.Parse(Index1) - 1];
+                                xingongnengList[i].transform.GetChild(1).GetChild(0).GetComponent<Text>().text = _paiwei[int.Parse(funcVar1) - 1];
                             }
-                            else if (Index == 10)
+                            else if (funcId == 10)
                             {
                                 xingongnengList[i].transform.GetChild(1).gameObject.SetActive(true);
                                 string[] _paiwei = new string[10] { "簡單", "中等", "困難", "困難", "困難", "困難", "困難", "困難", "困難", "困難" };
                                 // funcVar1 is 1-based; 1 and 2 give the first two labels, and 3
                                 // through 10 all give the third label.
-                                xingongnengList[i].transform.GetChild(1).GetChild(0).GetComponent<Text>().text = _paiwei[int.Parse(Index1) - 1];
+                                xingongnengList[i].transform.GetChild(1).GetChild(0).GetComponent<Text>().text = _paiwei[int.Parse(funcVar1) - 1];
                             }
 
 

@@ -143,10 +143,10 @@ public class LieZhuan_Panel : BaseUI
 		{
 			BookButton[k] = BookPageView.content.GetChild(k).GetComponent<Button>();
 			BookName[k] = BookButton[k].transform.GetChild(0).GetComponent<Text>();
-			int index2 = k;
+			int index = k;
 			BookButton[k].onClick.AddListener(delegate
 			{
-				onBookButton(index2);
+				onBookButton(index);
 			});
 		}
 		EventCenter.AddListener<string, string>(eEventType.ON_UPDATE, OnUpdate);
@@ -166,16 +166,16 @@ public class LieZhuan_Panel : BaseUI
 		}
 		for (int j = 0; j < LieZhuanButtonList.Count; j++)
 		{
-			float value = Mathf.Abs(LieZhuanButtonList[j].transform.position.x);
+			float distance = Mathf.Abs(LieZhuanButtonList[j].transform.position.x);
 			// Scale falls with the button's world-space distance from x = 0. At x = 0 it is 2.2,
 			// and at |x| ≥ 6 it is clamped to 1. The largest-scaled button is therefore the
 			// centred one, which both snapping and entering a stage rely on.
-			float num = 2.2f - value / 5f;
-			if (num < 1f)
+			float scale = 2.2f - distance / 5f;
+			if (scale < 1f)
 			{
-				num = 1f;
+				scale = 1f;
 			}
-			LieZhuanButtonList[j].transform.localScale = new Vector3(num, num, num);
+			LieZhuanButtonList[j].transform.localScale = new Vector3(scale, scale, scale);
 		}
 		// After release, the view waits UpTimeIndex seconds before snapping. A negative
 		// targethorizontal means a target has not been chosen yet, so one is picked from the most
@@ -238,12 +238,12 @@ public class LieZhuan_Panel : BaseUI
 		while (!(0f - mContentRect.anchoredPosition.x <= (float)(firstIndex + 1) * itemWidth) && lastIndex != datasNum - 1)
 		{
 			LieZhuan_Button lieZhuan_Button = LieZhuanButtonList[0];
-			RectTransform component = lieZhuan_Button.GetComponent<RectTransform>();
+			RectTransform rect = lieZhuan_Button.GetComponent<RectTransform>();
 			LieZhuanButtonList.RemoveAt(0);
 			LieZhuanButtonList.Add(lieZhuan_Button);
 			// Slot x positions always follow 1300 + dataIndex * itemWidth, matching the initial
 			// layout in GetLevelList.
-			component.anchoredPosition = new Vector2(1300f + (float)(lastIndex + 1) * itemWidth, 0f);
+			rect.anchoredPosition = new Vector2(1300f + (float)(lastIndex + 1) * itemWidth, 0f);
 			firstIndex++;
 			lastIndex++;
 			lieZhuan_Button.name = lastIndex.ToString();
@@ -299,21 +299,21 @@ public class LieZhuan_Panel : BaseUI
 		// moves to the front, and this stops at data index 0.
 		while (-mContentRect.anchoredPosition.x < 1300f + (float)firstIndex * itemWidth && firstIndex != 0)
 		{
-			LieZhuan_Button lieZhuan_Button2 = LieZhuanButtonList[LieZhuanButtonList.Count - 1];
-			RectTransform component2 = lieZhuan_Button2.GetComponent<RectTransform>();
+			LieZhuan_Button lieZhuan_Button = LieZhuanButtonList[LieZhuanButtonList.Count - 1];
+			RectTransform rect = lieZhuan_Button.GetComponent<RectTransform>();
 			LieZhuanButtonList.RemoveAt(LieZhuanButtonList.Count - 1);
-			LieZhuanButtonList.Insert(0, lieZhuan_Button2);
-			component2.anchoredPosition = new Vector2(1300f + (float)(firstIndex - 1) * itemWidth, 0f);
+			LieZhuanButtonList.Insert(0, lieZhuan_Button);
+			rect.anchoredPosition = new Vector2(1300f + (float)(firstIndex - 1) * itemWidth, 0f);
 			firstIndex--;
 			lastIndex--;
-			lieZhuan_Button2.name = firstIndex.ToString();
-			lieZhuan_Button2.transform.SetAsFirstSibling();
-			lieZhuan_Button2.transform.GetChild(0).GetComponent<Image>().sprite = ResourcesMgr.Get_UI_NoAtlasSprite("LiHui/" + LiezhuanList[firstIndex].Icon);
-			lieZhuan_Button2.transform.GetChild(1).GetChild(0).GetComponent<Text>().text = LiezhuanList[firstIndex].Name;
-			lieZhuan_Button2.nowLieZhuanConfig = LiezhuanList[firstIndex];
-			if (lieZhuan_Button2.nowLieZhuanConfig.Id - 1 < JinDuData.Count + 1000 * DifficultyIndex)
+			lieZhuan_Button.name = firstIndex.ToString();
+			lieZhuan_Button.transform.SetAsFirstSibling();
+			lieZhuan_Button.transform.GetChild(0).GetComponent<Image>().sprite = ResourcesMgr.Get_UI_NoAtlasSprite("LiHui/" + LiezhuanList[firstIndex].Icon);
+			lieZhuan_Button.transform.GetChild(1).GetChild(0).GetComponent<Text>().text = LiezhuanList[firstIndex].Name;
+			lieZhuan_Button.nowLieZhuanConfig = LiezhuanList[firstIndex];
+			if (lieZhuan_Button.nowLieZhuanConfig.Id - 1 < JinDuData.Count + 1000 * DifficultyIndex)
 			{
-				lieZhuan_Button2.transform.GetChild(0).GetComponent<UIEffect>().effectMode = EffectMode.None;
+				lieZhuan_Button.transform.GetChild(0).GetComponent<UIEffect>().effectMode = EffectMode.None;
 				for (int l = 0; l < JinDuData.Count; l++)
 				{
 					if (int.Parse(JinDuData[l]["level"].ToString()) == LieZhuanButtonList[0].nowLieZhuanConfig.Id)
@@ -322,11 +322,11 @@ public class LieZhuan_Panel : BaseUI
 						{
 							if (m < int.Parse(JinDuData[l]["score"].ToString()))
 							{
-								lieZhuan_Button2.transform.GetChild(2).GetChild(m).gameObject.SetActive(true);
+								lieZhuan_Button.transform.GetChild(2).GetChild(m).gameObject.SetActive(true);
 							}
 							else
 							{
-								lieZhuan_Button2.transform.GetChild(2).GetChild(m).gameObject.SetActive(false);
+								lieZhuan_Button.transform.GetChild(2).GetChild(m).gameObject.SetActive(false);
 							}
 						}
 						break;
@@ -334,17 +334,17 @@ public class LieZhuan_Panel : BaseUI
 				}
 				continue;
 			}
-			if (lieZhuan_Button2.nowLieZhuanConfig.Id == JinDuData.Count + 1 + 1000 * DifficultyIndex)
+			if (lieZhuan_Button.nowLieZhuanConfig.Id == JinDuData.Count + 1 + 1000 * DifficultyIndex)
 			{
-				lieZhuan_Button2.transform.GetChild(0).GetComponent<UIEffect>().effectMode = EffectMode.None;
+				lieZhuan_Button.transform.GetChild(0).GetComponent<UIEffect>().effectMode = EffectMode.None;
 			}
 			else
 			{
-				lieZhuan_Button2.transform.GetChild(0).GetComponent<UIEffect>().effectMode = EffectMode.Grayscale;
+				lieZhuan_Button.transform.GetChild(0).GetComponent<UIEffect>().effectMode = EffectMode.Grayscale;
 			}
 			for (int n = 0; n < 3; n++)
 			{
-				lieZhuan_Button2.transform.GetChild(2).GetChild(n).gameObject.SetActive(false);
+				lieZhuan_Button.transform.GetChild(2).GetChild(n).gameObject.SetActive(false);
 			}
 		}
 	}
@@ -463,12 +463,12 @@ public class LieZhuan_Panel : BaseUI
 				mContentRect.sizeDelta = new Vector2(1300f + itemWidth * 2f - itemJiange + itemWidth * (float)datasNum, mContentRect.sizeDelta.y);
 				for (int i = 0; i < 9; i++)
 				{
-					LieZhuan_Button component = NewPageView.content.GetChild(i).gameObject.GetComponent<LieZhuan_Button>();
-					component.name = i.ToString();
-					component.GetComponent<RectTransform>().anchoredPosition = new Vector2(1300f + (float)i * itemWidth, 0f);
-					LieZhuanButtonList.Add(component);
+					LieZhuan_Button button = NewPageView.content.GetChild(i).gameObject.GetComponent<LieZhuan_Button>();
+					button.name = i.ToString();
+					button.GetComponent<RectTransform>().anchoredPosition = new Vector2(1300f + (float)i * itemWidth, 0f);
+					LieZhuanButtonList.Add(button);
 				}
-				int num = 0;
+				int maxLevel = 0;
 				for (int j = 0; j < LieZhuanButtonList.Count; j++)
 				{
 					int i = j;
@@ -477,10 +477,10 @@ public class LieZhuan_Panel : BaseUI
 					LieZhuanButtonList[j].nowLieZhuanConfig = LiezhuanList[i];
 					if (j < jsonData.Count && CommonUtil.hasKey(jsonData[j], "score"))
 					{
-						int num2 = GameConfigDataBase.GetConfigData<LieZhuanConfig>(jsonData[j]["level"].ToString()).Level;
-						if (num2 > num)
+						int level = GameConfigDataBase.GetConfigData<LieZhuanConfig>(jsonData[j]["level"].ToString()).Level;
+						if (level > maxLevel)
 						{
-							num = num2;
+							maxLevel = level;
 						}
 						LieZhuanButtonList[j].transform.GetChild(0).GetComponent<UIEffect>().effectMode = EffectMode.None;
 					}
@@ -495,12 +495,12 @@ public class LieZhuan_Panel : BaseUI
 				}
 				if (inNew)
 				{
-					// num is the highest cleared level number. While it is below the stage count
+					// maxLevel is the highest cleared level number. While it is below the stage count
 					// it doubles as the 0-based index of the next stage. Otherwise the view clamps
 					// to the last stage, and it shows the first stage when nothing has been
 					// cleared. For example, 10 stages with level 4 cleared centres index 4, the
 					// fifth stage.
-					NowIndex = ((num != 0) ? ((num < LiezhuanList.Count) ? num : (num - 1)) : 0);
+					NowIndex = ((maxLevel != 0) ? ((maxLevel < LiezhuanList.Count) ? maxLevel : (maxLevel - 1)) : 0);
 				}
 				else
 				{
@@ -520,15 +520,15 @@ public class LieZhuan_Panel : BaseUI
 					if (!(lieZhuan_Button == null))
 					{
 						lieZhuan_Button.transform.GetChild(0).GetComponent<UIEffect>().effectMode = EffectMode.None;
-						for (int num3 = 0; num3 < 3; num3++)
+						for (int star = 0; star < 3; star++)
 						{
-							if (CommonUtil.hasKey(jsonData[k], "score") && num3 < int.Parse(jsonData[k]["score"].ToString()))
+							if (CommonUtil.hasKey(jsonData[k], "score") && star < int.Parse(jsonData[k]["score"].ToString()))
 							{
-								lieZhuan_Button.transform.GetChild(2).GetChild(num3).gameObject.SetActive(true);
+								lieZhuan_Button.transform.GetChild(2).GetChild(star).gameObject.SetActive(true);
 							}
 							else
 							{
-								lieZhuan_Button.transform.GetChild(2).GetChild(num3).gameObject.SetActive(false);
+								lieZhuan_Button.transform.GetChild(2).GetChild(star).gameObject.SetActive(false);
 							}
 						}
 					}
@@ -544,17 +544,17 @@ public class LieZhuan_Panel : BaseUI
 		{
 			return;
 		}
-		int num = 0;
+		int index = 0;
 		float x = LieZhuanButtonList[0].transform.localScale.x;
 		for (int i = 1; i < LieZhuanButtonList.Count; i++)
 		{
 			if (LieZhuanButtonList[i].transform.localScale.x > x)
 			{
 				x = LieZhuanButtonList[i].transform.localScale.x;
-				num = i;
+				index = i;
 			}
 		}
-		LieZhuan_Button LZBtn = LieZhuanButtonList[num];
+		LieZhuan_Button LZBtn = LieZhuanButtonList[index];
 		if (LZBtn == null)
 		{
 			UnityEngine.Debug.Log("没找到列传信息");

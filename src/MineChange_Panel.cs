@@ -264,7 +264,7 @@ public class MineChange_Panel : BaseUI {
     }
 
     public static string GenerateChineseWord(int count) {
-        string str = "";
+        string word = "";
         System.Random rd = new System.Random();
         Encoding gb = Encoding.GetEncoding("gb2312");
 
@@ -280,9 +280,9 @@ public class MineChange_Panel : BaseUI {
             byte[] bytes = new byte[2];
             bytes[0] = (byte)highCode;
             bytes[1] = (byte)lowCode;
-            str += gb.GetString(bytes);
+            word += gb.GetString(bytes);
         }
-        return str;
+        return word;
     }
 
     void onClose() {

@@ -337,11 +337,11 @@ public class Target_Panel : BaseUI
 
                     // finishStatusList is indexed in step with dailyTaskList, so both must have
                     // the same order and length.
-                    int t1 = int.Parse(data["dailyTaskUserLog"]["finishStatusList"][i]["count"].ToString());
-                    int t2 = int.Parse(data["dailyTaskList"][i]["count"].ToString());
+                    int finishCount = int.Parse(data["dailyTaskUserLog"]["finishStatusList"][i]["count"].ToString());
+                    int needCount = int.Parse(data["dailyTaskList"][i]["count"].ToString());
                     // Once the progress count reaches the target, the progress text turns red and
                     // the claim button is enabled. Below the target the button is hidden.
-                    if (t1 >= t2)
+                    if (finishCount >= needCount)
                     {
                         MissionLingQuBtn[i].transform.GetChild(3).GetComponent<Text>().color = Color.red;
                         MissionLingQuBtn[i].transform.GetChild(4).gameObject.SetActive(true);
@@ -354,14 +354,14 @@ public class Target_Panel : BaseUI
                     }
                 }
 
-                int t3 = int.Parse(data["dailyTaskUserLog"]["finishStatusList"][i]["count"].ToString());
-                int t4 = int.Parse(data["dailyTaskList"][i]["count"].ToString());
+                int progress = int.Parse(data["dailyTaskUserLog"]["finishStatusList"][i]["count"].ToString());
+                int target = int.Parse(data["dailyTaskList"][i]["count"].ToString());
                 // Progress is capped at the target for display. For example, a count of 7 against
                 // a target of 5 shows "(5/5)".
-                if (t3 >= t4)
+                if (progress >= target)
                 {
                     MissionLingQuBtn[i].transform.GetChild(3).GetComponent<Text>().text =
-                        $"進度({t4}/{t4})";
+                        $"進度({target}/{target})";
                 }
                 else
                 {
