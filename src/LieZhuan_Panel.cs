@@ -202,13 +202,12 @@ public class LieZhuan_Panel : BaseUI
 					// This maps the centred stage's list index to a normalized scroll position,
 					// index / (datasNum - 1). For example, index 3 of 10 stages gives 3 / 9 ≈
 					// 0.333.
-					targethorizontal = itemWidth * (float)index / (itemWidth * (float)(datasNum - 1));
+					targethorizontal = itemWidth * index / (itemWidth * (datasNum - 1));
 				}
 				// The lerp factor grows by half the frame time each frame, so the snap reaches the
 				// target within about 2 seconds of starting.
 				startTime += Time.deltaTime * 0.5f;
-				float t = startTime;
-				NewPageView.horizontalNormalizedPosition = Mathf.Lerp(NewPageView.horizontalNormalizedPosition, targethorizontal, t);
+				NewPageView.horizontalNormalizedPosition = Mathf.Lerp(NewPageView.horizontalNormalizedPosition, targethorizontal, startTime);
 			}
 		}
 		if (Input.GetMouseButtonDown(0))
@@ -235,7 +234,7 @@ public class LieZhuan_Panel : BaseUI
 		// Nine buttons are recycled across all stages. Once the content scrolls past the first
 		// visible slot, the leftmost button moves to the right end and is refilled with the data
 		// at lastIndex. This stops at the last stage.
-		while (!(0f - mContentRect.anchoredPosition.x <= (float)(firstIndex + 1) * itemWidth) && lastIndex != datasNum - 1)
+		while (!(0f - mContentRect.anchoredPosition.x <= (firstIndex + 1) * itemWidth) && lastIndex != datasNum - 1)
 		{
 			LieZhuan_Button lieZhuan_Button = LieZhuanButtonList[0];
 			RectTransform rect = lieZhuan_Button.GetComponent<RectTransform>();
@@ -243,7 +242,7 @@ public class LieZhuan_Panel : BaseUI
 			LieZhuanButtonList.Add(lieZhuan_Button);
 			// Slot x positions always follow 1300 + dataIndex * itemWidth, matching the initial
 			// layout in GetLevelList.
-			rect.anchoredPosition = new Vector2(1300f + (float)(lastIndex + 1) * itemWidth, 0f);
+			rect.anchoredPosition = new Vector2(1300f + (lastIndex + 1) * itemWidth, 0f);
 			firstIndex++;
 			lastIndex++;
 			lieZhuan_Button.name = lastIndex.ToString();
@@ -297,13 +296,13 @@ public class LieZhuan_Panel : BaseUI
 		}
 		// This is the mirror of the loop above. While scrolling back left, the rightmost button
 		// moves to the front, and this stops at data index 0.
-		while (-mContentRect.anchoredPosition.x < 1300f + (float)firstIndex * itemWidth && firstIndex != 0)
+		while (-mContentRect.anchoredPosition.x < 1300f + firstIndex * itemWidth && firstIndex != 0)
 		{
 			LieZhuan_Button lieZhuan_Button = LieZhuanButtonList[LieZhuanButtonList.Count - 1];
 			RectTransform rect = lieZhuan_Button.GetComponent<RectTransform>();
 			LieZhuanButtonList.RemoveAt(LieZhuanButtonList.Count - 1);
 			LieZhuanButtonList.Insert(0, lieZhuan_Button);
-			rect.anchoredPosition = new Vector2(1300f + (float)(firstIndex - 1) * itemWidth, 0f);
+			rect.anchoredPosition = new Vector2(1300f + (firstIndex - 1) * itemWidth, 0f);
 			firstIndex--;
 			lastIndex--;
 			lieZhuan_Button.name = firstIndex.ToString();
@@ -460,21 +459,20 @@ public class LieZhuan_Panel : BaseUI
 				datasNum = LiezhuanList.Count;
 				// Content width leaves 1300 of lead-in plus two extra item widths minus one gap.
 				// For example, 10 stages give 1300 + 924 - 40 + 4620 = 6804.
-				mContentRect.sizeDelta = new Vector2(1300f + itemWidth * 2f - itemJiange + itemWidth * (float)datasNum, mContentRect.sizeDelta.y);
+				mContentRect.sizeDelta = new Vector2(1300f + itemWidth * 2f - itemJiange + itemWidth * datasNum, mContentRect.sizeDelta.y);
 				for (int i = 0; i < 9; i++)
 				{
 					LieZhuan_Button button = NewPageView.content.GetChild(i).gameObject.GetComponent<LieZhuan_Button>();
 					button.name = i.ToString();
-					button.GetComponent<RectTransform>().anchoredPosition = new Vector2(1300f + (float)i * itemWidth, 0f);
+					button.GetComponent<RectTransform>().anchoredPosition = new Vector2(1300f + i * itemWidth, 0f);
 					LieZhuanButtonList.Add(button);
 				}
 				int maxLevel = 0;
 				for (int j = 0; j < LieZhuanButtonList.Count; j++)
 				{
-					int i = j;
-					LieZhuanButtonList[j].transform.GetChild(0).GetComponent<Image>().sprite = ResourcesMgr.Get_UI_NoAtlasSprite("LiHui/" + LiezhuanList[i].Icon);
-					LieZhuanButtonList[j].transform.GetChild(1).GetChild(0).GetComponent<Text>().text = LiezhuanList[i].Name;
-					LieZhuanButtonList[j].nowLieZhuanConfig = LiezhuanList[i];
+					LieZhuanButtonList[j].transform.GetChild(0).GetComponent<Image>().sprite = ResourcesMgr.Get_UI_NoAtlasSprite("LiHui/" + LiezhuanList[j].Icon);
+					LieZhuanButtonList[j].transform.GetChild(1).GetChild(0).GetComponent<Text>().text = LiezhuanList[j].Name;
+					LieZhuanButtonList[j].nowLieZhuanConfig = LiezhuanList[j];
 					if (j < jsonData.Count && CommonUtil.hasKey(jsonData[j], "score"))
 					{
 						int level = GameConfigDataBase.GetConfigData<LieZhuanConfig>(jsonData[j]["level"].ToString()).Level;
@@ -508,7 +506,7 @@ public class LieZhuan_Panel : BaseUI
 					// stores it before entering battle.
 					NowIndex = Singleton<War_Data>.Instance.liezhuanLevel;
 				}
-				targethorizontal = itemWidth * (float)NowIndex / (itemWidth * (float)(datasNum - 1));
+				targethorizontal = itemWidth * NowIndex / (itemWidth * (datasNum - 1));
 				isDown = false;
 				// The first pass above matches records to buttons by position. This pass
 				// re-applies the unlock state and stars by matching level Id, covering only the

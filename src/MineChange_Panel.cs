@@ -77,7 +77,7 @@ public class MineChange_Panel : BaseUI {
                     Debug.Log(((JsonData)obj).ToJson());
                     Global_Data.Instance.Name = NameInput.text;
                     NameInput.text = "";
-                    ((Text)NameInput.placeholder.transform.GetComponent<Text>()).text = Global_Data.Instance.Name;
+                    NameInput.placeholder.transform.GetComponent<Text>().text = Global_Data.Instance.Name;
 
                     UIManager.instance.ShowTips("修改成功");
                     if (TenW.activeSelf) {
@@ -180,10 +180,10 @@ public class MineChange_Panel : BaseUI {
             HeadView.transform.parent.gameObject.SetActive(false);
             if (string.IsNullOrEmpty(Global_Data.Instance.Name)) {
                 NameInput.text = "";
-                ((Text)NameInput.placeholder.transform.GetComponent<Text>()).text = "請輸入1-18個字符角色名";
+                NameInput.placeholder.transform.GetComponent<Text>().text = "請輸入1-18個字符角色名";
             } else {
                 NameInput.text = "";
-                ((Text)NameInput.placeholder.transform.GetComponent<Text>()).text = Global_Data.Instance.Name;
+                NameInput.placeholder.transform.GetComponent<Text>().text = Global_Data.Instance.Name;
             }
             if (Global_Data.Instance.isModifyName) {
                 Free.SetActive(false);
