@@ -36,8 +36,8 @@ namespace GameServer
     public class PlayerState
     {
         // ---- fixed content ----
-        public const int StageCost = 6;
-        public const int LieZhuanStages = 9;        // stages of a biography chapter per difficulty             // stamina per story or biography stage
+        public const int StageCost = 6;             // stamina per story or biography stage
+        public const int LieZhuanStages = 9;        // stages of a biography chapter per difficulty
         public const int WinExp = 60;
         public const int TaskExp = 20;
         public const int RenameCost = 100000;       // every rename after the first
@@ -129,16 +129,16 @@ namespace GameServer
                 levelSteps = new Dictionary<int, int[]>();
                 string[][] rows = Table("SectionConfig.csv");
                 int id = Array.IndexOf(rows[0], "Id"), step = Array.IndexOf(rows[0], "Step"), star = Array.IndexOf(rows[0], "ThreeStar");
-                foreach (string[] c in rows.Skip(1))
+                foreach (string[] row in rows.Skip(1))
                 {
-                    string[] t = c[star].Split('|');
-                    levelSteps[int.Parse(c[id])] = new[] { int.Parse(c[step]), int.Parse(t[0]), int.Parse(t[1]) };
+                    string[] t = row[star].Split('|');
+                    levelSteps[int.Parse(row[id])] = new[] { int.Parse(row[step]), int.Parse(t[0]), int.Parse(t[1]) };
                 }
             }
-            if (!levelSteps.TryGetValue(levelId, out int[] l))
+            if (!levelSteps.TryGetValue(levelId, out int[] steps))
                 return 1;
-            int left = l[0] - used;
-            return left > l[2] ? 3 : left > l[1] ? 2 : 1;
+            int left = steps[0] - used;
+            return left > steps[2] ? 3 : left > steps[1] ? 2 : 1;
         }
 
         /// <summary>The rows of a config table copied beside the server, the field names first.</summary>
