@@ -31,6 +31,5 @@ public enum JiNengState
 {
     Select,
     Launch,
-    SelectOver,
-    Wait = Select, None = Select, Noraml = Select, Choose = Select, NoLaunch = Select, WaitUseJiNeng = Select
+    SelectOver
 }

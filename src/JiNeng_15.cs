@@ -103,7 +103,7 @@ public class JiNeng_15 : JiNeng
 	private void onGiveUp()
 	{
 		// Giving up is ignored once the skill has launched.
-		if (jiNengState != JiNengState.None)
+		if (jiNengState != JiNengState.Select)
 		{
 			return;
 		}
@@ -121,7 +121,7 @@ public class JiNeng_15 : JiNeng
 		Debug.Log("发动！！！！");
 		// Once launched, further touches are ignored, so the selection cannot grow during the
 		// animation.
-		if (jiNengState != JiNengState.None)
+		if (jiNengState != JiNengState.Select)
 		{
 			return;
 		}

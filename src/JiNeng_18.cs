@@ -102,7 +102,7 @@ public class JiNeng_18 : JiNeng
     }
     private void onGiveUp()
     {
-        if (jiNengState != JiNengState.None) return;
+        if (jiNengState != JiNengState.Select) return;
         Destroy(War_Data.Instance.WP.NowJineng.gameObject);
         War_Data.Instance.WP.NowJineng = null;
         War_Data.Instance.WP.JiNengBG.SetActive(false);
@@ -123,7 +123,7 @@ public class JiNeng_18 : JiNeng
         // This guard drops repeated touch events once the skill has left None, so one skill use
         // can't start the portrait sequence or the attack twice. onGiveUp uses the same guard, so
         // giving up is ignored after launch.
-        if (jiNengState != JiNengState.None) return;
+        if (jiNengState != JiNengState.Select) return;
         // The placeholder markers for empty cells are created in UseJiNeng and removed as soon as
         // a target is chosen. On the AI path the list is empty, so nothing is removed.
         foreach (var item in NoChessList)

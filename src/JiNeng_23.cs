@@ -189,7 +189,7 @@ public class JiNeng_23 : JiNeng
     /// </summary>
     void onGiveUp()
     {
-        if (jiNengState != JiNengState.Choose)
+        if (jiNengState != JiNengState.Select)
             return;
         Destroy(Singleton<War_Data>.Instance.WP.NowJineng.gameObject);
         Singleton<War_Data>.Instance.WP.NowJineng = null;
@@ -204,7 +204,7 @@ public class JiNeng_23 : JiNeng
 
     void onJiNengTouch(Map_Button MB)
     {
-        if (jiNengState != JiNengState.Choose)
+        if (jiNengState != JiNengState.Select)
             return;
         if (MB.HaveChess() && chessList.Contains(MB.chess))
         {

@@ -144,7 +144,7 @@ public class JiNeng_24 : JiNeng
         Debug.Log("发动！！！！");
         // Only a None state accepts a touch. Setting Launch right away stops repeated touches
         // during the animation from spending anger and cooldown again.
-        if (jiNengState == JiNengState.None)
+        if (jiNengState == JiNengState.Select)
         {
             // Only a cell holding an opponent piece is a valid target. Anything else shows a tip
             // and keeps the state at None so the player can choose again.
