@@ -109,9 +109,9 @@ public class Chess : MonoBehaviour {
         // Crit chance is the attacker's rate plus any temporary crit bonus minus the target's
         // anti-crit rate, turned into a percent. A value of 0 or less never crits, and 1 or more
         // always crits.
-        float critRate = criticalStrikeRate+ Linshi_baoji - Singleton<War_Data>.Instance.Now_Player.BeAttack_MapButton.chess.antiStrikeRate;
-        critRate = critRate * 100;
-        if (UnityEngine.Random.Range(0, 100) < critRate)
+        float criticalRate = criticalStrikeRate+ Linshi_baoji - Singleton<War_Data>.Instance.Now_Player.BeAttack_MapButton.chess.antiStrikeRate;
+        criticalRate = criticalRate * 100;
+        if (UnityEngine.Random.Range(0, 100) < criticalRate)
         {
             // The crit multiplier is applied to the unrounded damage, and the result is rounded
             // only once after that.

@@ -91,11 +91,11 @@ public class JiNeng_14 : JiNeng
 		// Rounded away from zero so 12.5 becomes 13; the non-critical value is overwritten if a
 		// crit lands.
 		shanghai = (int)System.Math.Round(damage, 0, System.MidpointRounding.AwayFromZero);
-		float critChance = MyWuJiang.criticalStrikeRate - MB.chess.antiStrikeRate;
+		float criticalRate = MyWuJiang.criticalStrikeRate - MB.chess.antiStrikeRate;
 		// Rates are fractions; 0.25 crit minus 0.05 anti gives 20, so Random.Range(0,100) below 20
 		// crits one time in five. Zero or negative never crits.
-		critChance *= 100f;
-		if (Random.Range(0, 100) < critChance)
+		criticalRate *= 100f;
+		if (Random.Range(0, 100) < criticalRate)
 		{
 			// Crit multiplies the unrounded damage, so rounding happens once.
 			damage *= MyWuJiang.criticalHurtRate;

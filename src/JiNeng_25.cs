@@ -98,12 +98,12 @@ public class JiNeng_25 : JiNeng
 
         // Crit chance is the hero's rate minus the target's anti-strike rate, as a percentage;
         // zero or negative never crits, 1 or more always does.
-        float critChance = this.MyWuJiang.criticalStrikeRate - MB.chess.antiStrikeRate;
-        critChance *= 100;
+        float criticalRate = this.MyWuJiang.criticalStrikeRate - MB.chess.antiStrikeRate;
+        criticalRate *= 100;
         int roll = UnityEngine.Random.Range(0, 100);
         // Random.Range with int bounds excludes 100, so roll runs 0 to 99 and a chance of 30 hits on
         // 30 of 100 rolls.
-        if (roll <critChance )
+        if (roll <criticalRate )
         {
             // The crit multiplier applies to the unrounded value, so rounding happens once; 240
             // with a 1.5 multiplier gives 360.
