@@ -455,17 +455,17 @@ public class Map_Button : MonoBehaviour, IPointerClickHandler, IEventSystemHandl
 		}
 		for (int i = 0; i < Singleton<War_Data>.Instance.ChessList.Count; i++)
 		{
-			int lifeChange = 0;
+			int indexShift = 0;
 			List<Buff> buffList = Singleton<War_Data>.Instance.ChessList[i].BuffList;
 			int buffIndex = 0;
 			while (buffIndex < buffList.Count)
 			{
-				lifeChange += buffList[buffIndex].UpdataSelf(true);
+				indexShift += buffList[buffIndex].UpdataSelf(true);
 				buffIndex++;
 			}
 			// Adding the buffs' UpdataSelf results to i skips that many following entries in
 			// ChessList; a negative sum steps back and revisits entries.
-			i += lifeChange;
+			i += indexShift;
 		}
 		int k = 0;
 		while (k < Singleton<War_Data>.Instance.GlobalBuff.Count)
@@ -483,17 +483,17 @@ public class Map_Button : MonoBehaviour, IPointerClickHandler, IEventSystemHandl
 		}
 		for (int i = 0; i < Singleton<War_Data>.Instance.ChessList.Count; i++)
 		{
-			int lifeChange = 0;
+			int indexShift = 0;
 			List<Buff> buffList = Singleton<War_Data>.Instance.ChessList[i].BuffList;
 			int buffIndex = 0;
 			while (buffIndex < buffList.Count)
 			{
-				lifeChange += buffList[buffIndex].UpdataSelf(true);
+				indexShift += buffList[buffIndex].UpdataSelf(true);
 				buffIndex++;
 			}
 			// Second buff pass after this cell's InChess calls, so effects applied on entering the
 			// cell are seen by every piece; the index shift rule matches the first pass.
-			i += lifeChange;
+			i += indexShift;
 		}
 		// The three challenge slots show progress as "(done/target)" for conditions 1, 3 and 4.
 		// Condition 2 shows only finished or unfinished. Finished 3 and 4 keep their counts.
@@ -933,17 +933,17 @@ public class Map_Button : MonoBehaviour, IPointerClickHandler, IEventSystemHandl
 	{
 		for (int i = 0; i < Singleton<War_Data>.Instance.ChessList.Count; i++)
 		{
-			int lifeChange = 0;
+			int indexShift = 0;
 			List<Buff> buffList = Singleton<War_Data>.Instance.ChessList[i].BuffList;
 			int buffIndex = 0;
 			while (buffIndex < buffList.Count)
 			{
-				lifeChange += buffList[buffIndex].UpdataSelf(isCanJump);
+				indexShift += buffList[buffIndex].UpdataSelf(isCanJump);
 				buffIndex++;
 			}
 			// Same index adjustment as in Move: the summed UpdataSelf results shift i, so a
 			// nonzero sum skips or repeats entries in ChessList.
-			i += lifeChange;
+			i += indexShift;
 		}
 		int k = 0;
 		while (k < Singleton<War_Data>.Instance.GlobalBuff.Count)
